@@ -1,0 +1,7 @@
+namespace NorleTro
+{
+    public static class Global
+    {
+        public static string linkprueba { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NorleTro.Themes
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Licorera : ResourceDictionary
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace NorleTro.Util
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    class PermissionCamera
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using System.Runtime.CompilerServices;
+using NorleTro.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NorleTro.Views
+{
+    public partial class AcceptTerminos : ContentPage
+    {
+        /// <summary>
+        /// Layout and bindings are defined in XAML; nothing more is set up here.
+        /// </summary>
+        public AcceptTerminos()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using NorleTro.Models.BindingModel;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NorleTro.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MainPage : ContentPage
+    {
+    }
+}

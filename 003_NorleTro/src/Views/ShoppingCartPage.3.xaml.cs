@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NorleTro.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ShoppingCartPage : ContentPage
+    {
+        
+    }
+}

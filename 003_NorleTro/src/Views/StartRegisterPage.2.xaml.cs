@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using MvvmHelpers;
+using Prism.Common;
+
+namespace NorleTro.Views
+{
+    public partial class StartRegisterPage : ContentPage
+    {
+    }
+}
