@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NorleTro.Utils;
 
 namespace NorleTro.Models
 {
