@@ -1,0 +1,186 @@
+// Stand-in for the app's backend: sign-in, registration and one-time codes (the paths
+// Services/Service.cs calls).
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace NorleTro.Server
+{
+    public static class SessionApi
+    {
+        const int IdRoleAutenticado = 11;
+
+        public static void Map(Routes routes)
+        {
+            var store = routes.Store;
+
+            routes.Add("v1/usuarios/login/Afiliado", call =>
+            {
+                var person = FindUser(store, (string)call.Body["UserName"], (int?)call.Body["IDPrograma"] ?? 0);
+                if (person == null || (string)person["Password"] != (string)call.Body["Password"])
+                {
+                    call.Status = 400;
+                    return new { IdError = 1, MensajeError = "Usuario o contraseña incorrectos" };
+                }
+                return Login(store, person);
+            }, anonymous: true);
+
+            routes.Add("v1/usuarios/login/oauth", call =>
+            {
+                var provider = (string)call.Body["Proveedor"];
+                var person = store.Where("people", "IDPrograma", (int?)call.Body["IdPrograma"] ?? 0)
+                    .FirstOrDefault(p => provider != null && (string)p["Proveedores"]?[provider] == (string)call.Body["Password"]);
+                if (person == null)
+                {
+                    call.Status = 400;
+                    return new { IdError = 2, MensajeError = "No hay un usuario registrado con esta cuenta de " + provider };
+                }
+                return Login(store, person);
+            }, anonymous: true);
+
+            routes.Add("v1/usuarios/RegistrarAfiliado", call => Register(store, call.Body, null, null), anonymous: true);
+
+            routes.Add("v1/usuarios/register/oauth", call => Register(store, call.Body, (string)call.Body["Proveedor"], (string)call.Body["UserId"]), anonymous: true);
+
+            routes.Add("v1/authorize/generate", call =>
+            {
+                var person = CodeOwner(store, call.Body, call.Session);
+                if (person == null)
+                {
+                    return new { Code = 1, Message = "No encontramos un usuario con estos datos", Data = false };
+                }
+                var sms = (int?)call.Body["IDTypeNotification"] == 49;
+                var to = sms ? (string)person["TelefonoMovil"] : (string)person["Email"];
+                if (string.IsNullOrEmpty(to))
+                {
+                    return new { Code = 2, Message = sms ? "El usuario no cuenta con un número de celular registrado" : "El usuario no cuenta con un correo registrado", Data = false };
+                }
+                var code = store.NewCode(CodeKey(call.Body, person));
+                Backend.Log($"{(sms ? "SMS" : "mail")} to {to}: your code is {code}");
+                return new { Code = 0, Message = "Código enviado", Data = true };
+            }, anonymous: true);
+
+            routes.Add("v1/authorize/validate", call =>
+            {
+                var person = CodeOwner(store, call.Body, call.Session);
+                var ok = person != null && store.CheckCode(CodeKey(call.Body, person), (string)call.Body["Codigo"], consume: false);
+                return ok ? new { Code = 0, Message = "Código válido", Data = true } : new { Code = 1, Message = "El código ingresado no es válido", Data = false };
+            }, anonymous: true);
+
+            routes.Add("v1/users/login-code", call =>
+            {
+                var contact = (string)call.Body["ContactData"];
+                var person = FindByContact(store, contact, (int?)call.Body["ProgramId"] ?? 0);
+                var key = $"{person?["IDPersona"]}/login";
+                if (person == null || !store.CheckCode(key, (string)call.Body["Code"], consume: true))
+                {
+                    return new { Code = 1, Message = "El código ingresado no es válido" };
+                }
+                return new { Code = 0, Message = "", Data = Login(store, person) };
+            }, anonymous: true);
+
+            routes.Add("v1/users/change-password", call =>
+            {
+                var person = FindUser(store, (string)call.Body["UserName"], (int?)call.Body["ProgramId"] ?? 0);
+                var password = (string)call.Body["NewPassword"];
+                if (person == null || !store.CheckCode($"{person["IDPersona"]}/recovery", (string)call.Body["VerifyCode"], consume: true))
+                {
+                    return new { Code = 1, Message = "El código de verificación no es válido", Data = false };
+                }
+                if (string.IsNullOrEmpty(password) || password != (string)call.Body["NewPasswordVerified"])
+                {
+                    return new { Code = 2, Message = "Las claves no coinciden", Data = false };
+                }
+                person["Password"] = password;
+                return new { Code = 0, Message = "Contraseña actualizada", Data = true };
+            }, anonymous: true);
+        }
+
+        public static JObject FindUser(Store store, string userOrEmail, int idPrograma) =>
+            store.Where("people", "IDPrograma", idPrograma).FirstOrDefault(p =>
+                string.Equals((string)p["UserName"], userOrEmail?.Trim(), StringComparison.OrdinalIgnoreCase) ||
+                string.Equals((string)p["Email"], userOrEmail?.Trim(), StringComparison.OrdinalIgnoreCase));
+
+        static JObject FindByContact(Store store, string contact, int idPrograma) =>
+            FindUser(store, contact, idPrograma) ?? store.Where("people", "IDPrograma", idPrograma).FirstOrDefault(p => (string)p["TelefonoMovil"] == contact?.Trim());
+
+        /// <summary>Concepts 15 and 11 are for the signed-in account; the others name the user or the contact.</summary>
+        static JObject CodeOwner(Store store, JObject body, Session session)
+        {
+            var concept = (int?)body["IDConcepto"] ?? 0;
+            if (concept == 15 || concept == 11)
+            {
+                return session == null ? null : store.Person(session.IdPersona);
+            }
+            var program = (int?)body["IDPrograma"] ?? 0;
+            return FindUser(store, (string)body["Username"], program) ?? FindByContact(store, (string)body["ContactData"], program);
+        }
+
+        /// <summary>Login codes (concept 56) are checked by login-code, recovery codes by change-password.</summary>
+        static string CodeKey(JObject body, JObject person)
+        {
+            var concept = (int?)body["IDConcepto"] ?? 0;
+            var purpose = concept == 56 ? "login" : concept == 15 || concept == 11 ? "concept" + concept : "recovery";
+            return $"{person["IDPersona"]}/{purpose}";
+        }
+
+        static object Login(Store store, JObject person) => new
+        {
+            IdError = 0,
+            IdPersonaAutenticada = (int)person["IDPersona"],
+            UserId = person["IDPersona"].ToString(),
+            UserName = (string)person["UserName"],
+            Email = (string)person["Email"],
+            SessionId = Guid.NewGuid().ToString(),
+            Token = store.OpenSession(person),
+            Cuentas = new[] { (int)person["IDCuenta"] },
+            IdProgramas = new[] { (int)person["IDPrograma"] },
+            RolesPermiteAcceso = new[] { new { IdRol = IdRoleAutenticado, Nombre = "Afiliado" } }
+        };
+
+        static object Register(Store store, JObject body, string provider, string providerId)
+        {
+            var program = (int?)body["IdPrograma"] ?? 0;
+            var userName = ((string)body["UserName"])?.Trim();
+            if (string.IsNullOrEmpty(userName) || store.Program(program) == null)
+            {
+                return new { IdError = 3, MensajeError = "Datos de registro incompletos" };
+            }
+            if (FindUser(store, userName, program) != null || FindUser(store, (string)body["Email"], program) != null)
+            {
+                return new { IdError = 4, MensajeError = "El usuario ya se encuentra registrado" };
+            }
+            var person = new JObject
+            {
+                ["IDPersona"] = store.NextId("people", "IDPersona"),
+                ["IDCuenta"] = store.NextId("accounts", "IDCuenta"),
+                ["IDPrograma"] = program,
+                ["UserName"] = userName,
+                ["Password"] = body["Password"],
+                ["Email"] = body["Email"],
+                ["Nombres"] = body["Nombres"],
+                ["Apellidos"] = body["Apellidos"],
+                ["Indicativo"] = body["Indicativo"],
+                ["TelefonoMovil"] = body["TelefonoMovil"],
+                ["IdTipoIdentificacion"] = body["IdTipoIdentificacion"],
+                ["NumeroIdentificacion"] = body["NumeroIdentificacion"],
+                ["CodigoExterno"] = body["CodigoInvitacion"]
+            };
+            if (provider != null)
+            {
+                person["Proveedores"] = new JObject { [provider] = providerId };
+            }
+            store.List("people").Add(person);
+            store.List("accounts").Add(new JObject
+            {
+                ["IDCuenta"] = person["IDCuenta"],
+                ["IDPersona"] = person["IDPersona"],
+                ["IDPrograma"] = program,
+                ["SaldoPuntos"] = 0,
+                ["Uuid"] = Guid.NewGuid().ToString()
+            });
+            Backend.Log($"registered {userName} (persona {person["IDPersona"]}, cuenta {person["IDCuenta"]})");
+            return new { IdError = 0, EstadoCreacion = 1, UserName = userName, UserId = person["IDPersona"].ToString() };
+        }
+    }
+}
