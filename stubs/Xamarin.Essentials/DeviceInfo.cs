@@ -1,0 +1,57 @@
+// Stand-in for Xamarin.Essentials' AppInfo, DeviceInfo, DeviceDisplay and MainThread: the entry
+// assembly's name and version, this machine's OS version, a phone-sized display, and the main
+// thread of Xamarin.Forms' platform services.
+using System;
+using System.Reflection;
+
+namespace Xamarin.Essentials
+{
+    public static class AppInfo
+    {
+        public static string PackageName => Assembly.GetEntryAssembly().GetName().Name;
+
+        public static Version Version => Assembly.GetEntryAssembly().GetName().Version;
+
+        public static void ShowSettingsUI()
+        {
+            Console.WriteLine($"[settings] {PackageName}");
+        }
+    }
+
+    public static class DeviceInfo
+    {
+        public static Version Version => Environment.OSVersion.Version;
+
+        public static string VersionString => Version.ToString();
+    }
+
+    public readonly struct DisplayInfo
+    {
+        public DisplayInfo(double width, double height, double density)
+        {
+            Width = width;
+            Height = height;
+            Density = density;
+        }
+
+        public double Width { get; }
+
+        public double Height { get; }
+
+        public double Density { get; }
+    }
+
+    public static class DeviceDisplay
+    {
+        // A phone's display in pixels: 360 x 780 units at density 3.
+        public static DisplayInfo MainDisplayInfo => new DisplayInfo(1080, 2340, 3);
+    }
+
+    public static class MainThread
+    {
+        public static void BeginInvokeOnMainThread(Action action)
+        {
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
+        }
+    }
+}
