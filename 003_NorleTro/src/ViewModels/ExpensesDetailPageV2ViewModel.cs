@@ -19,6 +19,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Prism.Services.Dialogs;
 using QRCoder;
+using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
 
 namespace NorleTro.ViewModels
 {

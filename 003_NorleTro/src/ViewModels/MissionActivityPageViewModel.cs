@@ -18,6 +18,7 @@ using NorleTro.Models.Custom;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using NorleTro.DataAccess;
+using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
 
 namespace NorleTro.ViewModels
 {
