@@ -20,7 +20,6 @@ using Plugin.Settings.Abstractions;
 using Prism.Navigation;
 using Prism.Services;
 using Prism.Services.Dialogs;
-using HtmlLabel.Forms.Plugin.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
