@@ -235,7 +235,7 @@ namespace NorleTro
                     Current.Properties["RecoveryTypePhone"] = true;
                 }
 
-                string documento = Helpers.Settings.IdPersonaAutenticada;
+                string documento = Helpers.Settings.IdPersonaAutenticada.ToString();
             }
             catch (Exception ex)
             {

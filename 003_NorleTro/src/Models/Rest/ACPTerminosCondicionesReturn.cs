@@ -1,9 +1,10 @@
 namespace NorleTro.Models.Rest
 {
     /// <summary>
-    /// Empty type with internal visibility; it has no members, so it holds no response data.
+    /// Answer to accepting the terms; CambioExitoso tells whether the acceptance was recorded.
     /// </summary>
-    class ACPTerminosCondicionesReturn
+    public class ACPTerminosCondicionesReturn
     {
+        public bool CambioExitoso { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace NorleTro.Models.Rest
     /// </summary>
     public class UserMissions
     {
-        public List<NorleTro.Models.Custom.Mision> lstMisionesApp { get; set; }
+        public List<NorleTro.Models.Mision> lstMisionesApp { get; set; }
         public List<object> lstErrores { get; set; }
     }
 }
