@@ -387,7 +387,7 @@ namespace NorleTro.ViewModels
                     {
 
 
-                        await new SMLogicService().ValidaContactID();
+                        await new SMLogicService().ValidaContactID(null, null);
 
                         await SMService.SMSendEvent(new Dictionary<string, object>
                             {

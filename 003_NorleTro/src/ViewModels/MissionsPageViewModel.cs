@@ -255,7 +255,7 @@ namespace NorleTro.ViewModels
                     TotalPuntosPorMisiones = $"{App.CurrentUserAccount.Points.TotalPuntosPorMisiones:N0}";
                     // Needs Title, which llamarparametros sets from "TitleMenu"; if it is null,
                     // ToLower throws and the catch shows the error.
-                    Misiones = App.TipoPunto + " por " + Title.ToLower();
+                    this.Misiones = App.TipoPunto + " por " + Title.ToLower();
 
                     // Cleared before the push-mission navigation so that a reload triggered by it
                     // is not blocked.
