@@ -124,7 +124,7 @@ namespace NorleTro.ViewModels
                 // screen left it empty. The catch below then shows that exception's message.
                 var result = await Service.RegisterUserAsync(UsuarioAPP.Nombres, UsuarioAPP.Apellidos, UsuarioAPP.Email,
                     UsuarioAPP.Password, UsuarioAPP.Email, string.Empty, string.Empty, UsuarioAPP.IdTipoIdentificacion.Value, UsuarioAPP.NumeroIdentificacion, true,
-                    Constants.IdProgram, Constants.EquipoOrigen, UsuarioAPP.Indicativo, UsuarioAPP.TelefonoMovil, UsuarioAPP.CodigoInvitacion);
+                    Constants.IdProgram, Constants.EquipoOrigen, UsuarioAPP.Indicativo, UsuarioAPP.TelefonoMovil, UsuarioAPP.CodigoInvitacion, null, null, null);
 
                 if (result != null)
                 {
