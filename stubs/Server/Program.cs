@@ -42,6 +42,8 @@ namespace NorleTro.Server
             var app = builder.Build();
             var routes = new Routes(app, store);
             SessionApi.Map(routes);
+            ProgramApi.Map(routes);
+            AccountApi.Map(routes);
             return app;
         }
 
