@@ -4,7 +4,7 @@ using Xamarin.Forms;
 
 namespace NorleTro
 {
-    public class Constants
+    public partial class Constants
     {
         public Constants()
 

@@ -9,7 +9,7 @@ namespace NorleTro.Models
     /// <summary>
     /// Loyalty mission: its date windows, state, activities, resources and rewards.
     /// </summary>
-    public class Mision
+    public partial class Mision
     {
         public int IdMision { get; set; }
         public string Nombre { get; set; }

@@ -130,7 +130,7 @@ namespace NorleTro.Models
         public List<Campos> Propiedades { get; set; }
     }
 
-    public class Campos
+    public partial class Campos
     {
         public string Label { get; set; }
         public string NombreCampo { get; set; }

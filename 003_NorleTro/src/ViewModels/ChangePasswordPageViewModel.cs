@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NorleTro.Constants;
 using NorleTro.Controls;
 using NorleTro.DataAccess;
 using NorleTro.Helpers;
@@ -196,9 +195,9 @@ namespace NorleTro.ViewModels
                             var cambioClaveRespon = await DataAccess.DataAccess.ModificarClave(
                                             new PostUpdatePassw
                                             {
-                                                IDPrograma = NorleTro.Constants.Constants.IdProgram,
+                                                IDPrograma = NorleTro.Constants.IdProgram,
                                                 Usuario = Settings.UserName,
-                                                IDTipoEquipoOrigen = NorleTro.Constants.Constants.EquipoOrigen,
+                                                IDTipoEquipoOrigen = NorleTro.Constants.EquipoOrigen,
                                                 Password = CurrentPassword,
                                                 NewPassword = NewPassword,
                                                 NewPasswordVerified = NewPassword
@@ -214,7 +213,7 @@ namespace NorleTro.ViewModels
                                     {
                                         UserName = Settings.UserName,
                                         Password = NewPassword,
-                                        IDPrograma = NorleTro.Constants.Constants.IdProgram,
+                                        IDPrograma = NorleTro.Constants.IdProgram,
                                         IDTipoEquipoOrigen = (Device.RuntimePlatform == "iOS") ? 7 : 4
                                     });
                                     App.Instance.HidePopup();
@@ -227,7 +226,7 @@ namespace NorleTro.ViewModels
                                             
                                             Settings.jwtToken = "Bearer " + loginDataResult.Token;
                                             App.Instance.ShowPopupLoading();
-                                            await DataAccess.DataAccess.DatosAfiliadoUsuarioAsync(Settings.UserName, NorleTro.Constants.Constants.IdProgram.ToString());
+                                            await DataAccess.DataAccess.DatosAfiliadoUsuarioAsync(Settings.UserName, NorleTro.Constants.IdProgram.ToString());
 
                                             string username = Settings.UserName;
                                             string password = NewPassword;

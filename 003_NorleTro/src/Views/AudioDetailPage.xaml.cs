@@ -4,8 +4,8 @@ using Xamarin.Forms;
 namespace NorleTro.Views
 {
     using NorleTro.Controls;
-    using static NorleTro.Constants.Constants;
-    using static NorleTro.Constants.Settings;
+    using static NorleTro.Constants;
+    using static NorleTro.Helpers.Settings;
 
     public partial class AudioDetailPage : ContentPage
     {

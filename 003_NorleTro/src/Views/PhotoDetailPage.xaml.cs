@@ -10,7 +10,6 @@ using Xamarin.Essentials;
 using static Xamarin.Forms.PlatformConfiguration.AndroidSpecific.Application;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Microsoft.AppCenter.Crashes;
-using static NorleTro.Responses;
 using NorleTro.Controls;
 using CarouselView.FormsPlugin.Abstractions;
 using NorleTro.Font;

@@ -3,7 +3,7 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using NorleTro.Helpers;
-using NorleTro.Models.Enums.CaseEnums;
+using static NorleTro.Models.Enums.CaseEnums;
 using NorleTro.ViewModels;
 using NorleTro.Models.Rest;
 using NorleTro.DataAccess;

@@ -3,7 +3,7 @@ namespace NorleTro.Models.Enums
     /// <summary>
     /// Groups the enums used by the app; the class itself holds no data.
     /// </summary>
-    public class CaseEnums
+    public partial class CaseEnums
     {
         public CaseEnums()
         {

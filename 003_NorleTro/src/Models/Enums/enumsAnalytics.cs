@@ -3,7 +3,7 @@ namespace NorleTro.Models.Enums
     /// <summary>
     /// Enums used to tag analytics content.
     /// </summary>
-    public class enumsAnalytics
+    public partial class enumsAnalytics
     {
         public enumsAnalytics()
         {

@@ -1,0 +1,9 @@
+namespace NorleTro.Converters
+{
+    /// <summary>
+    /// The Helpers converter under the name NotificationDetailPage gives it.
+    /// </summary>
+    public class InverseBoolConverter : Helpers.InverseBoolConverter
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace NorleTro.Helpers
+{
+    /// <summary>
+    /// Image laid behind a page's content; the pages set nothing on it but its grid row.
+    /// </summary>
+    public class CustomPageOnlyImage : Image
+    {
+    }
+}

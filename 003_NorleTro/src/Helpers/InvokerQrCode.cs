@@ -1,0 +1,10 @@
+namespace NorleTro.Helpers
+{
+    /// <summary>
+    /// Identifies which screen opened the QR page; Prodcuto keeps the callers' spelling.
+    /// </summary>
+    public enum InvokerQrCode
+    {
+        Prodcuto, Beneficio
+    }
+}
