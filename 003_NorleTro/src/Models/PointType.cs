@@ -1,7 +1,6 @@
 using Prism;
 using Prism.Ioc;
 using System.Collections.Generic;
-using NorleTro.Interfaces;
 using NorleTro.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -9,7 +9,6 @@ using FFImageLoading.Transformations;
 using Com.OneSignal;
 using Com.OneSignal.Abstractions;
 using NorleTro.Models;
-using NorleTro.General;
 using Microsoft.AppCenter.Crashes;
 
 namespace NorleTro.Themes

@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 using NorleTro.Services;
 using NorleTro.Views;
 using Prism.Services;
-using NorleTro.Services.Responses;
 using Prism.Commands;
 using Prism.Services.Dialogs;
 using NorleTro;

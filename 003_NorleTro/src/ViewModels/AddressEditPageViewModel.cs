@@ -16,7 +16,6 @@ using NorleTro.DataAccess;
 using NorleTro.Models;
 using NorleTro.Events;
 using NorleTro.Views;
-using NorleTro.Views.Dialogs;
 using Com.OneSignal.Abstractions;
 
 namespace NorleTro.ViewModels

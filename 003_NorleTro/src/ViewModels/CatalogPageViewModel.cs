@@ -18,11 +18,9 @@ using NorleTro.Models;
 using Plugin.DeviceInfo.Abstractions;
 using Xamarin.Essentials;
 using Xamarin.Auth;
-using NorleTro.Resx;
 using Rg.Plugins.Popup.Services;
 using Newtonsoft.Json;
 using NorleTro.Services;
-using NorleTro.Models.Facebook;
 using Microsoft.AppCenter.Crashes;
 
 namespace NorleTro.ViewModels

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using NorleTro.Controls;
 using NorleTro.Helpers;
-using NorleTro.Resources;
 using NorleTro.Services;
 using NorleTro.Views;
 using Xamarin.Forms;

@@ -9,7 +9,6 @@ using NorleTro.Controls;
 using NorleTro.DataAccess;
 using NorleTro.Helpers;
 using NorleTro.Models;
-using NorleTro.Resources;
 using NorleTro.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using MvvmHelpers;
 using NorleTro.Controls;
 using NorleTro.Models.Custom;
-using NorleTro.Utils;
 using Xamarin.Forms;
 using Prism.Commands;
 using Prism.Navigation;

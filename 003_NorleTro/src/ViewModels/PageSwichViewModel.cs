@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using NorleTro.DataAccess;
 using Prism.Services.Dialogs;
 using Rg.Plugins.Popup.Services;
-using NorleTro.Validation;
 using NorleTro.Views;
 using NorleTro.Services;
 

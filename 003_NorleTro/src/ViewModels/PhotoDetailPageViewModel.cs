@@ -11,7 +11,6 @@ using SkiaSharp;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using NorleTro.Controls.UnitPageViewItem;
 
 namespace NorleTro.ViewModels
 {

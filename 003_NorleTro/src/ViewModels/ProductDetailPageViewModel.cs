@@ -7,8 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NorleTro.DataAccess;
-using NorleTro.Enums;
-using NorleTro.Interfaces;
 using NorleTro.Models;
 using NorleTro.Models.Custom;
 using NorleTro.Models.Rest;

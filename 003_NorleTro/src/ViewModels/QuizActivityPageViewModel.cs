@@ -5,8 +5,6 @@ using NorleTro.DataAccess;
 using NorleTro.Helpers;
 using NorleTro.Models;
 using NorleTro.Services;
-using NorleTro.Services.Translate;
-using NorleTro.Services.UrlShortener;
 using Prism.Services;
 using Prism.Services.Dialogs;
 using NorleTro.Views;

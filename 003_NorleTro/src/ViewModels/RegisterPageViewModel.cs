@@ -7,7 +7,6 @@ using Prism.Services;
 using NorleTro.Services;
 using Xamarin.Auth.Presenters;
 using Xamarin.Forms;
-using NorleTro.Models.PopUps;
 using Xamarin.Auth;
 using Prism.Navigation;
 using NorleTro.Helpers;

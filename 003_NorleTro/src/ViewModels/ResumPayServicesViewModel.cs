@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using NorleTro.Helpers;
 using NorleTro.Models;
 using NorleTro.Models.Rest;
-using NorleTro.Resources.Languages;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using NorleTro.Services;

@@ -14,13 +14,7 @@ using NorleTro.Util;
 using NorleTro.Services;
 using NorleTro.Models;
 using NorleTro.Models.Enums;
-using NorleTro.Api;
-using NorleTro.Services.LocalDataStore.Services;
-using NorleTro.Api.Repository;
-using NorleTro.Models.Request.ApiParameters;
-using NorleTro.Models.Views;
 using NorleTro.Views;
-using NorleTro.Models.Class;
 
 namespace NorleTro.ViewModels
 {

@@ -3,7 +3,6 @@ using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
 using Prism.Services.Dialogs;
-using NorleTro.Api.Repository;
 using NorleTro.Services;
 using NorleTro.Util;
 using NorleTro.Models.Enums;

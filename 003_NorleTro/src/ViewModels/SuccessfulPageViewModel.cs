@@ -6,14 +6,10 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using Prism.Services.Dialogs;
-using NorleTro.Interfaces;
 using NorleTro.Models;
-using NorleTro.Models.Batch;
-using NorleTro.Models.DB;
 using NorleTro.Models.Rest;
 using NorleTro.Services;
 using NorleTro.Views;
-using NorleTro.Views.Popups;
 using Xamarin.Essentials;
 
 using Xamarin.Forms;

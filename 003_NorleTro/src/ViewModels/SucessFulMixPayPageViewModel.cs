@@ -8,12 +8,10 @@ using Prism.Navigation;
 using Prism.Services;
 using Prism.Services.Dialogs;
 using NorleTro.Helpers;
-using NorleTro.Interfaces;
 using NorleTro.Models.Custom;
 using NorleTro.Models.Rest;
 using NorleTro.Services;
 using NorleTro.Views;
-using NorleTro.Views.Popups;
 using Xamarin.Essentials;
 
 namespace NorleTro.ViewModels

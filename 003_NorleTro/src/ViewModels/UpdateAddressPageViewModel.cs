@@ -5,7 +5,6 @@ using NorleTro.Models.Custom;
 using NorleTro.Controls;
 using NorleTro.Helpers;
 using NorleTro.Models.Rest;
-using NorleTro.Views.Templates;
 using Rg.Plugins.Popup.Services;
 using Prism.Services;
 using Prism.Navigation;

@@ -15,7 +15,6 @@ using Prism.Services.Dialogs;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Extensions;
 using NorleTro.Views;
-using NorleTro.Views.Activities;
 using Xamarin.Essentials;
 
 namespace NorleTro.ViewModels

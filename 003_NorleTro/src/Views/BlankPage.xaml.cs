@@ -1,4 +1,3 @@
-using NorleTro.Services.DataManager;
 using NorleTro.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;

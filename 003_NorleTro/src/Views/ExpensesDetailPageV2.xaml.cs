@@ -5,13 +5,9 @@ using Prism.Navigation;
 using Prism.Services;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
-using NorleTro.Utilities.Events;
 using NorleTro.Services;
-using NorleTro.Utilities;
 using Acr.UserDialogs;
 using FFImageLoading.Forms;
-using NorleTro.Models.Base;
-using NorleTro.Models.Common;
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Pages;
 using SkiaSharp.Views.Forms;
@@ -21,8 +17,6 @@ using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;
 using ZXing.Mobile;
 using ZXing;
-using NorleTro.Views.Commons;
-using NorleTro.Cyrivik.Interfaces;
 
 namespace NorleTro.Views
 {

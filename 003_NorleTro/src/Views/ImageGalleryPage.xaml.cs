@@ -1,4 +1,3 @@
-using NorleTro.Repositories.Entities;
 using NorleTro.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using NorleTro.Cells;
 using NorleTro.Models;
 using NorleTro.Services;
 using Plugin.Badge.Abstractions;

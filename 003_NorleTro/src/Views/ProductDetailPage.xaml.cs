@@ -8,7 +8,6 @@ using NorleTro.Controls;
 using NorleTro.Helpers;
 using NorleTro.Models.Rest;
 using NorleTro.Renderers;
-using NorleTro.Resources;
 using NorleTro.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,4 @@
 using NorleTro.Models;
-using NorleTro.Properties;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

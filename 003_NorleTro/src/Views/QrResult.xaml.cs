@@ -1,14 +1,6 @@
 using Acr.UserDialogs;
 using Prism.Navigation;
 using NorleTro.Helpers;
-using NorleTro.Helpers.RepositoryHelpers;
-using NorleTro.Models.ApiApp;
-using NorleTro.Services.Core;
-using NorleTro.Services.Parent;
-using NorleTro.Services.User;
-using NorleTro.ViewModels.Core.Base;
-using NorleTro.ViewModels.Parent;
-using NorleTro.ViewModels.Shared;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Mobile;

@@ -1,10 +1,5 @@
 using Acr.UserDialogs;
 using NorleTro.Helpers;
-using NorleTro.Models.ApiApp;
-using NorleTro.Semantics;
-using NorleTro.Services.Core;
-using NorleTro.Services.Parent;
-using NorleTro.ViewModels.Core.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

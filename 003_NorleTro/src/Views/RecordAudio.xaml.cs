@@ -1,7 +1,6 @@
 using Acr.UserDialogs;
 using Microsoft.AppCenter.Crashes;
 using Plugin.AudioRecorder;
-using NorleTro.Services.Core;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

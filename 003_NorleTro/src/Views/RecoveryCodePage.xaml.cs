@@ -1,8 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using NorleTro.Services.DeviceInformation;
-using NorleTro.Services.ApiServices;
-using NorleTro.Resources.Languages;
 using NorleTro.Models;
 
 namespace NorleTro.Views

@@ -1,6 +1,5 @@
 using Lottie.Forms;
 using NorleTro.Helpers;
-using NorleTro.Utils;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

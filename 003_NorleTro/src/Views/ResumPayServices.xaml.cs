@@ -1,5 +1,4 @@
 using Rg.Plugins.Popup.Pages;
-using NorleTro.Views.Popup;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

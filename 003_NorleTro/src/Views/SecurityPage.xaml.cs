@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using NorleTro.Models.Rest;
 using NorleTro.Services;
-using NorleTro.Views.Adds.Dialogs;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

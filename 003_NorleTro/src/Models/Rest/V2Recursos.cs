@@ -3,7 +3,6 @@ using Plugin.DeviceInfo.Abstractions;
 using NorleTro.Helpers;
 using NorleTro.Models.Enums;
 using NorleTro.Models.Rest;
-using NorleTro.Resources;
 using Xamarin.Essentials;
 
 namespace NorleTro.Models.Rest
