@@ -9,6 +9,8 @@ namespace NorleTro.Controls
     /// </summary>
     public class ViewModelBase : BindableBase, INavigationAware
     {
+        private bool _navigatedTo;
+
         public virtual void OnNavigatingTo(INavigationParameters parameters)
         {
         }
@@ -19,6 +21,20 @@ namespace NorleTro.Controls
 
         public virtual void OnNavigatedFrom(INavigationParameters parameters)
         {
+        }
+
+        /// <summary>
+        /// Navigation only reports OnNavigatedTo, so OnNavigatingTo runs just before the first
+        /// one: once, when the page is navigated to, and not again when the user comes back to it.
+        /// </summary>
+        void INavigatedAware.OnNavigatedTo(INavigationParameters parameters)
+        {
+            if (!_navigatedTo)
+            {
+                _navigatedTo = true;
+                OnNavigatingTo(parameters);
+            }
+            OnNavigatedTo(parameters);
         }
     }
 }
