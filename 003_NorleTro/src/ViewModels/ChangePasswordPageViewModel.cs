@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NorleTro.Constants;
 using NorleTro.Controls;
 using NorleTro.DataAccess;
 using NorleTro.Helpers;
