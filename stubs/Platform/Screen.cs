@@ -116,7 +116,7 @@ namespace NorleTro.Platform
             var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
             var layers = Reader.Read(pages).Layers;
             var top = layers.Last();
-            if (top.Kind == "dialog" && verb != "answer" && verb != "back" && verb != "quit")
+            if (top.Kind == "dialog" && verb != "answer" && verb != "back" && verb != "push" && verb != "quit")
             {
                 throw new CommandException("an alert is open: answer it");
             }
@@ -136,6 +136,9 @@ namespace NorleTro.Platform
                     break;
                 case "back":
                     Back(top);
+                    break;
+                case "push":
+                    Push(rest);
                     break;
                 case "quit":
                     Phone.Quit();
@@ -295,6 +298,20 @@ namespace NorleTro.Platform
                 throw new CommandException("the sheet has no button \"" + rest + "\"");
             }
             sheet.SetResult(button);
+        }
+
+        // A push arrives and the user opens it: the JSON object's keys become its additionalData.
+        static void Push(string json)
+        {
+            try
+            {
+                Newtonsoft.Json.Linq.JObject.Parse(json);
+            }
+            catch (Newtonsoft.Json.JsonException)
+            {
+                throw new CommandException("push <json object>, e.g. push {\"Redirection\":\"NewsPage\"}");
+            }
+            Com.OneSignal.OneSignal.Current.OpenNotification(json);
         }
 
         void Back(Layer top)
