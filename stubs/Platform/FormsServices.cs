@@ -99,7 +99,7 @@ namespace NorleTro.Platform
         public override double ScalingFactor => 3;
     }
 
-    // Animation frames every 16 ms, run on the UI thread without counting as activity.
+    // Animation frames every 16 ms on the UI thread.
     sealed class PhoneTicker : Ticker
     {
         readonly UiThread ui;
@@ -112,7 +112,7 @@ namespace NorleTro.Platform
 
         protected override void EnableTimer()
         {
-            timer = new Timer(_ => ui.PostQuiet(() => SendSignals()), null, 16, 16);
+            timer = new Timer(_ => ui.Post(__ => SendSignals(), null), null, 16, 16);
         }
 
         protected override void DisableTimer()

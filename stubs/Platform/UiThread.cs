@@ -14,7 +14,7 @@ namespace NorleTro.Platform
         static long httpLastTicks;
         static ActivityListener httpListener;
 
-        readonly BlockingCollection<(SendOrPostCallback Work, object State, bool Quiet)> queue = new BlockingCollection<(SendOrPostCallback, object, bool)>();
+        readonly BlockingCollection<(SendOrPostCallback Work, object State)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
         readonly Thread thread;
         int pending;
         long lastTicks = Environment.TickCount64;
@@ -34,10 +34,7 @@ namespace NorleTro.Platform
 
         public bool IsCurrent => Thread.CurrentThread == thread;
 
-        public override void Post(SendOrPostCallback d, object state) => Enqueue(d, state, false);
-
-        /// <summary>Posts work that does not count as activity (animation frames).</summary>
-        public void PostQuiet(Action action) => Enqueue(_ => action(), null, true);
+        public override void Post(SendOrPostCallback d, object state) => Enqueue(d, state);
 
         public override void Send(SendOrPostCallback d, object state)
         {
@@ -66,7 +63,7 @@ namespace NorleTro.Platform
             Exception error = null;
             using (var done = new ManualResetEventSlim())
             {
-                Post(_ =>
+                var posted = Enqueue(_ =>
                 {
                     try
                     {
@@ -78,6 +75,10 @@ namespace NorleTro.Platform
                     }
                     done.Set();
                 }, null);
+                if (!posted)
+                {
+                    throw new InvalidOperationException("The app has stopped.");
+                }
                 done.Wait();
             }
             if (error != null)
@@ -123,30 +124,26 @@ namespace NorleTro.Platform
             }
         }
 
-        void Enqueue(SendOrPostCallback d, object state, bool quiet)
+        bool Enqueue(SendOrPostCallback d, object state)
         {
-            if (!quiet)
-            {
-                Interlocked.Increment(ref pending);
-            }
+            Interlocked.Increment(ref pending);
             try
             {
-                queue.Add((d, state, quiet));
+                queue.Add((d, state));
+                return true;
             }
             catch (InvalidOperationException)
             {
                 // The app has stopped: work posted after that goes nowhere, as on a closed app.
-                if (!quiet)
-                {
-                    Interlocked.Decrement(ref pending);
-                }
+                Interlocked.Decrement(ref pending);
+                return false;
             }
         }
 
         void Loop()
         {
             SetSynchronizationContext(this);
-            foreach (var (work, state, quiet) in queue.GetConsumingEnumerable())
+            foreach (var (work, state) in queue.GetConsumingEnumerable())
             {
                 try
                 {
@@ -157,11 +154,8 @@ namespace NorleTro.Platform
                 {
                     Crashed?.Invoke(e);
                 }
-                if (!quiet)
-                {
-                    Interlocked.Exchange(ref lastTicks, Environment.TickCount64);
-                    Interlocked.Decrement(ref pending);
-                }
+                Interlocked.Exchange(ref lastTicks, Environment.TickCount64);
+                Interlocked.Decrement(ref pending);
             }
         }
 
