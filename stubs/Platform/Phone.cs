@@ -19,7 +19,7 @@ namespace NorleTro.Platform
         static bool interactive;
 
         /// <summary>The head's data folder: LocalApplicationData/NorleTro/&lt;head assembly&gt;.</summary>
-        public static string DataFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NorleTro", head);
+        public static string DataFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "NorleTro", head);
 
         /// <summary>
         /// Starts the head's activity on a fresh UI thread and returns its screen once the app is
