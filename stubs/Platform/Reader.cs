@@ -511,7 +511,7 @@ namespace NorleTro.Platform
             var views = ItemViews(itemsView, items, itemsView.ItemTemplate, itemsView.AddLogicalChild, itemsView.RemoveLogicalChild);
             int selected = -1;
             Action<int> pick;
-            if (itemsView is CarouselView carousel)
+            if (itemsView is Xamarin.Forms.CarouselView carousel)
             {
                 selected = carousel.Position;
                 pick = n => carousel.Position = n;
