@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using NorleTro.Controls;
+using Plugin.Badge.Abstractions;
 using SkiaSharp;
 using Xamarin.Forms;
 
@@ -54,12 +55,12 @@ namespace NorleTro.Platform
         }
     }
 
-    /// <summary>Badge texts shown beside toolbar items and tabs.</summary>
+    /// <summary>Badge texts shown beside toolbar items (set here) and tabs (Plugin.Badge's TabBadge).</summary>
     sealed class Badges : IToolbarItemBadgeService
     {
-        static readonly ConditionalWeakTable<object, string> texts = new ConditionalWeakTable<object, string>();
+        static readonly ConditionalWeakTable<BindableObject, string> texts = new ConditionalWeakTable<BindableObject, string>();
 
-        public static string Of(object element) => texts.TryGetValue(element, out var text) ? text : null;
+        public static string Of(BindableObject element) => texts.TryGetValue(element, out var text) ? text : element.GetValue(TabBadge.BadgeTextProperty) as string;
 
         public void SetBadge(Page page, ToolbarItem item, string value, Color backgroundColor, Color textColor)
         {

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -67,7 +68,7 @@ namespace NorleTro.Platform
             return null;
         }
 
-        public IEnumerable<Page> Popups() => Enumerable.Empty<Page>();
+        public static IEnumerable<Page> Popups() => PopupNavigation.Instance.PopupStack;
 
         public void Close()
         {

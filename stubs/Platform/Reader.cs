@@ -4,11 +4,15 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
+using DLToolkit.Forms.Controls;
+using LabelHtml.Forms.Plugin.Abstractions;
+using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -61,6 +65,7 @@ namespace NorleTro.Platform
             var root = pages.Root;
             if (root == null)
             {
+                reader.Layers.Add(new Layer { Kind = "page" });
                 reader.text.AppendLine("== (no page) ==");
                 return reader;
             }
@@ -71,7 +76,7 @@ namespace NorleTro.Platform
             {
                 reader.ReadLayer("menu", menu, menu);
             }
-            foreach (var popup in pages.Popups())
+            foreach (var popup in Pages.Popups())
             {
                 reader.ReadLayer("popup", popup, popup);
             }
@@ -88,10 +93,13 @@ namespace NorleTro.Platform
 
         public static string Clean(string value) => value == null ? null : Regex.Replace(value.Trim(), @"\s*\n\s*", " / ");
 
-        static string Heading(string kind, Page page)
+        static string Heading(string kind, Page page) => "== " + kind + " " + Name(page) + (string.IsNullOrWhiteSpace(page.Title) ? "" : ": " + Clean(page.Title)) + " ==";
+
+        // A page's class, or for a plain ContentPage holding a view of the app (a Prism dialog), the view's.
+        static string Name(Page page)
         {
-            var title = page.Title;
-            return "== " + (kind == "page" ? "" : kind + " ") + page.GetType().Name + (string.IsNullOrWhiteSpace(title) ? "" : ": " + Clean(title)) + " ==";
+            var content = (page as ContentPage)?.Content;
+            return page.GetType() == typeof(ContentPage) && content != null && content.GetType().Assembly != typeof(View).Assembly ? content.GetType().Name : page.GetType().Name;
         }
 
         void ReadPage(List<Page> chain)
@@ -100,7 +108,7 @@ namespace NorleTro.Platform
             var titled = chain.LastOrDefault(p => !string.IsNullOrWhiteSpace(p.Title)) ?? leaf;
             layer = new Layer { Kind = "page", Source = leaf };
             Layers.Add(layer);
-            text.AppendLine("== " + leaf.GetType().Name + (string.IsNullOrWhiteSpace(titled.Title) ? "" : ": " + Clean(titled.Title)) + " ==");
+            text.AppendLine("== " + Name(leaf) + (string.IsNullOrWhiteSpace(titled.Title) ? "" : ": " + Clean(titled.Title)) + " ==");
             foreach (var tabbed in chain.OfType<TabbedPage>())
             {
                 var tabs = new List<string>();
@@ -141,6 +149,10 @@ namespace NorleTro.Platform
             layer = new Layer { Kind = kind, Source = source };
             Layers.Add(layer);
             text.AppendLine(Heading(kind, page));
+            if (page is PopupPage popup)
+            {
+                layer.Targets.Add(new Target { Kind = "tap", Label = "background", Names = { "background" }, Tap = () => popup.SendBackgroundClick() });
+            }
             Body(page);
         }
 
@@ -320,10 +332,19 @@ namespace NorleTro.Platform
             }
         }
 
-        void ReadLabel(Label label)
+        static string TextOf(Label label)
         {
             var value = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
-            value = Clean(value);
+            if (label is HtmlLabel && value != null)
+            {
+                value = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(value, @"<br\s*/?>|</p>", "\n", RegexOptions.IgnoreCase), "<[^>]*>", ""));
+            }
+            return Clean(value);
+        }
+
+        void ReadLabel(Label label)
+        {
+            var value = TextOf(label);
             if (string.IsNullOrEmpty(value) || hidden)
             {
                 return;
@@ -388,7 +409,7 @@ namespace NorleTro.Platform
             tapDepth++;
             if (view is Label label)
             {
-                var value = Clean(label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text);
+                var value = TextOf(label);
                 foreach (var sink in sinks)
                 {
                     sink.Add(value);
@@ -457,6 +478,13 @@ namespace NorleTro.Platform
         void ReadListView(ListView listView)
         {
             var cells = ((ITemplatedItemsView<Cell>)listView).TemplatedItems;
+            if (listView is FlowListView flow)
+            {
+                // Rows of FlowColumnCount items: each item's view is a list item.
+                var views = Enumerable.Range(0, cells.Count).SelectMany(i => ((IElementController)((ViewCell)cells[i]).View)?.LogicalChildren ?? (IEnumerable<Element>)Array.Empty<Element>()).Cast<object>().ToList();
+                ReadList(flow, views, -1, (n, view) => ReadContent(view), n => flow.FlowPerformTap(views[n], ((View)views[n]).BindingContext));
+                return;
+            }
             var count = cells.Count;
             if (listView.HeaderElement != null)
             {

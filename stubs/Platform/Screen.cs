@@ -4,8 +4,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -331,6 +334,16 @@ namespace NorleTro.Platform
                     break;
                 case "picker":
                     pages.ClosePicker();
+                    break;
+                case "popup":
+                    // Android's back on a popup: the popup may keep it (OnBackButtonPressed answers
+                    // true), else it leaves the popup stack.
+                    var popup = (PopupPage)top.Source;
+                    var keeps = popup.GetType().GetMethod("OnBackButtonPressed", BindingFlags.NonPublic | BindingFlags.Instance).DeclaringType != typeof(Page) && popup.SendBackButtonPressed();
+                    if (!keeps)
+                    {
+                        PopupNavigation.Instance.RemovePageAsync(popup);
+                    }
                     break;
                 case "menu":
                     foreach (var page in Pages.Chain(pages.Root))
