@@ -1,10 +1,15 @@
 // Stands in for the device-side DependencyService implementations the Android head gave the app
-// (analytics, store rating prompt, screen capture, toolbar badges), each a plain one: what a phone
-// would show or do outside the screen is written to the phone's log (Screen.Log, printed when run).
+// (analytics, marketing library, store rating prompt, screen capture, saving a picture, toolbar
+// badges, closing the app), each a plain one: what a phone would show or do outside the screen is
+// written to the phone's log (Screen.Log; printed when run, but for analytics and marketing).
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using NorleTro.Controls;
+using NorleTro.Helpers;
+using NorleTro.Services;
 using Plugin.Badge.Abstractions;
 using SkiaSharp;
 using Xamarin.Forms;
@@ -16,14 +21,22 @@ namespace NorleTro.Platform
         public static void Register()
         {
             DependencyService.Register<IAnalyticsService, Analytics>();
+            DependencyService.Register<IGaService, Analytics>();
+            DependencyService.Register<IGasCallSalesmanago, Marketing>();
+            DependencyService.Register<IFileService, Files>();
+            DependencyService.Register<IUtility, Utility>();
             DependencyService.Register<IRatingService, Rating>();
             DependencyService.Register<IScreen, ScreenCapture>();
             DependencyService.Register<IToolbarItemBadgeService, Badges>();
         }
     }
 
-    sealed class Analytics : IAnalyticsService
+    sealed class Analytics : IGaService
     {
+        public void SetUserId(string userId) => Phone.Log("[analytics] user id " + userId);
+
+        public void SetUserName(string userName) => Phone.Log("[analytics] user name " + userName);
+
         public void LogEvent(string eventId) => LogEvent(eventId, new Dictionary<string, string>());
 
         public void LogEvent(string eventId, string paramName, string value) => LogEvent(eventId, new Dictionary<string, string> { [paramName] = value });
@@ -32,6 +45,30 @@ namespace NorleTro.Platform
         {
             Phone.Log("[analytics] " + eventId + string.Concat(parameters.Select(p => " " + p.Key + "=" + p.Value)));
         }
+    }
+
+    sealed class Marketing : IGasCallSalesmanago
+    {
+        public void Track_InitLibrary(string email, string phone) => Phone.Log("[salesmanago] contact " + email + " " + phone);
+    }
+
+    // The picture goes to the user's pictures folder (the head's data folder when there is none).
+    sealed class Files : IFileService
+    {
+        public void SavePicture(string prefix, byte[] data)
+        {
+            var folder = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures, Environment.SpecialFolderOption.DoNotVerify);
+            folder = string.IsNullOrEmpty(folder) ? Phone.DataFolder : folder;
+            Directory.CreateDirectory(folder);
+            var path = Path.Combine(folder, prefix + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png");
+            File.WriteAllBytes(path, data);
+            Phone.Say("[file] " + path);
+        }
+    }
+
+    sealed class Utility : IUtility
+    {
+        public void CloseApp() => Phone.Quit();
     }
 
     sealed class Rating : IRatingService
