@@ -3,7 +3,9 @@
 // (Start), and the end of the app (OnSleep).
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
@@ -130,6 +132,10 @@ namespace NorleTro.Platform
                 ui.Invoke(() =>
                 {
                     screen.Pages.Close();
+                    foreach (var popup in PopupNavigation.Instance.PopupStack.Reverse().ToList())
+                    {
+                        PopupNavigation.Instance.RemovePageAsync(popup);
+                    }
                     Application.ClearCurrent();
                 });
                 screen.Closed = true;

@@ -371,10 +371,22 @@ namespace NorleTro.Platform
             var target = new Target { Kind = entry != null ? "entry" : "editor", Enabled = input.IsEnabled && !input.IsReadOnly };
             target.Label = Clean(input.Placeholder) ?? input.StyleId ?? input.AutomationId ?? target.Kind;
             target.Names.AddRange(new[] { Clean(input.Placeholder), input.StyleId, input.AutomationId });
+            // As a keyboard does: the field is cleared, then gets one character at a time (each
+            // raising TextChanged), up to its MaxLength.
             target.Type = value =>
             {
                 Pages.SetFocused(input, true);
-                input.Text = value;
+                if (!string.IsNullOrEmpty(input.Text))
+                {
+                    input.Text = "";
+                }
+                foreach (var c in value)
+                {
+                    if ((input.Text ?? "").Length < input.MaxLength)
+                    {
+                        input.Text += c;
+                    }
+                }
                 if (entry != null && (entry.ReturnCommand != null || typeof(Entry).GetField("Completed", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(entry) != null))
                 {
                     entry.SendCompleted();

@@ -355,7 +355,7 @@ namespace NorleTro.Platform
                 default:
                     // Android's back: the shown page handles it (a NavigationPage pops, a modal is
                     // popped); when nothing does, the app's activity ends.
-                    if (!pages.Root.SendBackButtonPressed())
+                    if (pages.Root == null || !pages.Root.SendBackButtonPressed())
                     {
                         Phone.Quit();
                     }
