@@ -71,6 +71,12 @@ namespace NorleTro.Platform
         {
             interactive = true;
             var screen = Start<TActivity>();
+            // Ctrl-C leaves the app as a phone's home button would: OnSleep, then the end.
+            Console.CancelKeyPress += (sender, e) =>
+            {
+                e.Cancel = true;
+                Quit();
+            };
             Print(screen.Text);
             string line;
             while (!screen.Closed && (line = Console.ReadLine()) != null)

@@ -74,11 +74,11 @@ namespace NorleTro.Platform
             var menu = Pages.OpenMenu(chain);
             if (menu != null)
             {
-                reader.ReadLayer("menu", menu, menu);
+                reader.ReadLayer("menu", menu);
             }
             foreach (var popup in Pages.Popups())
             {
-                reader.ReadLayer("popup", popup, popup);
+                reader.ReadLayer("popup", popup);
             }
             if (pages.OpenPicker != null)
             {
@@ -144,9 +144,9 @@ namespace NorleTro.Platform
             Body(leaf);
         }
 
-        void ReadLayer(string kind, Page page, object source)
+        void ReadLayer(string kind, Page page)
         {
-            layer = new Layer { Kind = kind, Source = source };
+            layer = new Layer { Kind = kind, Source = page };
             Layers.Add(layer);
             text.AppendLine(Heading(kind, page));
             if (page is PopupPage popup)
