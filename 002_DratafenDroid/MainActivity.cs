@@ -1,6 +1,5 @@
 // The Android head of program 71 (Dratafen) on the phone stand-in (stubs/Platform): it gives the app
 // its parameters, points the marketing API at the backend setting and loads the app.
-using System;
 using NorleTro;
 using NorleTro.Helpers;
 using NorleTro.Platform;
@@ -17,7 +16,7 @@ namespace Dratafen.Droid
         {
             base.OnCreate();
             DependencyService.Register<IAppParameters, AppParameters>();
-            Constants.ApiSalesManago = (Environment.GetEnvironmentVariable("NORLETRO_API_URL") ?? "http://localhost:5058/") + "salesmanago/";
+            Constants.ApiSalesManago = NorleTro.DataAccess.DataAccess.ApiUrlValeFielBase + "salesmanago/";
             LoadApplication(new App());
         }
     }
