@@ -44,7 +44,23 @@ namespace NorleTro.Platform
         }
 
         /// <summary>The screen as it is now, as text: a "== Page: Title ==" heading, then a line per element.</summary>
-        public string Text => Closed ? "(app closed)" + Environment.NewLine : ui.Invoke(() => Reader.Read(pages).Text);
+        public string Text
+        {
+            get
+            {
+                try
+                {
+                    if (!Closed)
+                    {
+                        return ui.Invoke(() => Reader.Read(pages).Text);
+                    }
+                }
+                catch (InvalidOperationException) when (Closed)
+                {
+                }
+                return "(app closed)" + Environment.NewLine;
+            }
+        }
 
         /// <summary>The innermost page shown under any popup (for example a tab's page inside a NavigationPage).</summary>
         public Page Page => ui.Invoke(() => pages.Root == null ? null : Pages.Chain(pages.Root).Last());
