@@ -21,8 +21,8 @@ namespace NorleTro.Platform
         public Pages(Application app)
         {
             App = app;
-            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, args) => Dialogs.Add(args));
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (_, args) => Dialogs.Add(args));
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, args) => Show(args));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (_, args) => Show(args));
         }
 
         public Application App { get; }
@@ -69,6 +69,19 @@ namespace NorleTro.Platform
         }
 
         public static IEnumerable<Page> Popups() => PopupNavigation.Instance.PopupStack;
+
+        // A dialog asked for from another thread shows on the UI thread.
+        void Show(object dialog)
+        {
+            if (Device.IsInvokeRequired)
+            {
+                Device.BeginInvokeOnMainThread(() => Dialogs.Add(dialog));
+            }
+            else
+            {
+                Dialogs.Add(dialog);
+            }
+        }
 
         public void Close()
         {
