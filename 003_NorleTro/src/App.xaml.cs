@@ -69,7 +69,7 @@ namespace NorleTro
         /// This is async void, so callers cannot await the push. A HidePopup issued straight after
         /// may run before the popup has appeared.
         /// </summary>
-        public async void ShowPopupLoading(bool withBackground)
+        public async void ShowPopupLoading(bool withBackground = true)
         {
 
             if (withBackground)

@@ -44,6 +44,12 @@ namespace NorleTro.Server
             SessionApi.Map(routes);
             ProgramApi.Map(routes);
             AccountApi.Map(routes);
+            HomeApi.Map(routes);
+            CatalogApi.Map(routes);
+            MissionApi.Map(routes);
+            BenefitApi.Map(routes);
+            ProfileApi.Map(routes);
+            PaymentApi.Map(routes);
             return app;
         }
 

@@ -6,7 +6,7 @@ namespace NorleTro.Util {
     /// parameters and opens the generic message dialog.
     /// </summary>
     public interface CallAlert {
-        public static void CallAlertDefault(string mensaje, Action<IDialogResult> CloseDialogRedirection, IDialogService _PopUpService, string iconImage, string buttonOK) {
+        public static void CallAlertDefault(string mensaje, Action<IDialogResult> CloseDialogRedirection, IDialogService _PopUpService, string iconImage = "SVGError.svg", string buttonOK = "Aceptar") {
             var diaparameter = new DialogParameters();
             // The keys "Message", "Button" and "SVGImage" must match what the
             // PopUp_MensajeGenerico dialog reads.

@@ -16,6 +16,7 @@ using Plugin.Geolocator;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugin.Settings.Abstractions;
+using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
 using Prism.Services.Dialogs;

@@ -341,7 +341,7 @@ namespace NorleTro.ViewModels
                 {
                     //Analytics
                     var eventParameters = new Dictionary<string, string> { { "ParameterTarget", "pago_servicios" }, { "ParameterLocation", "general" }, { "ParameterType", "btn" }, { "ParameterText", _servicioSelected.NombreCorto }, { $"kParameterAccount", App.CurrentAccount.IDCuenta.ToString() } };
-                    _ = GasCall.Track_Event("select_content", eventParameters);
+                    GasCall.Track_Event("select_content", eventParameters);
 
                     App.Instance.ShowPopupLoading();
 
