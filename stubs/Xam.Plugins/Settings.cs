@@ -1,6 +1,7 @@
 // Stand-in for Plugin.Settings (Xam.Plugins.Settings): a key/value store that survives a restart,
-// kept as JSON in NorleTro/settings.json under the user's local application data folder (on Linux
-// $XDG_DATA_HOME, else ~/.local/share); read on each get, written on each set.
+// kept as JSON in NorleTro/<app>/settings.json under the user's local application data folder (on
+// Linux $XDG_DATA_HOME, else ~/.local/share), one per app as on a phone (<app> is the running
+// program: each head keeps its own); read on each get, written on each set.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -47,7 +48,7 @@ namespace Plugin.Settings
     {
         private static readonly object Gate = new object();
 
-        private static string FilePath => Path.Combine(AppData.Folder, "settings.json");
+        private static string FilePath => Path.Combine(AppData.Folder, System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name ?? "app", "settings.json");
 
         public string GetValueOrDefault(string key, string defaultValue)
         {
@@ -106,7 +107,7 @@ namespace Plugin.Settings
             {
                 var values = Read();
                 change(values);
-                Directory.CreateDirectory(AppData.Folder);
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
                 File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
             }
         }
