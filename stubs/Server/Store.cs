@@ -12,13 +12,26 @@ namespace NorleTro.Server
     public class Store
     {
         public readonly object Gate = new object();
-        public JObject Data { get; }
+        readonly string seedPath;
+        public JObject Data { get; private set; }
         readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>();
         readonly Dictionary<string, (string Code, DateTime Until)> codes = new Dictionary<string, (string, DateTime)>();
 
         public Store(string seedPath)
         {
-            Data = JObject.Parse(File.ReadAllText(seedPath));
+            this.seedPath = seedPath;
+            Reset();
+        }
+
+        /// <summary>Back to the seed: no sessions, no codes.</summary>
+        public void Reset()
+        {
+            lock (Gate)
+            {
+                Data = JObject.Parse(File.ReadAllText(seedPath));
+                sessions.Clear();
+                codes.Clear();
+            }
         }
 
         public JArray List(string name)
