@@ -43,7 +43,7 @@ namespace NorleTro.Views
             try
             {
                 (this.BindingContext as LoginCodePageViewModel).ValidateIfIsTypePhone();
-                string idProgram = Constants.IdProgram;
+                string idProgram = Constants.IdProgram.ToString();
             }
             catch (Exception)
             {
