@@ -11,7 +11,7 @@ namespace NorleTro.Views
             // Must run first; builds the XAML tree and bound controls.
             InitializeComponent();
             // Empty back-button title makes pages pushed from here show only the arrow, no text.
-            NavigationPage.SetBackButtonTitle(this, "");
+            Xamarin.Forms.NavigationPage.SetBackButtonTitle(this, "");
         }
     }
 }

@@ -3,28 +3,23 @@ using Plugin.Settings;
 using Plugin.Connectivity;
 using System;
 using System.Runtime.CompilerServices;
-using NorleTro.Common;
 using NorleTro.Helpers;
 using NorleTro.Models;
 using NorleTro.Services;
-using NorleTro.Views.Configuration;
-using NorleTro.Views.Login;
-using NorleTro.Views.ValidBallots;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using NorleTro.Views.ModalConfirmationReceivedCloset;
 using Rg.Plugins.Popup.Extensions;
-using NorleTro.Views.Rankings;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 
 namespace NorleTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage
     {
         private sealed partial class db
         {
+            internal MainPage root;
+
             /// <summary>
             /// Builds one grid cell for a menu entry in code. Every binding path resolves against
             /// the item bound to the cell, so each item must expose IDMenu, BgIcon, SVGIcon,
@@ -174,60 +169,6 @@ namespace NorleTro.Views
                     return value;
                 return Application.Current.Resources[key];
             }
-        }
-
-        /// <summary>
-        /// The view model flag is a string, not a bool, so it must be kept as "true" or "false". It
-        /// is set together with the side menu's visibility so that bindings and the view stay in
-        /// step.
-        /// </summary>
-        private void goMenu(object sender, System.EventArgs e)
-        {
-            (this.BindingContext as MainViewModel).MenuOpen = "true";
-            menu.IsVisible = true;
-        }
-
-        private void goCloset(object sender, System.EventArgs e)
-        {
-            (this.BindingContext as MainViewModel).MenuOpen = "false";
-            menu.IsVisible = false;
-        }
-
-        private void ToolbarForms_TapGestureRecognizer(object sender, System.EventArgs e)
-        {
-            this.CheckItem();
-        }
-
-        /// <summary>
-        /// Swaps the two toolbars by opacity rather than visibility, so both keep their layout
-        /// space. Toolbar taps on layOutToolbarMenu can still reach toolbarForms.
-        /// </summary>
-        void CheckItem()
-        {
-            (BindingContext as MainViewModel).Ocultar = "false";
-            toolbarForms.Opacity = 0.0;
-            layOutToolbarMenu.Opacity = 1.0;
-        }
-
-        /// <summary>
-        /// Does the reverse of CheckItem. It also hides viewshort and scrolls both menu views back
-        /// to the top, so the next opening starts at the first entry.
-        /// </summary>
-        void CheckItemHide()
-        {
-            viewshort.IsVisible = false;
-            (BindingContext as MainViewModel).Ocultar = "true";
-            toolbarForms.Opacity = 1.0;
-            layOutToolbarMenu.Opacity = 0.0;
-            ListMenus.ScrollTo(0, 0);
-            // The scroll is not animated, which lets the reset finish before the toolbar shows
-            // again.
-            ContentMenus.ScrollTo(0, 0, false);
-        }
-
-        void clear_Tapped(System.Object sender, System.EventArgs e)
-        {
-            this.CheckItemHide();
         }
     }
 }

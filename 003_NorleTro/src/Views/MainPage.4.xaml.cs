@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorleTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage
     {
         /// <summary>

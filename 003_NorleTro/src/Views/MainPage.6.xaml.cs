@@ -3,10 +3,6 @@ using Prism.Unity;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using NorleTro.Views;
-using NorleTro.Services.Navegacion;
-using NorleTro.Services.Recompensas;
-using NorleTro.Models.Request;
-using NorleTro.ViewModels.Base;
 using NorleTro.Helpers;
 using FFImageLoading.Cache;
 using FFImageLoading.Forms;
@@ -26,17 +22,8 @@ using CarouselView.FormsPlugin.Abstractions;
 
 namespace NorleTro.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
-	
 	public partial class MainPage : ContentPage
 	{
-		public MainPage ()
-		{
-			// Loads the page markup by hand, so the page's resources are in place before any card
-			// is built.
-			Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(MainPage));
-		}
-
 		/// <summary>
 		/// Each call to the factory builds a fresh card. Resources are looked up at that point, so
 		/// a missing key fails when the list renders its first card, not when the page loads.

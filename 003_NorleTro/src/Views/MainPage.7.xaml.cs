@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorleTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage
     {
         private DataTemplate CreateWidgetImageTemplate()

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace NorleTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SummaryPointsPage : ContentPage
     {
-        public SummaryPointsPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// A new DataTemplate on every read; each list cell calls CreatePointItemView, so rows
         /// never share view instances.
