@@ -7,13 +7,8 @@ using ZXing.Net.Mobile.Forms;
 
 namespace NorleTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ExpensesDetailPageV2 : ContentPage
     {
-        public ExpensesDetailPageV2()
-        {
-            InitializeComponent();
-        }
         public async Task ChangeView()
         {
             try

@@ -12,25 +12,10 @@ using Prism.Mvvm;
 
 namespace NorleTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShoppingCartPage : ContentPage
     {
         private StackLayout SeccionCheckTYC;
         private CheckBox checkBoxMixPay;
-        public ShoppingCartPage()
-		{
-			InitializeComponent();
-		}
-        void checkBoxMixPay_CheckedChanged(object sender, CheckedChangedEventArgs e)
-        {
-        
-        }
-
-        private void TapGestureRecognizer_TappedImage(object sender, EventArgs e)
-        {
-          
-        }
-
         /// <summary>
         /// Throws if the key is missing from the application resources or holds a different type,
         /// so every key used below must exist there with that type.
@@ -121,7 +106,7 @@ namespace NorleTro.Views
                 {
                     HorizontalItemSpacing = 20
                 },
-                ItemTemplate = new DataTemplate(new ProductItemTemplate { root = this }.LoadDataTemplate)
+                ItemTemplate = CreateCartItemTemplate()
             };
             productsView.SetBinding(ItemsView.ItemsSourceProperty, "ProductList");
             content.Children.Add(productsView);

@@ -5,59 +5,18 @@ using NorleTro.ViewModels;
 using Xamarin.Forms;
 using Prism.Common;
 using NorleTro.Models;
-using NorleTro.DIViews;
 
 using FFImageLoading;
 using FFImageLoading.Forms;
 using LabelHtml.Forms.Plugin.Abstractions;
 using System.Threading.Tasks;
 using System.Net.Http;
-using System.Web.Services.Description;
 using Acr.UserDialogs;
 
 namespace NorleTro.Views
 {
     public partial class ShoppingCartPage : ContentPage
     {
-        ShoppingCartPageViewModel viewmodel;
-        public ShoppingCartPage()
-        {
-            // Hides the navigation bar back arrow; together with OnBackButtonPressed this leaves
-            // the user no back route from this screen except what the page itself offers.
-            NavigationPage.SetHasBackButton(this, false);
-            InitializeComponent();
-            // The view model is taken from the BindingContext set while the XAML loads, so this
-            // cast must follow InitializeComponent; the tap handlers below rely on this field and
-            // fail if it is null.
-            viewmodel = (ShoppingCartPageViewModel)this.BindingContext;
-            _ = Task.Run(() =>
-              {
-                  GC.Collect();              });
-        }
-
-        private void TapGestureRecognizer_OpenProduct(object sender, EventArgs e)
-        {
-            // The sender is the gesture recognizer itself; its CommandParameter is bound to the
-            // cart entry, which is how the view model can tell which row was tapped.
-            viewmodel.AbrirProducto(sender);
-        }
-        private void TapGestureRecognizer_Agregar(object sender, EventArgs e)
-        {
-            viewmodel.AgregarProduct(sender);
-        }
-
-        private void TapGestureRecognizer_Restar(object sender, EventArgs e)
-        {
-            viewmodel.RestarProduct(sender);
-        }
-
-        protected override bool OnBackButtonPressed()
-        {
-            // Returning true marks the hardware back press as handled, so the page is never popped
-            // by it.
-            return true;
-        }
-
         private DataTemplate CreateCartItemTemplate()
         {
             // The factory runs once per realized row, so every element and gesture recognizer here
