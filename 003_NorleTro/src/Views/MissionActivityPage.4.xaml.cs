@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorleTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MissionActivityPage : ContentPage
     {
         #region Grid_Holders
@@ -175,18 +174,6 @@ namespace NorleTro.Views
                     View = layout
                 };
             });
-        }
-
-        /// <summary>
-        /// Looks in the page's own dictionary first, then falls back to the application's, so a
-        /// page-level key overrides the shared one. If neither holds the key, the application
-        /// indexer throws. The callers' casts then throw if the value has a different type.
-        /// </summary>
-        object FindResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-            return Application.Current.Resources[key];
         }
     }
 }

@@ -1,19 +1,11 @@
 using FFImageLoading.Forms;
-using NorleTro.Controls.Client;
-using NorleTro.Controls.Project;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace NorleTro.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MissionActivityPage : ContentPage
 	{
-		public MissionActivityPage()
-		{
-			InitializeComponent();
-		}
-
 		/// <summary>
 		/// Every read builds a new DataTemplate.
 		/// </summary>

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorleTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MissionsPage : ContentPage
     {
         /// <summary>
@@ -124,7 +123,7 @@ namespace NorleTro.Views
                 HeightRequest = 150,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-            bannerImage.SetValue(Layout.PaddingProperty, new Thickness(0));
+            bannerImage.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             bannerImage.SetValue(Frame.CornerRadiusProperty, 0f);
             bannerImage.SetValue(Frame.HasShadowProperty, false);
             bannerImage.SetValue(svgHelper.ResourceIdProperty, "NorleTro.Images.SVGMisiones.svg");

@@ -14,7 +14,7 @@ namespace NorleTro.Views {
                     // A provider whose resources were never created is skipped rather than asked,
                     // so reading its Resources does not create an empty dictionary as a side
                     // effect.
-                    if (parent is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out var value))
+                    if (parent is VisualElement element && element.Resources.TryGetValue(key, out var value))
                         return value;
                 }
                 // Application.Current can be null when the template is built before an application
@@ -52,7 +52,7 @@ namespace NorleTro.Views {
                 var recentIconSource = new FontImageSource();
 
                 cardFrame.SetValue(View.MarginProperty, new Thickness(35, 15));
-                cardFrame.SetValue(Layout.PaddingProperty, new Thickness(0));
+                cardFrame.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
                 // The outer frame takes the mission's status colour, while the white-bordered body
                 // frame below sits on top, so the status colour mainly shows through the header
                 // strip.
@@ -101,7 +101,7 @@ namespace NorleTro.Views {
                 // A negative top margin of one unit pulls the body frame up over the header so the
                 // two borders overlap instead of drawing a double line.
                 bodyFrame.SetValue(View.MarginProperty, new Thickness(0, -1, 0, 0));
-                bodyFrame.SetValue(Layout.PaddingProperty, new Thickness(15, 5, 0, 10));
+                bodyFrame.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(15, 5, 0, 10));
                 bodyFrame.SetValue(Frame.BorderColorProperty, new Color(0.90588235855102539, 0.90588235855102539, 0.90588235855102539, 1));
                 bodyFrame.SetValue(Frame.HasShadowProperty, false);
                 benefitStack.SetValue(StackLayout.OrientationProperty, StackOrientation.Horizontal);

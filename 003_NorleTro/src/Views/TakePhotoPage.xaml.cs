@@ -1,6 +1,5 @@
 using Prism.Mvvm;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace NorleTro.Views

@@ -1,0 +1,28 @@
+using Xamarin.Forms;
+
+namespace NorleTro.Views
+{
+    /// <summary>
+    /// The media lists of the code-built page (MissionActivityPage.2) and the item templates they
+    /// show, made by the builders of the other pieces.
+    /// </summary>
+    public partial class MissionActivityPage
+    {
+        private ListView LstAudios;
+
+        /// <summary>
+        /// A picture card with its review state (MissionActivityPage.3).
+        /// </summary>
+        private object LoadImageTemplate() => CrearPlantillaMision().CreateContent();
+
+        /// <summary>
+        /// A row with the microphone badge and the description (MissionActivityPage.4).
+        /// </summary>
+        private object LoadAudioTemplate() => CreateActivityItemTemplate().CreateContent();
+
+        /// <summary>
+        /// A video card (MissionActivityPage.5).
+        /// </summary>
+        private object LoadVideoTemplate() => CreateMediaItem();
+    }
+}
