@@ -25,10 +25,13 @@ namespace NorleTro.Controls
         /// <summary>
         /// Home menu tiles, four to a row: a round frame with its icon at half size, and a row
         /// height that adds the frame's top margin (10), the spacing (2) and the two-line label (39).
+        /// The benefits home shows at most eight tiles, so its menu is two rows high.
         /// </summary>
         public static double FrameItemsGridMenu => ScreenWidth / 4 - 20;
         public static double WidthILogotemsGridMenu => FrameItemsGridMenu / 2;
         public static float CornerRadiusItemsGridMenu => (float)(FrameItemsGridMenu / 2);
         public static double HeightItemsGridMenu => FrameItemsGridMenu + 51;
+        public static double WidthItemsGridMenu => ScreenWidth / 4;
+        public static double HeightGridMenu => HeightItemsGridMenu * 2;
     }
 }

@@ -3,28 +3,21 @@ using Prism.Mvvm;
 using Sharpnado.Presentation.Forms.RenderedViews;
 using NorleTro.Behaviors;
 using NorleTro.Helpers;
-using NorleTro.Views.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace NorleTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage_HomeBeneficios: ContentPage
     {
-		public MainPage_HomeBeneficios()
-		{
-			InitializeComponent();
-        }
-
         /// <summary>
         /// Assigns MyScrollView at the end; OnSizeAllocated relies on it being set.
         /// </summary>
         private void InitializeComponent()
         {
             root = this;
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
             ViewModelLocator.SetAutowireViewModel(this, true);
 

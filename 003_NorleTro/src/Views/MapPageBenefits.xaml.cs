@@ -23,7 +23,7 @@ namespace NorleTro.Views
         public MapPageBenefits()
         {
             InitializeComponent();
-            NavigationPage.SetBackButtonTitle(this, "");
+            Xamarin.Forms.NavigationPage.SetBackButtonTitle(this, "");
             Instance = this;
             // The map opens on a fixed 400 m region until DibujarPines recenters it.
             customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(4.736418, -74.087086), Distance.FromMeters(400)));

@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NorleTro.Views
+{
+    /// <summary>
+    /// The account's notifications, newest first; read ones are grey. A tap opens the detail.
+    /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class NotificationsPage : ContentPage
+    {
+        public NotificationsPage()
+        {
+            InitializeComponent();
+            NavigationPage.SetBackButtonTitle(this, "");
+        }
+    }
+}
