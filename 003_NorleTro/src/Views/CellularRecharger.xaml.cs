@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorleTro.Views
 {
-    [XamlFilePath("Views\\CellularRecharger.xaml")]
     public partial class CellularRecharger : ContentPage
 	{
 		public CellularRecharger ()

@@ -5,7 +5,6 @@ using NorleTro;
 using NorleTro.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorleTro.Views
 {
-    [XamlFilePath("Views\\TransferPoints.xaml")]
     public partial class TransferPoints : ContentPage
     {
         public TransferPoints()
