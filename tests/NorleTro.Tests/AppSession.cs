@@ -32,6 +32,13 @@ namespace NorleTro.Tests
 
         public Store Store => server.Value.Store;
 
+        /// <summary>The server stand-in's base URL, the store reset to the seed.</summary>
+        public static string ResetServer()
+        {
+            server.Value.Store.Reset();
+            return Environment.GetEnvironmentVariable("NORLETRO_API_URL");
+        }
+
         public Screen Screen { get; private set; }
 
         /// <summary>Starts the app; <paramref name="signedInAs"/> restores that member's session as a
@@ -71,7 +78,7 @@ namespace NorleTro.Tests
             Helpers.Settings.Email = (string)person["Email"];
             Helpers.Settings.IdCuenta = (int)person["IDCuenta"];
             Helpers.Settings.IdPersonaAutenticada = (int)person["IDPersona"];
-            Helpers.Settings.IdRol = Constants.IdRoleAutenticado;
+            Helpers.Settings.IdRol = 11; // the role the server signs members in with
             Helpers.Settings.jwtToken = "Bearer " + token;
         }
 

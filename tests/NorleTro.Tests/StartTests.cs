@@ -1,4 +1,8 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using NorleTro.Server;
 using Xunit;
 
 namespace NorleTro.Tests
@@ -6,6 +10,8 @@ namespace NorleTro.Tests
     // Jobs 1-5: the app starts as the Polar head starts it and picks its first page.
     public class StartTests
     {
+        static void Program58(Store store, string flag, object value) => store.Program(58)[flag] = JToken.FromObject(value);
+
         [Fact]
         public void WelcomeScreenOffersTheProgramsWaysIn()
         {
@@ -21,6 +27,101 @@ namespace NorleTro.Tests
             app.Screen.Do("tap Aceptar");
             app.Screen.Do("tap Iniciar sesión");
             app.Screen.WaitFor("== LoginPage");
+
+            app.Restart();
+            Assert.DoesNotContain("PopUp_WebView", app.Screen.WaitFor("== PageSwich"));
+        }
+
+        [Fact]
+        public void WelcomeScreenHidesWhatTheProgramDoesNotAllow()
+        {
+            using var app = AppSession.Start(arrange: store =>
+            {
+                Program58(store, "PermiteLoginConCodigo", false);
+                Program58(store, "PermiteRegistroPlataforma", false);
+            });
+            var screen = app.Screen.WaitFor("== PageSwich");
+
+            Assert.Contains("[button Iniciar sesión]", screen);
+            Assert.DoesNotContain("Ingresar con código", screen);
+            Assert.DoesNotContain("Registrarme", screen);
+        }
+
+        [Fact]
+        public void OnboardingShowsOnceBeforeTheWelcomeScreen()
+        {
+            using var app = AppSession.Start(arrange: store =>
+            {
+                Program58(store, "MostrarOnboarding", true);
+                store.Program(58)["OnBoarding"] = JArray.Parse("[{\"Orden\":1,\"ImagenUrl\":\"a.svg\",\"Titulo\":\"Gana puntos\",\"SubTitulo\":\"Con cada compra.\"}]");
+            });
+
+            Assert.Contains("Gana puntos", app.Screen.WaitFor("== WizardOnboarding"));
+            app.Screen.Do("tap Saltar");
+            app.Screen.WaitFor("== PageSwich");
+
+            app.Restart();
+            Assert.DoesNotContain("WizardOnboarding", app.Screen.WaitFor("== PageSwich"));
+        }
+
+        [Fact]
+        public void ClosedProgramShowsItsNotice()
+        {
+            using var app = AppSession.Start(arrange: store => Program58(store, "AppEsCerrada", true));
+
+            var screen = app.Screen.WaitFor("== WarningPage");
+            Assert.Contains("El programa Polar se encuentra cerrado.", screen);
+            app.Screen.Do("tap Continuar");
+            app.Screen.WaitFor("== LoginPage");
+        }
+
+        [Fact]
+        public void OfflineStartShowsTheNoConnectionScreen()
+        {
+            Environment.SetEnvironmentVariable("NORLETRO_OFFLINE", "1");
+            try
+            {
+                using var app = AppSession.Start();
+                app.Screen.WaitFor("== NoInternetConnection");
+
+                app.Screen.Do("tap Validar conexión");
+                app.Screen.WaitFor("Sin conexión a internet.");
+
+                Environment.SetEnvironmentVariable("NORLETRO_OFFLINE", null);
+                app.Screen.Do("tap Aceptar");
+                app.Screen.Do("tap Validar conexión");
+                app.Screen.WaitFor("== LoginPage");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NORLETRO_OFFLINE", null);
+            }
+        }
+    
+        [Fact]
+        public void DratafenHeadStartsProgram71()
+        {
+            var root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "NorleTro.sln")))
+            {
+                root = Path.GetDirectoryName(root.TrimEnd('/'));
+            }
+            var head = new ProcessStartInfo("dotnet", Path.Combine(root, "002_DratafenDroid/bin/Debug/net10.0/DratafenDroid.dll"))
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            head.Environment["NORLETRO_API_URL"] = AppSession.ResetServer();
+            head.Environment["XDG_DATA_HOME"] = Path.Combine(Path.GetTempPath(), "norletro-test-" + Guid.NewGuid().ToString("N"));
+            using var process = Process.Start(head);
+            process.StandardInput.WriteLine("quit");
+            var screen = process.StandardOutput.ReadToEnd();
+            process.WaitForExit(60000);
+
+            // Program 71 shows its onboarding before the welcome screen.
+            Assert.Contains("== WizardOnboarding", screen);
+            Assert.Contains("Acumula puntos", screen);
         }
     }
 }
