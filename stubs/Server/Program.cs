@@ -50,6 +50,7 @@ namespace NorleTro.Server
             BenefitApi.Map(routes);
             ProfileApi.Map(routes);
             PaymentApi.Map(routes);
+            MarketingApi.Map(routes);
             return app;
         }
 
