@@ -1,5 +1,5 @@
-// Stand-in for Xamarin.Essentials' AppInfo, DeviceInfo, DeviceDisplay and MainThread: the entry
-// assembly's name and version, this machine's OS version, a phone-sized display, and the main
+// Stand-in for Xamarin.Essentials' AppInfo, DeviceInfo, DeviceDisplay and MainThread: the app's
+// assembly name and version, this machine's OS version, a phone-sized display, and the main
 // thread of Xamarin.Forms' platform services.
 using System;
 using System.Reflection;
@@ -8,9 +8,12 @@ namespace Xamarin.Essentials
 {
     public static class AppInfo
     {
-        public static string PackageName => Assembly.GetEntryAssembly().GetName().Name;
+        // The running app: the assembly of its Application (a test host is not the app).
+        static AssemblyName App => (Xamarin.Forms.Application.Current?.GetType().Assembly ?? Assembly.GetEntryAssembly()).GetName();
 
-        public static Version Version => Assembly.GetEntryAssembly().GetName().Version;
+        public static string PackageName => App.Name;
+
+        public static Version Version => App.Version;
 
         public static void ShowSettingsUI()
         {
