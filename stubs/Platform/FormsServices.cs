@@ -71,10 +71,19 @@ namespace NorleTro.Platform
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
+            // As a phone's delayed callback, never before the interval has passed on the clock (a
+            // thread timer can be a millisecond early).
+            var due = DateTime.Now + interval;
             timer = new Timer(_ => ui.Post(__ =>
             {
-                if (callback())
+                var left = due - DateTime.Now;
+                if (left > TimeSpan.Zero)
                 {
+                    timer.Change(left, Timeout.InfiniteTimeSpan);
+                }
+                else if (callback())
+                {
+                    due = DateTime.Now + interval;
                     timer.Change(interval, Timeout.InfiniteTimeSpan);
                 }
                 else

@@ -501,6 +501,7 @@ namespace NorleTro.ViewModels
                 {
                     // This branch is reached when a description was given but nothing was ever
                     // recorded.
+                    App.Instance.HidePopup();
                     DialogParameters parametrosMensaje = new DialogParameters();
                     parametrosMensaje.Add("Message", "Debes grabar el audio");
                     parametrosMensaje.Add("Button", "Aceptar");
