@@ -1,6 +1,7 @@
 // Stands in for Xamarin.Forms.Platform.Android's services to Forms: Device.PlatformServices (main
 // thread, timers, named sizes, hashes, opening a URI, quitting), Device.Info, the animation ticker,
-// the system resources and the store of Application.Properties (a file in the user's data folder).
+// the system resources, the store of Application.Properties and the isolated storage (files in the
+// user's data folder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +18,31 @@ using Xamarin.Forms.Internals;
 
 namespace NorleTro.Platform
 {
+    /// <summary>The app's isolated storage: a folder in its data folder.</summary>
+    sealed class PhoneStorage : IIsolatedStorageFile
+    {
+        readonly string root;
+
+        public PhoneStorage(string root)
+        {
+            this.root = root;
+        }
+
+        string Full(string path) => Path.Combine(root, path.TrimStart('/'));
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+    }
+
     sealed class PhoneServices : IPlatformServices
     {
         static readonly HttpClient http = new HttpClient();
@@ -62,7 +88,8 @@ namespace NorleTro.Platform
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => http.GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("No isolated storage on the phone stand-in.");
+        // Image sources from a URI keep their cache there.
+        public IIsolatedStorageFile GetUserStoreForApplication() => new PhoneStorage(Path.Combine(Phone.DataFolder, "storage"));
 
         public void OpenUriAction(Uri uri) => Phone.Say("[open] " + uri);
 

@@ -283,6 +283,13 @@ namespace NorleTro.Platform
                 case WebView web:
                     Emit("[web " + ((web.Source as UrlWebViewSource)?.Url ?? "page") + "]");
                     return;
+                case Xamarin.Forms.Maps.Map map:
+                    Emit("[map]");
+                    foreach (var pin in map.Pins)
+                    {
+                        Emit("pin " + Clean(pin.Label));
+                    }
+                    return;
                 case ActivityIndicator indicator:
                     Emit(indicator.IsRunning ? "(busy)" : null);
                     return;
