@@ -277,6 +277,10 @@ namespace NorleTro.Platform
                 case Switch toggle:
                     Emit(Add(Named(new Target { Kind = "switch", Enabled = toggle.IsEnabled, Tap = () => toggle.IsToggled = !toggle.IsToggled }, toggle, null, null)) + (toggle.IsToggled ? " on" : " off"));
                     return;
+                case Slider slider:
+                    Emit(Add(Named(new Target { Kind = "slider", Enabled = slider.IsEnabled, Type = v => slider.Value = double.Parse(v, System.Globalization.CultureInfo.InvariantCulture) }, slider, null, null))
+                        + " " + slider.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    return;
                 case CheckBox check:
                     Emit(Add(Named(new Target { Kind = "check", Enabled = check.IsEnabled, Tap = () => check.IsChecked = !check.IsChecked }, check, null, null)) + (check.IsChecked ? " on" : " off"));
                     return;
