@@ -1,6 +1,7 @@
 // Stand-in for the marketing-automation service the app calls by fixed address (the head points
 // Constants.ApiSalesManago at this server's "salesmanago/"): plain, it keeps contacts and events so
-// the app's own sync around it runs; and the app API that remembers each account's contact id.
+// the app's own sync around it runs; and the app API that remembers each account's contact id and
+// each device's push id.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -40,6 +41,18 @@ namespace NorleTro.Server
                 store.List("smEvents").Add(new JObject { ["contactId"] = call.Body["contactId"], ["contactEvent"] = call.Body["contactEvent"] });
                 return new { success = true, message = new string[0], createdAmount = 1, failedAmount = 0 };
             }, anonymous: true);
+
+            // The device's push id (one per person and device code), replaced when it changes.
+            routes.Add("v1/notificaciones/GuardarToken", call =>
+            {
+                var tokens = store.List("pushTokens");
+                var known = tokens.OfType<JObject>().FirstOrDefault(t => (int)t["IDPersona"] == call.Session.IdPersona && (string)t["CodigoUnico"] == (string)call.Body["CodigoUnico"]);
+                known?.Remove();
+                var token = (JObject)call.Body.DeepClone();
+                token["IDPersona"] = call.Session.IdPersona;
+                tokens.Add(token);
+                return new { };
+            });
 
             // The account's contact id at the marketing service (empty: not linked yet).
             routes.Add("v1/salesmanago/Contacto", call => new

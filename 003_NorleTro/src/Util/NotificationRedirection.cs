@@ -32,7 +32,7 @@ namespace NorleTro.Util {
                     // navigation can happen after login.
                     if (App.CurrentUserAccount == null)
                     {
-                        NotificationData = additionalata;
+                        App.NotificationData = additionalata;
                     }
                     else
                     {

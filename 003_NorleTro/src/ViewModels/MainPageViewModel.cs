@@ -2820,7 +2820,7 @@ namespace NorleTro.ViewModels
                 }
 
                 NavigationParameters NotificationPageParameters = new NavigationParameters();
-                switch (redirection.ToString())
+                switch (redirection.ToString().ToLower())
                 {
                     case "misiones":
                         int idMission = 0;
@@ -2832,6 +2832,7 @@ namespace NorleTro.ViewModels
 
                         NavigationParameters MissionParameters = new NavigationParameters { { "TitleMenu", string.IsNullOrEmpty(nameSection) ? "Misiones" : nameSection }, { "IdMision", idMission } };
                         NotificationPageParameters = MissionParameters;
+                        redirection = "MissionsPage";
 
 
                         break;
@@ -2844,6 +2845,7 @@ namespace NorleTro.ViewModels
 
                         NavigationParameters WidgetsParameters = new NavigationParameters { { "TitleMenu", "Nuevos servicios" }, { "TitleWidgets", titleWidget } };
                         NotificationPageParameters = WidgetsParameters;
+                        redirection = "NewsPageWidget2";
 
                         break;
                     case "noticias":
@@ -2856,6 +2858,7 @@ namespace NorleTro.ViewModels
 
                         NavigationParameters NoticiaParameters = new NavigationParameters { { "TitleMenu", string.IsNullOrEmpty(nameSection) ? "Noticias" : nameSection }, { "TitleNews", titleNoticia } };
                         NotificationPageParameters = NoticiaParameters;
+                        redirection = "NewsPage";
 
                         break;
                     // The catalog route clears the notification and resets navigation to the
@@ -2863,11 +2866,13 @@ namespace NorleTro.ViewModels
                     case "catalogo":
                         App.NotificationData = null;
                         RedirectToCatalogCategory();
+                        redirection = "CategoryCatalogPage";
                         break;
                     case "facturas":
                         NavigationParameters billsParameters = new NavigationParameters { { "TitleMenu", string.IsNullOrEmpty(nameSection) ? "Facturas" : nameSection } };
                         billsParameters.Add("Concepto", Conceptos.OCR);
                         NotificationPageParameters = billsParameters;
+                        redirection = "BillsDetailPage";
                         break;
                 }
                 

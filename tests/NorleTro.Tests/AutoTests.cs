@@ -1,0 +1,94 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using NorleTro.Server;
+using Xunit;
+
+namespace NorleTro.Tests
+{
+    // Jobs 71-80: what runs by itself: pushes, the push id, the version check, analytics, the
+    // marketing contact, the daily resend counters and the store-rating prompt.
+    public class AutoTests : IDisposable
+    {
+        AppSession app;
+
+        public void Dispose() => app?.Dispose();
+
+        static void Program58(Store store, string flag, object value) => store.Program(58)[flag] = JToken.FromObject(value);
+
+        [Fact]
+        public void NewerStoreVersionShowsTheUpdatePopupAndAnEqualOneDoesNot()
+        {
+            app = AppSession.Start(arrange: store =>
+            {
+                Program58(store, "AppEsCerrada", true);
+                store.Data["storeVersion"] = "1.0.1";
+            });
+            var screen = app.Screen.WaitFor("== popup PopUp_ActualizarVersion");
+            Assert.Contains("== WarningPage", screen);
+            Assert.Contains("Hay una nueva versión de la aplicación.", screen);
+            screen = app.Screen.Do("tap Cancelar");
+            Assert.DoesNotContain("PopUp_ActualizarVersion", screen);
+
+            // The store has the installed version (1.0.0): no popup.
+            lock (app.Store.Gate)
+            {
+                app.Store.Data["storeVersion"] = "1.0.0";
+            }
+            app.Restart();
+            screen = app.Screen.WaitFor("== WarningPage");
+            app.Screen.WaitIdle();
+            Assert.DoesNotContain("PopUp_ActualizarVersion", app.Screen.Text);
+        }
+
+        [Fact]
+        public void AnalyticsLogTheOpeningAndTheWelcomeChoice()
+        {
+            app = AppSession.Start();
+            app.Screen.WaitFor("== PageSwich");
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("tap Iniciar sesión");
+            app.Screen.WaitFor("== LoginPage");
+            Assert.Equal(new[]
+            {
+                "[analytics] app_open",
+                "[analytics] sign_up ParameterTarget=bienvenida ParameterLocation=Central ParameterType=btn ParameterText=iniciosesion"
+            }, app.Screen.Log.Where(l => l.StartsWith("[analytics]")));
+        }
+
+        [Fact]
+        public void ResendCountersResetWhenTheDayChanges()
+        {
+            // Today's e-mail resends are over the program's limit (3).
+            app = AppSession.Start();
+            app.Screen.WaitIdle();
+            StoreResends(DateTime.Now);
+            Assert.Contains("Superaste el número de envíos de hoy, intenta mañana.", ForgotPasswordByMail());
+
+            // The same count, made yesterday: the next start resets it and the code is sent.
+            StoreResends(DateTime.Now.AddDays(-1));
+            Assert.Contains("Te hemos enviado un Email para que recuperes la contraseña", ForgotPasswordByMail());
+        }
+
+        void StoreResends(DateTime day)
+        {
+            app.Screen.Invoke(() =>
+            {
+                app.Screen.App.Properties["IntentosReenvioEmail"] = 4;
+                app.Screen.App.Properties["FechaReintentos"] = day;
+            });
+            app.Restart();
+        }
+
+        string ForgotPasswordByMail()
+        {
+            app.Screen.WaitFor("== PageSwich");
+            app.Screen.Do("tap Iniciar sesión");
+            app.Screen.Do("tap ¿Olvidaste tu contraseña?");
+            app.Screen.WaitFor("== ForgotPasswordPage");
+            app.Screen.Do("type entry ana");
+            app.Screen.Do("tap Enviar mail");
+            return app.Screen.WaitFor("== PopUp_MensajeGenerico");
+        }
+    }
+}
