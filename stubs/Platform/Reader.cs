@@ -131,7 +131,8 @@ namespace NorleTro.Platform
             }
             foreach (var tool in chain.SelectMany(p => p.ToolbarItems).Distinct())
             {
-                var name = Clean(tool.Text) ?? FileOf(tool.IconImageSource) ?? tool.StyleId ?? "tool";
+                var icon = FileOf(tool.IconImageSource);
+                var name = Clean(tool.Text) ?? (IsGlyph(icon) ? null : icon) ?? tool.StyleId ?? CommandName(tool.Command, tool.BindingContext) ?? icon ?? "tool";
                 var badge = Badges.Of(tool);
                 var target = new Target { Kind = "tool", Label = name, Enabled = tool.IsEnabled, Tap = () => ((IMenuItemController)tool).Activate() };
                 target.Names.AddRange(new[] { name, tool.StyleId, tool.AutomationId, FileOf(tool.IconImageSource) });
@@ -446,11 +447,16 @@ namespace NorleTro.Platform
 
         static Target Named(Target target, VisualElement element, string text, ICommand command, object context = null)
         {
-            target.Label = text ?? element.StyleId ?? element.AutomationId ?? FileOf(element.GetType().GetProperty("Source")?.GetValue(element))
-                ?? FirstImage(element) ?? CommandName(command, context ?? element.BindingContext) ?? target.Kind;
-            target.Names.AddRange(new[] { element.StyleId, element.AutomationId });
+            // An icon font's glyph (private use area) tells a reader nothing: the name goes first, the glyph stays a name.
+            var shown = IsGlyph(text) ? null : text;
+            var file = FileOf(element.GetType().GetProperty("Source")?.GetValue(element)) ?? FirstImage(element);
+            target.Label = shown ?? element.StyleId ?? element.AutomationId ?? (IsGlyph(file) ? null : file)
+                ?? CommandName(command, context ?? element.BindingContext) ?? text ?? file ?? target.Kind;
+            target.Names.AddRange(new[] { element.StyleId, element.AutomationId, text, file });
             return target;
         }
+
+        static bool IsGlyph(string text) => !string.IsNullOrWhiteSpace(text) && text.All(c => char.IsWhiteSpace(c) || (c >= '\uE000' && c <= '\uF8FF'));
 
         static string FirstImage(Element element)
         {
