@@ -1,68 +1,304 @@
 using System;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace NorleTro.Tests
 {
+    // Jobs 62-69: codes, transfers, points for money, bills and top-ups paid with points, the help
+    // tab, contact us and the help video.
     public class PaymentsTests : IDisposable
     {
+        const string AnaCode = "5b1e8a9c-0f3d-4c52-9a0e-2d7f6c1b3a01";
+        const string CarlosCode = "9c4d2f10-6a7b-4e83-b1c5-8e2a0d9f4b02";
+        readonly string scan = Path.Combine(Path.GetTempPath(), "norletro-scan-" + Guid.NewGuid().ToString("N") + ".png");
+        readonly StringWriter stdout = new StringWriter();
+        readonly TextWriter console = Console.Out;
         AppSession app;
-        public void Dispose() => app?.Dispose();
 
-        void Dump(string name) => System.IO.File.WriteAllText("/tmp/pay/" + name + ".txt", app.Screen.Text + "\n----\n" + string.Join("\n", app.Screen.Log));
-
-        void Open(string page)
+        public PaymentsTests()
         {
-            app = AppSession.Start("ana");
-            app.Screen.WaitIdle();
-            app.Screen.Invoke(async () =>
-            {
-                NorleTro.App.CurrentUserAccount = await NorleTro.DataAccess.DataAccess.GetCuentaMapUserAccountAsync(1001);
-            }).Wait();
-            var r = app.Screen.Invoke(() =>
-            {
-                var navigation = (Prism.Navigation.INavigationService)typeof(Prism.PrismApplicationBase)
-                    .GetProperty("NavigationService", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(app.Screen.App);
-                return navigation.NavigateAsync(page, new Prism.Navigation.NavigationParameters { { "TitleMenu", "T" } });
-            }).Result;
-            if (r.Exception != null) throw r.Exception;
-            app.Screen.WaitFor("== " + page); app.Screen.WaitIdle(); if (app.Screen.Text.Contains("PopUp_WebView")) app.Screen.Do("tap Aceptar");
-            app.Screen.WaitIdle();
+            Console.SetOut(stdout);
+        }
+
+        public void Dispose()
+        {
+            app?.Dispose();
+            Console.SetOut(console);
+            Environment.SetEnvironmentVariable("NORLETRO_SCAN", null);
+            File.Delete(scan);
         }
 
         [Fact]
-        public void Scratch()
+        public void TypedAndScannedCodesAreRedeemedOnce()
+        {
+            Open("ScanCode");
+            app.Screen.Do("tap Escribir / código");
+            app.Screen.Do("type EdTxtCodigo  POLAR7K2M9Q ");
+            app.Screen.Do("tap Enviar");
+            var screen = app.Screen.WaitFor("== alert");
+            Assert.Contains("¡Código redimido! Se abonaron 500 puntos a tu cuenta. Tu nuevo saldo es 25500.", screen);
+            app.Screen.Do("answer OK");
+            Assert.Equal(25500, Balance(1001));
+
+            app.Screen.Do("back");
+            Scan("POLARX4T8N2");
+            Open("ScanCode", again: true);
+            screen = app.Screen.WaitFor("== alert");
+            Assert.Contains("Se abonaron 1000 puntos a tu cuenta. Tu nuevo saldo es 26500.", screen);
+            app.Screen.Do("answer OK");
+
+            app.Screen.Do("tap Escribir / código");
+            app.Screen.Do("type EdTxtCodigo POLARX4T8N2");
+            app.Screen.Do("tap Enviar");
+            Assert.Contains("Este código ya fue redimido.", app.Screen.WaitFor("== alert"));
+            Assert.Equal(26500, Balance(1001));
+        }
+
+        [Fact]
+        public void PointsAreTransferredToCarlosByHisQr()
+        {
+            Scan(CarlosCode);
+            Open("ScanTransferPoints");
+            app.Screen.Do("tap Transferir ahora");
+            var screen = app.Screen.WaitFor("== TransferPoints");
+            Assert.Contains("Vas a transferir a\nCarlos Gómez\n" + CarlosCode, screen.Replace("\r", ""));
+            app.Screen.Do("type Valor 5000");
+            screen = app.Screen.Do("tap Calcular");
+            Assert.Contains("puntos disponibles\n25,000\nDinero\n5,000\npuntos\n500", app.Screen.WaitFor("[button Transferir]").Replace("\r", ""));
+            app.Screen.Do("tap Transferir");
+            screen = app.Screen.WaitFor("Transferencia exitosa");
+            Assert.Matches(@"Número de transacción: \d+", screen);
+
+            Assert.Equal(24500, Balance(1001));
+            Assert.Equal(8500, Balance(1002));
+            app.Screen.Do("tap Compartir");
+            Assert.Contains("[share] Te he enviado el valor de 500 puntos, el Id de la transacción es: ", stdout.ToString());
+        }
+
+        [Fact]
+        public void TransferRefusesOwnCodeNoAmountAndMorePointsThanTheBalance()
+        {
+            Open("ScanTransferPoints");
+            app.Screen.Do("tap Escribir / código");
+            app.Screen.Do("type EdTxtCodigo " + AnaCode);
+            app.Screen.Do("tap Enviar");
+            var screen = app.Screen.WaitFor("no es un QR Valido");
+            Assert.Contains("== ScanTransferPoints", screen);
+
+            app.Screen.Do("tap Escribir / código");
+            app.Screen.Do("type EdTxtCodigo " + CarlosCode);
+            app.Screen.Do("tap Enviar");
+            app.Screen.WaitFor("== TransferPoints");
+            app.Screen.Do("type Valor 0");
+            screen = app.Screen.Do("tap Calcular");
+            Assert.DoesNotContain("[button Transferir]", screen);
+
+            app.Screen.Do("type Valor 300000");
+            app.Screen.Do("tap Calcular");
+            screen = app.Screen.WaitFor("== PopUp_MensajeGenerico");
+            Assert.Contains("No tienes puntos suficientes para esta transacción", screen);
+            app.Screen.Do("tap Aceptar");
+            Assert.DoesNotContain("[button Transferir]", app.Screen.Text);
+            Assert.Equal(25000, Balance(1001));
+            Assert.Equal(8000, Balance(1002));
+        }
+
+        [Fact]
+        public void PointsAreExchangedForMoneyWithACode()
+        {
+            Open("ChangePointsForMoney");
+            app.Screen.Do("type Valor 15000");
+            app.Screen.Do("tap ChangePoints");
+            app.Screen.WaitFor("[tap Canjear]");
+            Assert.Contains("puntos\n1,500", app.Screen.Text.Replace("\r", ""));
+            app.Screen.Do("tap Canjear");
+            var screen = app.Screen.WaitFor("Canjeaste 1,500 puntos que te equivalen a 15,000 pesos");
+            Assert.Contains("Ahora tienes estos puntos:\n23,500", screen.Replace("\r", ""));
+
+            JObject exchange;
+            lock (app.Store.Gate)
+            {
+                exchange = app.Store.List("canjesDinero").OfType<JObject>().Single();
+            }
+            Assert.Equal(1500, (double)exchange["Puntos"]);
+            Assert.Contains("\n" + (string)exchange["CodigoQR"] + "\n", screen.Replace("\r", ""));
+            Assert.Equal(23500, Balance(1001));
+
+            app.Screen.Do("type Valor 300000");
+            app.Screen.Do("tap ChangePoints");
+            Assert.Contains("No tienes puntos suficientes para esta transacción", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
+            Assert.Equal(23500, Balance(1001));
+        }
+
+        [Fact]
+        public void UtilityBillIsLookedUpAndPaidWithPoints()
+        {
+            Open("PublicServicePay");
+            app.Screen.Do("pick Categoría 1");
+            app.Screen.Do("tap Continuar");
+            app.Screen.WaitFor("== ServicioPay");
+            app.Screen.WaitIdle();
+            app.Screen.Do("tap Elije una opción");
+            app.Screen.Do("pick 1 1");
+            app.Screen.Do("type Número de referencia 4512789630");
+            app.Screen.Do("tap Consultar");
+            var screen = app.Screen.WaitFor("[button Pagar]");
+            Assert.Contains("Titular\nAna Pérez\nValor de la factura\n¤85,400\npuntos\n8,540", screen.Replace("\r", ""));
+
+            app.Screen.Do("tap Pagar");
+            screen = app.Screen.WaitFor("== ResumPayServices");
+            Assert.Contains("Servicio\nEnel Codensa", screen.Replace("\r", ""));
+            Assert.Contains("puntos redimidos\n8,540\nTotal de puntos restantes\n16,460", screen.Replace("\r", ""));
+            Assert.Equal(16460, Balance(1001));
+            lock (app.Store.Gate)
+            {
+                Assert.True((bool)app.Store.Find("facturasServicio", "IDFactura", 1)["Pagada"]);
+                Assert.Contains("Código de pago\n" + (string)app.Store.List("pagosServicio").Single()["CodigoPago"], screen.Replace("\r", ""));
+            }
+        }
+
+        [Fact]
+        public void BillNeedsAProviderAndAPendingReference()
+        {
+            Open("PublicServicePay");
+            app.Screen.Do("pick Categoría 1");
+            app.Screen.Do("tap Continuar");
+            app.Screen.WaitFor("== ServicioPay");
+            app.Screen.WaitIdle();
+            app.Screen.Do("type Número de referencia 4512789630");
+            app.Screen.Do("tap Consultar");
+            Assert.Contains("Seleccione el presatador del servicio", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
+            app.Screen.Do("tap Aceptar");
+
+            app.Screen.Do("tap Elije una opción");
+            app.Screen.Do("pick 1 2");
+            app.Screen.Do("tap Consultar");
+            Assert.Contains("No encontramos una factura pendiente con esa referencia", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
+            Assert.Equal(25000, Balance(1001));
+        }
+
+        [Fact]
+        public void MobileTopUpNeedsOperatorAndValueThenIsPaid()
+        {
+            Open("PublicServicePay");
+            app.Screen.Do("pick Categoría 4");
+            app.Screen.Do("tap Continuar");
+            app.Screen.WaitFor("== CellularRecharger");
+            app.Screen.WaitIdle();
+            app.Screen.Do("tap Recargar");
+            Assert.Contains("Seleccione un operador", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("pick Operador 1");
+            app.Screen.Do("tap Recargar");
+            Assert.Contains("seleccione un valor de recarga", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
+            app.Screen.Do("tap Aceptar");
+
+            app.Screen.Do("type Número celular 3001234567");
+            app.Screen.Do("type slider 20000");
+            app.Screen.Do("tap Recargar");
+            var screen = app.Screen.WaitFor("== ResumPayServices");
+            Assert.Contains("Valor pagado\n¤20,000\npuntos redimidos\n2,000\nTotal de puntos restantes\n23,000", screen.Replace("\r", ""));
+            Assert.Equal(23000, Balance(1001));
+            lock (app.Store.Gate)
+            {
+                var payment = app.Store.List("pagosServicio").Single();
+                Assert.Equal("3001234567", (string)payment["Celular"]);
+                Assert.Equal("COMCEL", (string)payment["Operador"]);
+            }
+        }
+
+        [Fact]
+        public void HelpTabListsMenuTenAndEachItemActs()
+        {
+            OpenHelpTab();
+            var screen = app.Screen.Text;
+            Assert.Contains("1. Escríbenos por WhatsApp | Te respondemos de 8 a.m. a 6 p.m.\n  2. Preguntas frecuentes\n  3. Llámanos | Línea de atención Bogotá\n  4. Mis solicitudes\n", screen.Replace("\r", ""));
+            Assert.DoesNotContain("Chat en línea", screen);
+            Assert.Contains("Versión 1.0.0", screen);
+
+            app.Screen.Do("pick ItemsView 1");
+            Assert.Contains("[open] whatsapp://send/?phone=+573005550100&text=Hola Polar, necesito ayuda", string.Join("\n", app.Screen.Log));
+            app.Screen.Do("pick ItemsView 2");
+            Assert.Contains("[web http://localhost:5058/docs/preguntas]", app.Screen.WaitFor("== WebViewPage: Preguntas frecuentes"));
+            app.Screen.Do("back");
+            app.Screen.Do("pick ItemsView 3");
+            Assert.Contains("[launcher] tel:6015550100", stdout.ToString());
+            app.Screen.Do("pick ItemsView 4");
+            Assert.Contains("[web http://localhost:5058/docs/solicitudes?cuenta=1001&programa=58]", app.Screen.WaitFor("== WebViewPage: Mis solicitudes"));
+        }
+
+        [Fact]
+        public void ContactUsNeedsAMessageAndStoresIt()
         {
             Open("ContactPage");
-            try {
             app.Screen.Do("tap Enviar");
-            Dump("c1");
+            Assert.Contains("Todos los campos son obligatorios", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
             app.Screen.Do("tap Aceptar");
-            app.Screen.Do("type Mensaje Quiero saber cuándo llega mi pedido");
+
+            app.Screen.Do("type Mensaje Mi pedido no ha llegado");
             app.Screen.Do("tap Enviar");
+            var screen = app.Screen.WaitFor("== PopUp_MensajeGenerico");
+            Assert.Contains("Recibimos tu mensaje (caso 1). Te responderemos al correo ana@correo.com.", screen);
+            app.Screen.Do("tap Aceptar");
+            Assert.Contains("[editor Mensaje]\n", app.Screen.Text.Replace("\r", ""));
+            lock (app.Store.Gate)
+            {
+                var ticket = app.Store.List("contactenos").Single();
+                Assert.Equal("Mi pedido no ha llegado", (string)ticket["Mensaje"]);
+                Assert.Equal(1001, (int)ticket["IDCuenta"]);
+            }
+        }
+
+        double Balance(int idCuenta)
+        {
+            lock (app.Store.Gate)
+            {
+                return (double)app.Store.Account(idCuenta)["SaldoPuntos"];
+            }
+        }
+
+        /// <summary>The scanner's camera sees a QR code of the text.</summary>
+        void Scan(string text)
+        {
+            using var data = new QRCoder.QRCodeGenerator().CreateQrCode(text, QRCoder.QRCodeGenerator.ECCLevel.M);
+            File.WriteAllBytes(scan, new QRCoder.PngByteQRCode(data).GetGraphic(8));
+            Environment.SetEnvironmentVariable("NORLETRO_SCAN", scan);
+        }
+
+        // TODO: through the home tiles once the home lands.
+        void Open(string page, bool again = false)
+        {
+            if (!again)
+            {
+                app = AppSession.Start("ana");
+                app.Screen.WaitIdle();
+                app.Screen.Invoke(async () =>
+                {
+                    NorleTro.App.CurrentUserAccount = await NorleTro.DataAccess.DataAccess.GetCuentaMapUserAccountAsync(1001);
+                }).Wait();
+            }
+            var result = app.Screen.Invoke(() =>
+            {
+                var navigation = (Prism.Navigation.INavigationService)typeof(Prism.PrismApplicationBase)
+                    .GetProperty("NavigationService", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(app.Screen.App);
+                return navigation.NavigateAsync(page);
+            }).Result;
+            Assert.Null(result.Exception);
+            app.Screen.WaitFor("== " + page);
             app.Screen.WaitIdle();
-            Dump("c2");
-            app.Screen.Do("tap Aceptar");
+            if (app.Screen.Text.Contains("PopUp_WebView"))
+            {
+                app.Screen.Do("tap Aceptar");
+            }
+        }
+
+        void OpenHelpTab()
+        {
+            Open("ContactPage");
             app.Screen.Invoke(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new NorleTro.Views.MasPage())).Wait();
-            System.Threading.Thread.Sleep(500);
-            app.Screen.WaitIdle();
-            Dump("m1");
-            app.Screen.Do("pick 2 1");
-            app.Screen.WaitIdle();
-            Dump("m2");
-            app.Screen.Do("pick 2 2");
-            app.Screen.WaitIdle();
-            Dump("m3");
-            app.Screen.Do("back");
-            app.Screen.Do("pick 2 3");
-            app.Screen.WaitIdle();
-            Dump("m4");
-            app.Screen.Do("pick 2 4");
-            app.Screen.WaitIdle();
-            Dump("m5");
-            } finally {
-            Dump("m9"); }
+            app.Screen.WaitFor("4. Mis solicitudes");
         }
     }
 }
