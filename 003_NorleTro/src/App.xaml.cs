@@ -560,6 +560,7 @@ namespace NorleTro
 
             containerRegistry.RegisterForNavigation<RedimirTusPuntos, RedimirTusPuntosViewModel>();
             containerRegistry.RegisterForNavigation<AcceptTerminos, AcceptTerminosViewModel>();
+            containerRegistry.RegisterForNavigation<UpdateContactPage, UpdateContactPageViewModel>();
             containerRegistry.RegisterForNavigation<PageSwich, PageSwichViewModel>();
             containerRegistry.RegisterForNavigation<SuccessfulPage, SuccessfulPageViewModel>();
             containerRegistry.RegisterForNavigation<NoInternetConnection, NoInternetConnectionViewModel>();

@@ -54,6 +54,8 @@ namespace NorleTro.Platform
         int item;
         int tapDepth;
         bool hidden;
+        // The text of the last plain label read: an input with no placeholder or name is known by it.
+        string lastLabel;
 
         public List<Layer> Layers { get; } = new List<Layer>();
 
@@ -370,14 +372,16 @@ namespace NorleTro.Platform
             {
                 Emit(value);
             }
+            lastLabel = value;
         }
 
         void ReadInput(InputView input)
         {
             var entry = input as Entry;
             var target = new Target { Kind = entry != null ? "entry" : "editor", Enabled = input.IsEnabled && !input.IsReadOnly };
-            target.Label = Clean(input.Placeholder) ?? input.StyleId ?? input.AutomationId ?? target.Kind;
-            target.Names.AddRange(new[] { Clean(input.Placeholder), input.StyleId, input.AutomationId });
+            target.Label = Clean(input.Placeholder) ?? input.StyleId ?? input.AutomationId ?? lastLabel ?? target.Kind;
+            target.Names.AddRange(new[] { Clean(input.Placeholder), input.StyleId, input.AutomationId, target.Kind });
+            lastLabel = null;
             // As a keyboard does: the field is cleared, then gets one character at a time (each
             // raising TextChanged), up to its MaxLength.
             target.Type = value =>

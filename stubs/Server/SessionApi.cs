@@ -57,6 +57,7 @@ namespace NorleTro.Server
                 }
                 var code = store.NewCode(CodeKey(call.Body, person));
                 Backend.Log($"{(sms ? "SMS" : "mail")} to {to}: your code is {code}");
+                store.List("outbox").Add(new JObject { ["To"] = to, ["Code"] = code });
                 return new { Code = 0, Message = "Código enviado", Data = true };
             }, anonymous: true);
 
@@ -94,6 +95,46 @@ namespace NorleTro.Server
                 person["Password"] = password;
                 return new { Code = 0, Message = "Contraseña actualizada", Data = true };
             }, anonymous: true);
+
+            // The member re-accepts the program's terms: the pending acceptance (flag ActualizarTyC) clears.
+            routes.Add("v1/usuarios/AceptarTerminosCondiciones", call =>
+            {
+                var person = store.Person(call.Session.IdPersona);
+                var ok = (bool?)call.Body["AceptaTerminos"] == true && (int?)call.Body["IDPersona"] == call.Session.IdPersona;
+                if (ok)
+                {
+                    (person["Flags"] as JObject)?.Remove("ActualizarTyC");
+                    person["FechaAceptaTerminos"] = DateTime.UtcNow;
+                }
+                return new { CambioExitoso = ok };
+            });
+
+            // The forced password change (flag RequiereActualizarClave): the current password must match.
+            routes.Add("v1/usuarios/ModificarClaveRequerida", call =>
+            {
+                var person = store.Person(call.Session.IdPersona);
+                var password = (string)call.Body["NewPassword"];
+                string error = null;
+                if ((string)person["Password"] != (string)call.Body["Password"])
+                {
+                    error = "La clave actual no es correcta";
+                }
+                else if (string.IsNullOrEmpty(password) || password != (string)call.Body["NewPasswordVerified"])
+                {
+                    error = "Las claves no coinciden";
+                }
+                else if (password == (string)person["Password"])
+                {
+                    error = "La nueva clave debe ser diferente de la actual";
+                }
+                if (error != null)
+                {
+                    return new { CambioExitoso = false, lstErrores = new[] { new { IDCodigo = 1, Mensaje = error } } };
+                }
+                person["Password"] = password;
+                (person["Flags"] as JObject)?.Remove("RequiereActualizarClave");
+                return new { CambioExitoso = true, lstErrores = new object[0] };
+            });
         }
 
         public static JObject FindUser(Store store, string userOrEmail, int idPrograma) =>
