@@ -35,6 +35,7 @@ namespace NorleTro.Server
                             Apellidos = (string)person["Apellidos"],
                             Document = (string)person["NumeroIdentificacion"],
                             IDTipoIdentificacion = (int?)person["IdTipoIdentificacion"] ?? 0,
+                            Phone = (string)person["TelefonoMovil"],
                             Cellphone = (string)person["TelefonoMovil"],
                             CodigoArea = (string)person["Indicativo"],
                             Email = (string)person["Email"],
