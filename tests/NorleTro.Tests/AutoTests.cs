@@ -17,6 +17,55 @@ namespace NorleTro.Tests
         static void Program58(Store store, string flag, object value) => store.Program(58)[flag] = JToken.FromObject(value);
 
         [Fact]
+        public void MarketingContactIsUpsertedAtSignInWhenTheProgramTurnsItOn()
+        {
+            app = AppSession.Start(arrange: store => Program58(store, "RegistrarSalesManago", true));
+            app.Screen.WaitFor("== popup PopUp_WebView");
+            app.Screen.Do("tap Aceptar");
+            LogIn("ana", "Clave123");
+
+            // The sync runs beside the sign-in: the contact is created, the account keeps its id
+            // and the LOGIN event is sent for it.
+            var contact = Eventually(() => app.Store.List("smContacts").OfType<JObject>().SingleOrDefault());
+            Assert.Equal("ana@correo.com", (string)contact["email"]);
+            Assert.Equal(1001, (int)contact["externalId"]);
+            var sentEvent = Eventually(() => app.Store.List("smEvents").OfType<JObject>().SingleOrDefault());
+            lock (app.Store.Gate)
+            {
+                Assert.Equal((string)contact["contactId"], (string)app.Store.Account(1001)["SMContactID"]);
+                Assert.Equal((string)contact["contactId"], (string)sentEvent["contactId"]);
+                Assert.Equal("LOGIN", (string)sentEvent["contactEvent"]["contactExtEventType"]);
+            }
+        }
+
+        /// <summary>What the server holds once the app's work in the background has reached it.</summary>
+        T Eventually<T>(Func<T> read) where T : class
+        {
+            for (var tries = 0; tries < 100; tries++)
+            {
+                lock (app.Store.Gate)
+                {
+                    var value = read();
+                    if (value != null)
+                    {
+                        return value;
+                    }
+                }
+                System.Threading.Thread.Sleep(100);
+            }
+            throw new TimeoutException("the server never got it");
+        }
+
+        void LogIn(string user, string password)
+        {
+            app.Screen.Do("tap Iniciar sesión");
+            app.Screen.WaitFor("== LoginPage");
+            app.Screen.Do("type Usuario " + user);
+            app.Screen.Do("type Contraseña " + password);
+            app.Screen.Do("tap Iniciar sesión");
+        }
+
+        [Fact]
         public void NewerStoreVersionShowsTheUpdatePopupAndAnEqualOneDoesNot()
         {
             app = AppSession.Start(arrange: store =>
