@@ -227,13 +227,13 @@ namespace NorleTro.ViewModels
                 var longitud = 0.0;
                 // Widget slot 3 drives the embedded web view. It is shown only when it has a
                 // non-empty URL and a positive height.
-                HeightWidget0 = MainPageViewModel.Instance.ItemsWidget[3]?.Height ?? 0;
-                VisibleWidget0 = !string.IsNullOrEmpty(MainPageViewModel.Instance.ItemsWidget[3]?.URL) && MainPageViewModel.Instance.ItemsWidget[3]?.Height > 0;
-                if (MainPageViewModel.Instance.ItemsWidget[3]?.URL != null)
-                    if (!string.IsNullOrEmpty(MainPageViewModel.Instance.ItemsWidget[3]?.URL))
+                HeightWidget0 = MainPageViewModel.Instance?.ItemsWidget?.ElementAtOrDefault(3)?.Height ?? 0;
+                VisibleWidget0 = !string.IsNullOrEmpty(MainPageViewModel.Instance?.ItemsWidget?.ElementAtOrDefault(3)?.URL) && MainPageViewModel.Instance?.ItemsWidget?.ElementAtOrDefault(3)?.Height > 0;
+                if (MainPageViewModel.Instance?.ItemsWidget?.ElementAtOrDefault(3)?.URL != null)
+                    if (!string.IsNullOrEmpty(MainPageViewModel.Instance?.ItemsWidget?.ElementAtOrDefault(3)?.URL))
                         UrlWidget0 = new UrlWebViewSource
                         {
-                            Url = string.Format(@"{0}?IDCuenta={1}&IDPrograma={2}&", MainPageViewModel.Instance.ItemsWidget[3]?.URL, App.CurrentAccount.IDCuenta, App.CurrentProgram.IdPrograma) +
+                            Url = string.Format(@"{0}?IDCuenta={1}&IDPrograma={2}&", MainPageViewModel.Instance?.ItemsWidget?.ElementAtOrDefault(3)?.URL, App.CurrentAccount.IDCuenta, App.CurrentProgram.IdPrograma) +
                             string.Format(@"id_despliegue=home_principal&Latitud={0}&Longitud={1}", latitud, longitud),
                         };
 
@@ -262,8 +262,8 @@ namespace NorleTro.ViewModels
                 // points summary and the update prompts) comes from the fresh copy.
                 App.CurrentProgram = await DataAccess.DataAccess.GetProgramAsync();
 
-                HeightWidget1 = MainPageViewModel.Instance.ItemsWidget[0]?.Height ?? 0;
-                HeightWidget2 = MainPageViewModel.Instance.ItemsWidget[0]?.Height ?? 0;
+                HeightWidget1 = MainPageViewModel.Instance?.ItemsWidget?.ElementAtOrDefault(0)?.Height ?? 0;
+                HeightWidget2 = MainPageViewModel.Instance?.ItemsWidget?.ElementAtOrDefault(0)?.Height ?? 0;
                 HabilitarCanjePtsXDinero = App.CurrentProgram.HabilitarCanjePtsXDinero;
                 // The list height is 159 per merchant plus 25 for each visible benefit line. For
                 // example, three merchants where two show both benefits and one shows one benefit
