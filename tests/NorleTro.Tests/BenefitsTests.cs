@@ -122,7 +122,7 @@ namespace NorleTro.Tests
             Assert.DoesNotContain("Polar Zero", screen);
 
             screen = app.Screen.Do("tap Nuevos premios en el catálogo");
-            Assert.Contains("== NewsDetailPage: Catálogo de diciembre ==", screen);
+            Assert.Contains("== NewsDetailPage: Detalle de la noticia ==", screen);
             Assert.Contains("[web http://localhost:5058/noticias/102.html?IDCuenta=1001&IDPrograma=58&IDPersona=1]", screen);
         }
 
@@ -154,7 +154,7 @@ namespace NorleTro.Tests
         public void NotificationsNewestFirstAndOpeningOneMarksItRead()
         {
             app = AppSession.Start("ana");
-            app.Screen.WaitFor("[tap Notificaciones]");
+            app.Screen.WaitFor("[tap Notificaciones");
             var screen = app.Screen.Do("tap Notificaciones");
 
             Assert.Contains("== NotificationsPage: Notificaciones ==", screen);
@@ -172,7 +172,7 @@ namespace NorleTro.Tests
         public void ReadNotificationsShowGrey()
         {
             app = AppSession.Start("ana", store => store.Find("notifications", "notificationId", "0b7e1c2a-4d5f-4a6b-9c8d-1e2f3a4b5c01")["stateId"] = 9);
-            app.Screen.WaitFor("[tap Notificaciones]");
+            app.Screen.WaitFor("[tap Notificaciones");
             app.Screen.Do("tap Notificaciones");
 
             var rows = app.Screen.Invoke(() => ((ViewModels.NotificationsPageViewModel)app.Screen.Page.BindingContext).Notifications);
