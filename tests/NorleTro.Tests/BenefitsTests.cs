@@ -124,6 +124,11 @@ namespace NorleTro.Tests
             screen = app.Screen.Do("tap Nuevos premios en el catálogo");
             Assert.Contains("== NewsDetailPage: Detalle de la noticia ==", screen);
             Assert.Contains("[web http://localhost:5058/noticias/102.html?IDCuenta=1001&IDPrograma=58&IDPersona=1]", screen);
+
+            // A push naming a news item opens it.
+            app.Screen.Do("push {\"Redirection\":\"noticias\",\"FirstValue\":\"Temporada navideña Polar\"}");
+            screen = app.Screen.WaitFor("noticias/103.html");
+            Assert.Contains("== NewsDetailPage", screen);
         }
 
         [Fact]
