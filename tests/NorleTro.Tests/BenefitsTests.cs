@@ -171,6 +171,10 @@ namespace NorleTro.Tests
             Assert.Contains("Completa la misión Encuesta de satisfacción y gana 500 puntos.", screen);
             Assert.Equal(9, (int)app.Store.Find("notifications", "notificationId", "0b7e1c2a-4d5f-4a6b-9c8d-1e2f3a4b5c02")["stateId"]);
             Assert.Equal(8, (int)app.Store.Find("notifications", "notificationId", "0b7e1c2a-4d5f-4a6b-9c8d-1e2f3a4b5c01")["stateId"]);
+
+            // Its button opens what it announces.
+            app.Screen.Do("tap Ver más >>");
+            Assert.Contains("Exhibición Polar en tu tienda", app.Screen.WaitFor("== MissionDetailPage"));
         }
 
         [Fact]
