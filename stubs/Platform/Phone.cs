@@ -204,6 +204,8 @@ namespace NorleTro.Platform
             Ticker.SetDefault(null);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             DependencyService.Register<IDeserializer, PropertiesStore>();
+            // Forms' XAML loader (ResourceDictionary Source="...xaml") is found among the assemblies scanned.
+            Xamarin.Forms.Internals.Registrar.ExtraAssemblies = new[] { typeof(Xamarin.Forms.Xaml.Extensions).Assembly };
             Devices.Register();
         }
     }
