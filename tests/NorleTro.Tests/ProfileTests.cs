@@ -118,6 +118,166 @@ namespace NorleTro.Tests
             }
         }
 
+        [Fact]
+        public void AddressIsAddedWithItsTypeCityAndAddress()
+        {
+            OpenMenuItem("Mis direcciones", "== MyAddresses");
+            app.Screen.Do("tap Agregar dirección");
+            app.Screen.WaitFor("== AddressCreate");
+            app.Screen.WaitIdle();
+            app.Screen.Do("pick Departamento 1");
+            app.Screen.Do("pick Ciudad 2");
+            app.Screen.Do("type Dirección Calle 50 # 40-10");
+            Assert.Contains("Todos los campos son obligatorios", app.Screen.Do("tap Guardar dirección"));
+            app.Screen.Do("tap Aceptar");
+
+            app.Screen.Do("pick Tipo de dirección 2");
+            app.Screen.Do("type Barrio Centro");
+            app.Screen.Do("tap Guardar dirección");
+            var screen = app.Screen.WaitFor("== MyAddresses");
+            Assert.Contains("3. Calle 50 # 40-10 | Ciudad: | Itagüí | Departamento: | Antioquia", screen);
+            lock (app.Store.Gate)
+            {
+                var added = app.Store.List("direcciones").Single(a => (int)a["IDDireccion"] == 3);
+                Assert.Equal(1001, (int)added["IDCuenta"]);
+                Assert.Equal(5360, (int)added["IDCiudad"]);
+                Assert.Equal(2, (int)added["IDTipoDireccion"]);
+                Assert.Equal("Centro", (string)added["Barrio"]);
+                // A new address is the main one.
+                Assert.Equal(new[] { false, false, true }, app.Store.List("direcciones").Select(a => (bool)a["Principal"]));
+            }
+        }
+
+        [Fact]
+        public void AddressesAreListedEditedAndDeletedAfterConfirmation()
+        {
+            var screen = OpenMenuItem("Mis direcciones", "== MyAddresses");
+            Assert.Contains("1. Calle 100 # 15-20 | Ciudad: | Bogotá | Departamento: | Bogotá D.C.", screen);
+            Assert.Contains("2. Carrera 43A # 1-50 | Ciudad: | Medellín | Departamento: | Antioquia", screen);
+
+            app.Screen.Do("tap 2 Editar");
+            screen = app.Screen.WaitFor("[picker Ciudad] Medellín");
+            Assert.Contains("[picker Tipo de dirección] Tienda", screen);
+            app.Screen.Do("type Dirección Carrera 5 # 20-30");
+            app.Screen.Do("pick Departamento 3");
+            app.Screen.Do("pick Ciudad 2");
+            screen = app.Screen.Do("tap Guardar dirección");
+            Assert.Contains("2. Carrera 5 # 20-30 | Ciudad: | Palmira | Departamento: | Valle del Cauca", app.Screen.WaitFor("== MyAddresses"));
+            Assert.Equal(76520, (int)Address(2)["IDCiudad"]);
+
+            screen = app.Screen.Do("tap 1 Eliminar");
+            Assert.Contains("¿Estas seguro de eliminar la dirección?", screen);
+            app.Screen.Do("tap Cancelar");
+            Assert.NotNull(Address(1));
+            app.Screen.Do("tap 1 Eliminar");
+            screen = app.Screen.Do("tap Aceptar");
+            Assert.DoesNotContain("Calle 100", app.Screen.WaitFor("1. Carrera 5 # 20-30"));
+            Assert.Null(Address(1));
+        }
+
+        [Fact]
+        public void EditedAddressNeedsItsCityTypeAndAddress()
+        {
+            OpenMenuItem("Mis direcciones", "== MyAddresses");
+            app.Screen.Do("tap 1 Editar");
+            app.Screen.WaitFor("[picker Ciudad] Bogotá");
+            app.Screen.Do("type Dirección ");
+            Assert.Contains("Todos los campos son obligatorios", app.Screen.Do("tap Guardar dirección"));
+            app.Screen.Do("tap Aceptar");
+
+            // Another department empties the city.
+            app.Screen.Do("type Dirección Calle 1 # 2-3");
+            app.Screen.Do("pick Departamento 1");
+            Assert.Contains("Todos los campos son obligatorios", app.Screen.Do("tap Guardar dirección"));
+            app.Screen.Do("tap Aceptar");
+            Assert.Equal("Calle 100 # 15-20", (string)Address(1)["Direccion"]);
+        }
+
+        [Fact]
+        public void ContactsAreListedAddedAndEdited()
+        {
+            var screen = OpenMenuItem("Mis contactos", "== MyContacto");
+            Assert.Contains("1. Contacto | 1 | Correo: | ana@correo.com | Celular: | 3001234567", screen);
+
+            app.Screen.Do("tap Agregar contacto");
+            app.Screen.WaitFor("[picker PickerExtender] CO 57");
+            app.Screen.Do("type EdTxtCelular 3115550000");
+            app.Screen.Do("type \"Correo electrónico\" tienda@correo.com");
+            app.Screen.Do("tap CheckPrincipal");
+            app.Screen.Do("tap Guardar cambios");
+            screen = app.Screen.WaitFor("2. Contacto | 2 | Correo: | tienda@correo.com | Celular: | 3115550000");
+            Assert.False((bool)Contact(1)["Principal"]);
+            Assert.True((bool)Contact(2)["Principal"]);
+            Assert.Equal("57", (string)Contact(2)["Indicativo"]);
+
+            app.Screen.Do("tap 2 Editar");
+            screen = app.Screen.WaitFor("== EditarContacto");
+            Assert.Contains("[entry EdTxtCelular] 3115550000", screen);
+            app.Screen.Do("type EdTxtCelular 3115550001");
+            app.Screen.Do("tap Guardar cambios");
+            app.Screen.WaitFor("2. Contacto | 2 | Correo: | tienda@correo.com | Celular: | 3115550001");
+            Assert.Equal("3115550001", (string)Contact(2)["Celular"]);
+        }
+
+        [Fact]
+        public void ContactNeedsEMailAndPhoneAndTheServerChecksThem()
+        {
+            OpenMenuItem("Mis contactos", "== MyContacto");
+            app.Screen.Do("tap Agregar contacto");
+            app.Screen.WaitFor("[picker PickerExtender] CO 57");
+            app.Screen.Do("type \"Correo electrónico\" tienda@correo.com");
+            Assert.Contains("Todos los campos son obligatorios", app.Screen.Do("tap Guardar cambios"));
+            app.Screen.Do("tap Aceptar");
+
+            app.Screen.Do("type EdTxtCelular 31155");
+            Assert.Contains("El número celular no es válido", app.Screen.Do("tap Guardar cambios"));
+            app.Screen.Do("tap Aceptar");
+
+            app.Screen.Do("type EdTxtCelular 3001234567");
+            app.Screen.Do("type \"Correo electrónico\" tienda@correo");
+            Assert.Contains("El correo electrónico no es válido", app.Screen.Do("tap Guardar cambios"));
+            app.Screen.Do("tap Aceptar");
+
+            app.Screen.Do("type \"Correo electrónico\" ana@correo.com");
+            Assert.Contains("Ya tienes un contacto con este correo y celular", app.Screen.Do("tap Guardar cambios"));
+            lock (app.Store.Gate)
+            {
+                Assert.Single(app.Store.List("contactos"));
+            }
+        }
+
+        [Fact]
+        public void ProfileMenuShowsTheProgramsItemsAndSignsOut()
+        {
+            Start();
+            OpenProfile();
+            var screen = app.Screen.Text;
+            Assert.Contains("Ana\n", screen);
+            Assert.Contains("[list ItemsView]\n  1. Mis datos | Actualiza tus datos personales\n  2. Mis direcciones", screen);
+            Assert.Contains("Cerrar sesión | Salir de tu cuenta", screen);
+
+            var signOut = Regex.Match(screen, @"(\d+)\. Cerrar sesión").Groups[1].Value;
+            app.Screen.Do("pick ItemsView " + signOut);
+            app.Screen.WaitFor("== PageSwich");
+            Assert.True(string.IsNullOrEmpty(Helpers.Settings.UserName));
+            Assert.True(string.IsNullOrEmpty(Helpers.Settings.jwtToken));
+        }
+
+        [Fact]
+        public void OldPersonalDataMenuListsTheAddressesAndChecksTheEditForm()
+        {
+            var screen = OpenMenuItem("Datos personales", "== MyDataPage");
+            Assert.Contains("1. CONTACTO\n  2. DIRECCIONES\n  3. DATOS BÁSICOS", screen);
+            app.Screen.Do("pick 1 2");
+            screen = app.Screen.WaitFor("Calle 100 # 15-20");
+            Assert.Contains("2. Tipo: | Dirección: | Carrera 43A # 1-50 | Barrio: | El Poblado", screen);
+
+            app.Screen.Do("pick 1 1");
+            screen = app.Screen.WaitFor("== EditAddressPage");
+            Assert.Contains("[entry Dirección*] Calle 100 # 15-20", screen);
+            Assert.Contains("El campo Tipo Dirección es requerido.", app.Screen.Do("tap ENVIAR"));
+        }
+
         string Refused()
         {
             var screen = app.Screen.Do("tap Guardar cambios");
@@ -159,6 +319,18 @@ namespace NorleTro.Tests
             }).Wait();
             app.Screen.WaitFor("Cerrar sesión");
             app.Screen.WaitIdle();
+        }
+
+        JObject Address(int id) => Record("direcciones", "IDDireccion", id);
+
+        JObject Contact(int id) => Record("contactos", "IDContacto", id);
+
+        JObject Record(string list, string field, int id)
+        {
+            lock (app.Store.Gate)
+            {
+                return (JObject)app.Store.Find(list, field, id)?.DeepClone();
+            }
         }
 
         JObject Person(string userName)

@@ -156,6 +156,11 @@ namespace NorleTro.ViewModels
         }
 
         public DelegateCommand RegisterCommand { get; set; }
+        /// <summary>
+        /// Texts of the mobile and e-mail labels the page binds to.
+        /// </summary>
+        public string TextLabelCelular { get; } = "Celular";
+        public string TextLabelEmail { get; } = "Correo electrónico";
         #endregion
 
 

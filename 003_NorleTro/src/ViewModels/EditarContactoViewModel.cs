@@ -311,6 +311,11 @@ namespace NorleTro.ViewModels
         #endregion
 
         public DelegateCommand RegisterCommand { get; set; }
+        /// <summary>
+        /// Texts of the mobile and e-mail labels the page binds to.
+        /// </summary>
+        public string TextLabelCelular { get; } = "Celular";
+        public string TextLabelEmail { get; } = "Correo electrónico";
 
 
         public void ChangeCheckPrincipal()
