@@ -87,10 +87,6 @@ namespace NorleTro.Server
                 return new { Errores = new JArray(), IDError = 0, Error = "Tus datos se actualizaron correctamente" };
             });
 
-            // A menu of the session's program (11: the profile menu), with its items.
-            routes.Add("v1/programas/MenuParametrico", call =>
-                (store.Data["menusParametricos"]?[call.Session.IdPrograma.ToString()] as JArray)?.FirstOrDefault(m => (int)m["IDMenu"] == call.QInt("idMenu")));
-
             routes.Add("v1/referencias/TiposIdentificacion", call => store.List("tiposIdentificacion"), anonymous: true);
             routes.Add("v1/referencias/IndicativosPais", call => store.List("indicativosPais"), anonymous: true);
             routes.Add("v1/referencias/TiposDireccion", call => store.List("tiposDireccion"));
