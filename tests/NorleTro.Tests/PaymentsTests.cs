@@ -44,7 +44,7 @@ namespace NorleTro.Tests
 
             app.Screen.Do("back");
             Scan("POLARX4T8N2");
-            Open("ScanCode", again: true);
+            Open("ScanCode");
             screen = app.Screen.WaitFor("== alert");
             Assert.Contains("Se abonaron 1000 puntos a tu cuenta. Tu nuevo saldo es 26500.", screen);
             app.Screen.Do("answer OK");
@@ -212,8 +212,10 @@ namespace NorleTro.Tests
         [Fact]
         public void HelpTabListsMenuTenAndEachItemActs()
         {
-            OpenHelpTab();
-            var screen = app.Screen.Text;
+            app = AppSession.Start("ana");
+            app.Screen.WaitFor("Productos destacados");
+            app.Screen.Do("tap Ayuda");
+            var screen = app.Screen.WaitFor("4. Mis solicitudes");
             Assert.Contains("1. Escríbenos por WhatsApp | Te respondemos de 8 a.m. a 6 p.m.\n  2. Preguntas frecuentes\n  3. Llámanos | Línea de atención Bogotá\n  4. Mis solicitudes\n", screen.Replace("\r", ""));
             Assert.DoesNotContain("Chat en línea", screen);
             Assert.Contains("Versión 1.0.0", screen);
@@ -251,6 +253,20 @@ namespace NorleTro.Tests
             }
         }
 
+        [Fact]
+        public void HelpVideoOpensFromTheProfileMenu()
+        {
+            app = AppSession.Start("ana");
+            app.Screen.WaitFor("Productos destacados");
+            app.Screen.Do("tap Perfil");
+            app.Screen.WaitFor("5. Video de ayuda");
+            var screen = app.Screen.Do("pick ItemsView 5");
+            screen = app.Screen.WaitFor("== HelpPage: Ayuda");
+            Assert.Contains("[web page]", screen);
+            var html = app.Screen.Invoke(() => ((Xamarin.Forms.HtmlWebViewSource)((Xamarin.Forms.StackLayout)((Xamarin.Forms.ContentPage)app.Screen.Page).Content).Children.OfType<Xamarin.Forms.WebView>().Single().Source).Html);
+            Assert.Contains("<iframe style='position:absolute;top:0;left:0;width:100%;height:100%' src='http://localhost:5058/docs/ayuda'", html);
+        }
+
         double Balance(int idCuenta)
         {
             lock (app.Store.Gate)
@@ -267,38 +283,27 @@ namespace NorleTro.Tests
             Environment.SetEnvironmentVariable("NORLETRO_SCAN", scan);
         }
 
-        // TODO: through the home tiles once the home lands.
-        void Open(string page, bool again = false)
+        /// <summary>Signed in as ana (once), the home's tile that opens the page.</summary>
+        void Open(string page)
         {
-            if (!again)
+            if (app == null)
             {
                 app = AppSession.Start("ana");
+                app.Screen.WaitFor("Productos destacados");
                 app.Screen.WaitIdle();
-                app.Screen.Invoke(async () =>
-                {
-                    NorleTro.App.CurrentUserAccount = await NorleTro.DataAccess.DataAccess.GetCuentaMapUserAccountAsync(1001);
-                }).Wait();
             }
-            var result = app.Screen.Invoke(() =>
-            {
-                var navigation = (Prism.Navigation.INavigationService)typeof(Prism.PrismApplicationBase)
-                    .GetProperty("NavigationService", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(app.Screen.App);
-                return navigation.NavigateAsync(page);
-            }).Result;
-            Assert.Null(result.Exception);
+            app.Screen.Do("tap " + Tiles[page]);
             app.Screen.WaitFor("== " + page);
             app.Screen.WaitIdle();
-            if (app.Screen.Text.Contains("PopUp_WebView"))
-            {
-                app.Screen.Do("tap Aceptar");
-            }
         }
 
-        void OpenHelpTab()
+        static readonly System.Collections.Generic.Dictionary<string, string> Tiles = new()
         {
-            Open("ContactPage");
-            app.Screen.Invoke(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new NorleTro.Views.MasPage())).Wait();
-            app.Screen.WaitFor("4. Mis solicitudes");
-        }
+            ["ScanCode"] = "Escanear código",
+            ["ScanTransferPoints"] = "Transferir puntos",
+            ["ChangePointsForMoney"] = "Puntos por dinero",
+            ["PublicServicePay"] = "Pago de servicios",
+            ["ContactPage"] = "Contáctenos",
+        };
     }
 }
