@@ -34,6 +34,7 @@ namespace NorleTro.Tests
         public void TypedAndScannedCodesAreRedeemedOnce()
         {
             Open("ScanCode");
+            Assert.Contains("[tap Apagar / Luz]", app.Screen.Do("tap Encender / Luz"));
             app.Screen.Do("tap Escribir / código");
             app.Screen.Do("type EdTxtCodigo  POLAR7K2M9Q ");
             app.Screen.Do("tap Enviar");
@@ -130,6 +131,10 @@ namespace NorleTro.Tests
             app.Screen.Do("tap ChangePoints");
             Assert.Contains("No tienes puntos suficientes para esta transacción", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
             Assert.Equal(23500, Balance(1001));
+            app.Screen.Do("tap Aceptar");
+
+            app.Screen.Do("tap Transferir puntos");
+            app.Screen.WaitFor("== ScanTransferPoints");
         }
 
         [Fact]
@@ -157,6 +162,10 @@ namespace NorleTro.Tests
                 Assert.True((bool)app.Store.Find("facturasServicio", "IDFactura", 1)["Pagada"]);
                 Assert.Contains("Código de pago\n" + (string)app.Store.List("pagosServicio").Single()["CodigoPago"], screen.Replace("\r", ""));
             }
+            app.Screen.Do("tap Compartir");
+            Assert.Matches(@"\[share\] Pago factura Energía, Código de pago PS\d{8}, valor pagado: ¤85,400", stdout.ToString());
+            app.Screen.Do("tap Descargar");
+            Assert.Contains("Imagen del pago guardada correctamente", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
         }
 
         [Fact]
