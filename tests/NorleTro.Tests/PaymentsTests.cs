@@ -182,7 +182,10 @@ namespace NorleTro.Tests
             app.Screen.Do("tap Aceptar");
 
             app.Screen.Do("tap Elije una opción");
-            app.Screen.Do("pick 1 2");
+            app.Screen.Do("type Buscar air");
+            Assert.DoesNotContain("Enel Codensa", app.Screen.Text);
+            app.Screen.Do("pick 1 1");
+            Assert.Contains("[tap Air-e]", app.Screen.Text);
             app.Screen.Do("tap Consultar");
             Assert.Contains("No encontramos una factura pendiente con esa referencia", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
             Assert.Equal(25000, Balance(1001));
