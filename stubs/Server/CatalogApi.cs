@@ -9,7 +9,7 @@ namespace NorleTro.Server
 {
     public static class CatalogApi
     {
-        const int PageSize = 5;
+        const int PageSize = 20;
         const int TodosLosCatalogos = 99999;
 
         public static void Map(Routes routes)
