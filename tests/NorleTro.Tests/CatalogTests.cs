@@ -1,0 +1,389 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using NorleTro.Server;
+using Xunit;
+
+namespace NorleTro.Tests
+{
+    // Jobs 31-40: the catalog, the cart, points and mixed-payment orders, the "redeem your points"
+    // hub, the order history and the welcome kit.
+    public class CatalogTests : IDisposable
+    {
+        // Icon-font glyphs: the "added" popup's close, a cart line's plus and minus.
+        const string CloseAdded = "\uE82A", Plus = "\uE8D7", Minus = "\uE8DA";
+
+        readonly TextWriter console = Console.Out;
+        readonly StringWriter output = new StringWriter();
+        AppSession app;
+
+        public CatalogTests()
+        {
+            Console.SetOut(TextWriter.Synchronized(output));
+        }
+
+        public void Dispose()
+        {
+            app?.Dispose();
+            Console.SetOut(console);
+        }
+
+        static JObject Program58(Store store) => store.Program(58);
+
+        /// <summary>Signed in as ana on the home tab; the cart and the chosen address start empty, as in a new process.</summary>
+        string Home(Action<Store> arrange = null)
+        {
+            App.Cart = null;
+            App.CurrentIDDireccion = null;
+            App.CurrentEditContacto = null;
+            App.CurrentIDContacto = null;
+            app = AppSession.Start(signedInAs: "ana", arrange: arrange);
+            app.Screen.WaitFor("Productos destacados");
+            app.Screen.WaitIdle();
+            return app.Screen.Text;
+        }
+
+        /// <summary>The Catálogo tab, then a category's awards.</summary>
+        string Catalog(string category = "Todos los premios", Action<Store> arrange = null)
+        {
+            Home(arrange);
+            app.Screen.Do("tap Catálogo");
+            app.Screen.WaitFor("4. Bonos");
+            app.Screen.Do("tap " + category);
+            app.Screen.WaitFor("1. ");
+            app.Screen.WaitIdle();
+            return app.Screen.Text;
+        }
+
+        /// <summary>From the catalog: opens the n-th award, adds it (quantity raised by "more" taps) and closes the popup.</summary>
+        string Add(int n, int more = 0)
+        {
+            app.Screen.Do($"pick 1 {n}");
+            app.Screen.WaitFor("== ProductDetailPage");
+            for (int i = 0; i < more; i++)
+            {
+                app.Screen.Do("tap OnClickToAddItem");
+            }
+            var screen = app.Screen.Do("tap Agregar al carrito");
+            if (screen.Contains("Agregaste un producto"))
+            {
+                app.Screen.Do("tap " + CloseAdded);
+            }
+            return screen;
+        }
+
+        static string[] Items(string screen) => Regex.Matches(screen.Replace("\r", ""), @"^  \d+\. (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
+
+        JObject Order(int id)
+        {
+            lock (app.Store.Gate)
+            {
+                return (JObject)app.Store.Find("pedidos", "IDPedido", id)?.DeepClone();
+            }
+        }
+
+        double Balance()
+        {
+            lock (app.Store.Gate)
+            {
+                return (double)app.Store.Account(1001)["SaldoPuntos"];
+            }
+        }
+
+        /// <summary>From the cart, through checkout with both boxes ticked.</summary>
+        string Checkout(string pay)
+        {
+            app.Screen.Do("tap " + pay);
+            var screen = app.Screen.WaitFor("Calle 100 # 15-20");
+            Assert.Contains("[button Continuar] (disabled)", screen);
+            app.Screen.Do("tap checkBoxStatus");
+            app.Screen.Do("tap checkBoxTYC");
+            return app.Screen.Do("tap Continuar");
+        }
+
+        [Fact]
+        public void CategoriesListTheirAwardsAndTheCatalogIsSearchedAndSorted()
+        {
+            Home();
+            var screen = app.Screen.Do("tap Catálogo");
+            screen = app.Screen.WaitFor("4. Bonos");
+            Assert.Equal(new[] { "Todos los premios | [tap ]", "Tecnología | [tap ]", "Hogar | [tap ]", "Bonos | [tap ]" }, Items(screen));
+
+            screen = app.Screen.Do("tap Tecnología");
+            screen = app.Screen.WaitFor("4. Cámara");
+            Assert.Contains("== CatalogPage: Tecnología ==", screen);
+            Assert.Equal(new[] { "Audífonos | 4,500 puntos", "Parlante | 6,000 puntos", "Reloj | 30,000 puntos", "Cámara | 15,000 puntos" }, Items(screen));
+
+            app.Screen.Do("back");
+            app.Screen.Do("tap Todos los premios");
+            screen = app.Screen.WaitFor("8. Cámara");
+            Assert.Equal(8, Items(screen).Length);
+
+            // The search ignores accents and case.
+            screen = app.Screen.Do("type Busca productos CAMARA");
+            Assert.Equal(new[] { "Cámara | 15,000 puntos" }, Items(screen));
+            screen = app.Screen.Do("type Busca productos xyz");
+            Assert.Contains("No se encontraron resultados para: xyz", screen);
+            screen = app.Screen.Do("tap Aceptar");
+            Assert.Equal(8, Items(screen).Length);
+
+            app.Screen.Do("tap OrderCommand");
+            var sorted = Items(app.Screen.Do("answer puntos Menor a Mayor"));
+            Assert.Equal("Bono de cine | 1,200 puntos", sorted.First());
+            Assert.Equal("Reloj | 30,000 puntos", sorted.Last());
+            app.Screen.Do("tap OrderCommand");
+            sorted = Items(app.Screen.Do("answer puntos Mayor a Menor"));
+            Assert.Equal("Reloj | 30,000 puntos", sorted.First());
+            app.Screen.Do("tap OrderCommand");
+            sorted = Items(app.Screen.Do("answer Nombre Ascendente A-Z"));
+            Assert.Equal(new[] { "Audífonos", "Bono de cine", "Bono de mercado" }, sorted.Take(3).Select(s => s.Split(" | ")[0]));
+            app.Screen.Do("tap OrderCommand");
+            sorted = Items(app.Screen.Do("answer Nombre Descendente Z-A"));
+            Assert.StartsWith("Reloj", sorted.First());
+            Assert.StartsWith("Audífonos", sorted.Last());
+        }
+
+        [Fact]
+        public void AwardWithARedemptionParameterGoesToTheCartOnceTheParameterIsValid()
+        {
+            Catalog();
+            app.Screen.Do("pick 1 3");
+            var screen = app.Screen.WaitFor("== ProductDetailPage");
+            Assert.Contains("Bono de cine\n1,200 puntos\nCelular:", screen.Replace("\r", ""));
+
+            Assert.Contains("El campo se encuentra vacío", app.Screen.Do("tap Agregar al carrito"));
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("type entry 123");
+            Assert.Contains("Ingresa un celular de 10 dígitos que empiece por 3", app.Screen.Do("tap Agregar al carrito"));
+            app.Screen.Do("tap Aceptar");
+
+            app.Screen.Do("type entry 3001234567");
+            app.Screen.Do("tap OnClickToAddItem");
+            screen = app.Screen.Do("tap Agregar al carrito");
+            Assert.Contains("Agregaste un producto", screen);
+            screen = app.Screen.Do("tap " + CloseAdded);
+            Assert.Contains("[tool Qr] 2", screen);
+
+            screen = app.Screen.Do("tap carrito");
+            Assert.Contains("== ShoppingCartPage", screen);
+            Assert.Contains("Bono de cine", screen);
+            Assert.Contains("Pagar con puntos 2,400 puntos", screen);
+            Assert.Equal("103_2_0_1_3001234567", App.Cart.GetStringProducts());
+        }
+
+        [Fact]
+        public void AddingChecksTheItemLimitAndThePointsTheCartNeeds()
+        {
+            Catalog(arrange: store =>
+            {
+                Program58(store)["MaximoItemsRedencion"] = 2;
+                Program58(store)["MensajeErrorMaximoItemsRedencion"] = "Solo puedes redimir 2 productos por pedido.";
+                store.Account(1001)["SaldoPuntos"] = 10000;
+            });
+
+            // Not enough points: (price x quantity + cart) x the share paid in points (0.3) must stay under the balance.
+            app.Screen.Do("pick 1 7");
+            app.Screen.Do("tap OnClickToAddItem");
+            Assert.Contains("Te faltan 8000 puntos para redimir este premio", app.Screen.Do("tap Agregar al carrito"));
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("back");
+
+            // Two units fill the cart; the quantity can't go past the limit, nor can another award be added.
+            Add(1, more: 1);
+            Assert.Contains("Solo puedes redimir 2 productos por pedido.", app.Screen.Do("tap OnClickToAddItem"));
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("back");
+            Assert.Contains("Solo puedes redimir 2 productos por pedido.", Add(2));
+            Assert.Equal(new[] { 2 }, App.Cart.Items.Select(i => i.Amount));
+        }
+
+        [Fact]
+        public void CartChangesQuantitiesAndRefusesMoreThanTheBalanceInPointsOnly()
+        {
+            Catalog();
+            Add(1);
+            var screen = app.Screen.Do("tap carrito");
+            Assert.Contains("Pagar con puntos 4,500 puntos", screen);
+            Assert.Contains("Pagar con puntos 9,000 puntos", app.Screen.Do("tap 1 " + Plus));
+            Assert.Contains("Pagar con puntos 13,500 puntos", app.Screen.Do("tap 1 " + Plus));
+            Assert.Contains("Pagar con puntos 9,000 puntos", app.Screen.Do("tap 1 " + Minus));
+            app.Screen.Do("tap 1 " + Minus);
+            screen = app.Screen.Do("tap 1 " + Minus);
+            Assert.Contains("No has hecho pedidos aún", screen);
+            Assert.Empty(App.Cart.Items);
+
+            // 26,000 points against 25,000: only points and money, unless the box is cleared.
+            app.Screen.Do("back");
+            Add(6);
+            app.Screen.Do("back");
+            Add(4);
+            screen = app.Screen.Do("tap carrito");
+            Assert.Contains("[check check] on", screen);
+            Assert.Contains("Pagar con puntos y dinero", screen);
+            app.Screen.Do("tap check");
+            Assert.Contains("Saldo insuficiente", app.Screen.Do("tap Pagar con puntos"));
+        }
+
+        [Fact]
+        public void CartItemIsEditedFromItsDetail()
+        {
+            Catalog();
+            Add(1);
+            app.Screen.Do("tap carrito");
+            var screen = app.Screen.Do("tap premio101");
+            Assert.Contains("== PopUp_productDetailPage ==", screen);
+            Assert.Contains("Audífonos\n4,500 puntos", screen.Replace("\r", ""));
+            app.Screen.Do("tap +");
+            Assert.Contains("Agregaste un producto", app.Screen.Do("tap Agregar al carrito"));
+            app.Screen.Do("tap " + CloseAdded);
+            Assert.Equal(3, App.Cart.Items.Single().Amount);
+            app.Screen.Do("tap Cerrar");
+            screen = app.Screen.WaitFor("== ShoppingCartPage");
+            Assert.Contains("Pagar con puntos 13,500 puntos", screen);
+        }
+
+        [Fact]
+        public void PointsOrderIsPlacedAndTheServerTakesThePoints()
+        {
+            Catalog();
+            Add(1, more: 1);
+            app.Screen.Do("tap carrito");
+            var screen = Checkout("Pagar con puntos");
+            screen = app.Screen.WaitFor("== popup PopUp_CompletePurchase");
+            Assert.Contains("Se redimió correctamente y se generó el número de pedido: 5002", screen);
+            Assert.Contains("Nuevo saldo: 16,000", screen);
+
+            var order = Order(5002);
+            Assert.Equal(1001, (int)order["IDCuenta"]);
+            Assert.Equal("Registrado", (string)order["Estado"]);
+            Assert.Equal(9000, (double)order["PuntosRedimidos"]);
+            Assert.Equal("Calle 100 # 15-20, Bogotá", (string)order["Direccion"]);
+            Assert.Equal(new[] { "101x2" }, order["Items"].Select(i => $"{i["IDPremio"]}x{i["Cantidad"]}"));
+            Assert.Equal(16000, Balance());
+            Assert.Null(App.Cart.Items.FirstOrDefault());
+
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("answer Cancelar");
+            screen = app.Screen.Do("tap Continuar");
+            screen = app.Screen.WaitFor("Pedido: 5002");
+            Assert.Contains("== ExpensesPage: Mis Redenciones ==", screen);
+        }
+
+        [Fact]
+        public void MixedPaymentClampsThePointsAddsTheFeesAndLeavesTheOrderUnpaid()
+        {
+            Catalog();
+            Add(7);
+            app.Screen.Do("tap carrito");
+            var screen = Checkout("Pagar con puntos y dinero");
+            screen = app.Screen.WaitFor("Dinero");
+            Assert.Contains("== MixedPayment: Pago mixto ==", screen);
+            // At least 30% of 30,000 (+10), at most the balance; money: the rest at 10 pesos a point,
+            // its 19% tax, a 3.49% + 900 fee and the fee's 19% tax.
+            Assert.Contains("[entry Puntos a pagar] 9,010\nDinero\n261,225", screen.Replace("\r", ""));
+            screen = app.Screen.Do("type Puntos a pagar 40000");
+            Assert.Contains("[entry Puntos a pagar] 25,000\nDinero\n63,043", screen.Replace("\r", ""));
+            screen = app.Screen.Do("type Puntos a pagar 20000");
+            Assert.Contains("[entry Puntos a pagar] 20,000\nDinero\n125,013", screen.Replace("\r", ""));
+
+            screen = app.Screen.Do("tap Continuar");
+            screen = app.Screen.WaitFor("== SucessFulMixPayPage");
+            Assert.Contains("Se ha registrado el pedido número 5002, el cual se encuentra en estado Pendiente de pago.", screen);
+            Assert.Contains("125,013 COP", screen);
+            var order = Order(5002);
+            Assert.Equal(2, (int)order["IDEstado"]);
+            Assert.Equal(20000, (double)order["PuntosRedimidos"]);
+            Assert.Equal(125013, (double)order["ValorEnDinero"]);
+            Assert.Equal(5000, Balance());
+
+            // The payment page the app opens answers that nothing was paid; the order stays pending.
+            app.Screen.Do("tap Ir a pagar");
+            var url = Regex.Match(output.ToString(), @"\[browser\] (\S+)").Groups[1].Value;
+            Assert.Contains("pagos/Pasarela?idPedido=5002", url);
+            using (var http = new HttpClient())
+            {
+                Assert.Equal("NO_PAGADO", (string)JObject.Parse(http.GetStringAsync(url).Result)["estado"]);
+            }
+            Assert.Equal("Pendiente de pago", (string)Order(5002)["Estado"]);
+        }
+
+        [Fact]
+        public void MixedPaymentNeedsTheMinimumInMoney()
+        {
+            Catalog(arrange: store => store.Account(1001)["SaldoPuntos"] = 29500);
+            Add(7);
+            app.Screen.Do("tap carrito");
+            Checkout("Pagar con puntos y dinero");
+            app.Screen.WaitFor("Dinero");
+            var screen = app.Screen.Do("type Puntos a pagar 29500");
+            Assert.Contains("[entry Puntos a pagar] 29,500\nDinero\n7,735", screen.Replace("\r", ""));
+            Assert.Contains("El pago mínimo en en dinero es de 10,000", app.Screen.Do("tap Continuar"));
+            Assert.Null(Order(5002));
+        }
+
+        [Fact]
+        public void RedeemHubOffersItsShortcutsAndFeaturedAwards()
+        {
+            Home();
+            var screen = app.Screen.Do("tap Redimir");
+            screen = app.Screen.WaitFor("Destacados");
+            Assert.Contains("== RedimirTusPuntos: Redimir tus puntos ==", screen);
+            Assert.Equal(new[] { "[tap Catálogo]", "[tap Pago de servicios]", "[tap Transferir puntos]", "[tap Puntos por dinero]", "[tap Audífonos 4,500 puntos]", "[tap Cafetera 8,200 puntos]", "[tap Bono de cine 1,200 puntos]" }, Items(screen));
+
+            screen = app.Screen.Do("tap Cafetera 8,200 puntos");
+            screen = app.Screen.WaitFor("== ProductDetailPage");
+            Assert.Contains("Cafetera\n8,200 puntos", screen.Replace("\r", ""));
+            app.Screen.Do("back");
+            app.Screen.Do("tap Catálogo");
+            screen = app.Screen.WaitFor("tabs: Inicio | [Catálogo]");
+            Assert.Contains("== CategoryCatalogPage", screen);
+        }
+
+        [Fact]
+        public void OrderHistoryShowsEachOrderWithItsDetailAndRetriesAPendingPayment()
+        {
+            Home(store => store.List("pedidos").Add(new JObject
+            {
+                ["IDPedido"] = 5002, ["IDCuenta"] = 1001, ["Fecha"] = new DateTime(2026, 12, 1, 8, 0, 0), ["IDEstado"] = 2, ["Estado"] = "Pendiente de pago",
+                ["PuntosRedimidos"] = 20000, ["ValorEnDinero"] = 125013, ["Direccion"] = "Calle 100 # 15-20, Bogotá", ["PersonaReclama"] = "Ana Pérez",
+                ["Items"] = new JArray(new JObject { ["IDPremio"] = 107, ["Nombre"] = "Reloj inteligente", ["Cantidad"] = 1, ["PuntosXUnidad"] = 30000, ["CodigoQR"] = "PREMIO-107-1A2B3C4D" })
+            }));
+            app.Screen.Do("tap Mi cuenta");
+            var screen = app.Screen.WaitFor("Pedido: 5001");
+            Assert.Contains("1. 01 Dec 2026 | Reloj inteligente | Pedido: 5002 | Cantidad: 1 | Pendiente de pago", screen);
+            Assert.Contains("2. 20 Nov 2026 | Bono de cine | Pedido: 5001 | Cantidad: 1 | Entregado", screen);
+
+            screen = app.Screen.Do("pick LstOrders 2");
+            screen = app.Screen.WaitFor("== ExpensesDetailPageV2");
+            Assert.Contains("Estado: Entregado", screen);
+            Assert.Contains("Direccion: Calle 100 # 15-20, Bogotá", screen);
+            Assert.Contains("CINE-5001-7Q2M", screen);
+            Assert.DoesNotContain("Reintentar pago", screen);
+            app.Screen.Do("back");
+
+            app.Screen.Do("pick LstOrders 1");
+            screen = app.Screen.WaitFor("Reintentar pago");
+            Assert.Contains("Valor en dinero: 125,013", screen);
+            app.Screen.Do("tap Reintentar pago");
+            Assert.Matches(@"\[browser\] \S+/pagos/Pasarela\?idPedido=5002", output.ToString());
+        }
+
+        [Fact]
+        public void WelcomeKitGiftIsChosenAndOrdered()
+        {
+            var screen = Home(store => Program58(store)["MostrarWelcomeKit"] = true);
+            Assert.Contains("¡Te tenemos un regalito!", screen);
+            app.Screen.Do("tap Escoger mi regalo");
+            screen = app.Screen.WaitFor("== WelcomeKitPage");
+            screen = app.Screen.WaitFor("Bono de cine");
+            app.Screen.Do("pick 1 3");
+            screen = app.Screen.WaitFor("== DetalleProductoWK");
+            Assert.Contains("Celular:", screen);
+            screen = app.Screen.Do("tap Redimir");
+            Assert.Contains("Ingresa un celular de 10 dígitos que empiece por 3", screen);
+        }
+    }
+}
