@@ -119,7 +119,7 @@ namespace NorleTro.Server
                         ["IDPremio"] = item["IDPremio"],
                         ["Nombre"] = item["Nombre"],
                         ["Cantidad"] = item["Cantidad"],
-                        ["IDCaracteristica"] = item["IDCaracteristica"],
+                        ["IDCaracteristica"] = (int?)item["IDCaracteristica"] ?? 0,
                         ["Caracteristica"] = item["Caracteristica"],
                         ["PuntosXUnidad"] = item["PuntosXUnidad"],
                         ["IDEstado"] = o["IDEstado"],

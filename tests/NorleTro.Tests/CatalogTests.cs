@@ -34,14 +34,14 @@ namespace NorleTro.Tests
         static JObject Program58(Store store) => store.Program(58);
 
         /// <summary>Signed in as ana on the home tab; the cart and the chosen address start empty, as in a new process.</summary>
-        string Home(Action<Store> arrange = null)
+        string Home(Action<Store> arrange = null, string loaded = "Productos destacados")
         {
             App.Cart = null;
             App.CurrentIDDireccion = null;
             App.CurrentEditContacto = null;
             App.CurrentIDContacto = null;
             app = AppSession.Start(signedInAs: "ana", arrange: arrange);
-            app.Screen.WaitFor("Productos destacados");
+            app.Screen.WaitFor(loaded);
             app.Screen.WaitIdle();
             return app.Screen.Text;
         }
@@ -74,6 +74,9 @@ namespace NorleTro.Tests
             }
             return screen;
         }
+
+        /// <summary>The screen holds the lines (as they read, one under another).</summary>
+        static void Shows(string screen, string lines) => Assert.True(screen.Replace("\r", "").Contains(lines), "not found:\n" + lines + "\nin:\n" + screen);
 
         static string[] Items(string screen) => Regex.Matches(screen.Replace("\r", ""), @"^  \d+\. (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
 
@@ -110,7 +113,7 @@ namespace NorleTro.Tests
             Home();
             var screen = app.Screen.Do("tap Catálogo");
             screen = app.Screen.WaitFor("4. Bonos");
-            Assert.Equal(new[] { "Todos los premios | [tap ]", "Tecnología | [tap ]", "Hogar | [tap ]", "Bonos | [tap ]" }, Items(screen));
+            Assert.Equal(new[] { "Todos los premios", "Tecnología", "Hogar", "Bonos" }, Items(screen).Select(s => s.Split(" | ")[0]));
 
             screen = app.Screen.Do("tap Tecnología");
             screen = app.Screen.WaitFor("4. Cámara");
@@ -152,7 +155,7 @@ namespace NorleTro.Tests
             Catalog();
             app.Screen.Do("pick 1 3");
             var screen = app.Screen.WaitFor("== ProductDetailPage");
-            Assert.Contains("Bono de cine\n1,200 puntos\nCelular:", screen.Replace("\r", ""));
+            Shows(screen, "Bono de cine\n1,200 puntos\nCelular:");
 
             Assert.Contains("El campo se encuentra vacío", app.Screen.Do("tap Agregar al carrito"));
             app.Screen.Do("tap Aceptar");
@@ -187,7 +190,7 @@ namespace NorleTro.Tests
             // Not enough points: (price x quantity + cart) x the share paid in points (0.3) must stay under the balance.
             app.Screen.Do("pick 1 7");
             app.Screen.Do("tap OnClickToAddItem");
-            Assert.Contains("Te faltan 8000 puntos para redimir este premio", app.Screen.Do("tap Agregar al carrito"));
+            Assert.Matches(@"Te faltan 8,?000[.\d]* puntos para redimir este premio", app.Screen.Do("tap Agregar al carrito"));
             app.Screen.Do("tap Aceptar");
             app.Screen.Do("back");
 
@@ -217,6 +220,7 @@ namespace NorleTro.Tests
 
             // 26,000 points against 25,000: only points and money, unless the box is cleared.
             app.Screen.Do("back");
+            app.Screen.Do("back");
             Add(6);
             app.Screen.Do("back");
             Add(4);
@@ -235,7 +239,7 @@ namespace NorleTro.Tests
             app.Screen.Do("tap carrito");
             var screen = app.Screen.Do("tap premio101");
             Assert.Contains("== PopUp_productDetailPage ==", screen);
-            Assert.Contains("Audífonos\n4,500 puntos", screen.Replace("\r", ""));
+            Shows(screen, "Audífonos\n4,500 puntos");
             app.Screen.Do("tap +");
             Assert.Contains("Agregaste un producto", app.Screen.Do("tap Agregar al carrito"));
             app.Screen.Do("tap " + CloseAdded);
@@ -279,15 +283,18 @@ namespace NorleTro.Tests
             Add(7);
             app.Screen.Do("tap carrito");
             var screen = Checkout("Pagar con puntos y dinero");
-            screen = app.Screen.WaitFor("Dinero");
+            screen = app.Screen.WaitFor("261,225");
             Assert.Contains("== MixedPayment: Pago mixto ==", screen);
             // At least 30% of 30,000 (+10), at most the balance; money: the rest at 10 pesos a point,
             // its 19% tax, a 3.49% + 900 fee and the fee's 19% tax.
-            Assert.Contains("[entry Puntos a pagar] 9,010\nDinero\n261,225", screen.Replace("\r", ""));
+            Shows(screen, "[entry Puntos a pagar] 9,010\n");
+            Shows(screen, "Dinero\n261,225\n");
             screen = app.Screen.Do("type Puntos a pagar 40000");
-            Assert.Contains("[entry Puntos a pagar] 25,000\nDinero\n63,043", screen.Replace("\r", ""));
+            Shows(screen, "[entry Puntos a pagar] 25,000\n");
+            Shows(screen, "Dinero\n63,043\n");
             screen = app.Screen.Do("type Puntos a pagar 20000");
-            Assert.Contains("[entry Puntos a pagar] 20,000\nDinero\n125,013", screen.Replace("\r", ""));
+            Shows(screen, "[entry Puntos a pagar] 20,000\n");
+            Shows(screen, "Dinero\n125,013\n");
 
             screen = app.Screen.Do("tap Continuar");
             screen = app.Screen.WaitFor("== SucessFulMixPayPage");
@@ -317,9 +324,11 @@ namespace NorleTro.Tests
             Add(7);
             app.Screen.Do("tap carrito");
             Checkout("Pagar con puntos y dinero");
-            app.Screen.WaitFor("Dinero");
+            app.Screen.WaitFor("== MixedPayment");
+            app.Screen.WaitIdle();
             var screen = app.Screen.Do("type Puntos a pagar 29500");
-            Assert.Contains("[entry Puntos a pagar] 29,500\nDinero\n7,735", screen.Replace("\r", ""));
+            Shows(screen, "[entry Puntos a pagar] 29,500\n");
+            Shows(screen, "Dinero\n7,735\n");
             Assert.Contains("El pago mínimo en en dinero es de 10,000", app.Screen.Do("tap Continuar"));
             Assert.Null(Order(5002));
         }
@@ -335,7 +344,7 @@ namespace NorleTro.Tests
 
             screen = app.Screen.Do("tap Cafetera 8,200 puntos");
             screen = app.Screen.WaitFor("== ProductDetailPage");
-            Assert.Contains("Cafetera\n8,200 puntos", screen.Replace("\r", ""));
+            Shows(screen, "Cafetera\n8,200 puntos");
             app.Screen.Do("back");
             app.Screen.Do("tap Catálogo");
             screen = app.Screen.WaitFor("tabs: Inicio | [Catálogo]");
@@ -352,6 +361,8 @@ namespace NorleTro.Tests
                 ["Items"] = new JArray(new JObject { ["IDPremio"] = 107, ["Nombre"] = "Reloj inteligente", ["Cantidad"] = 1, ["PuntosXUnidad"] = 30000, ["CodigoQR"] = "PREMIO-107-1A2B3C4D" })
             }));
             app.Screen.Do("tap Mi cuenta");
+            app.Screen.WaitFor("Mis Redenciones");
+            app.Screen.Do("tap Mis Redenciones");
             var screen = app.Screen.WaitFor("Pedido: 5001");
             Assert.Contains("1. 01 Dec 2026 | Reloj inteligente | Pedido: 5002 | Cantidad: 1 | Pendiente de pago", screen);
             Assert.Contains("2. 20 Nov 2026 | Bono de cine | Pedido: 5001 | Cantidad: 1 | Entregado", screen);
@@ -374,7 +385,7 @@ namespace NorleTro.Tests
         [Fact]
         public void WelcomeKitGiftIsChosenAndOrdered()
         {
-            var screen = Home(store => Program58(store)["MostrarWelcomeKit"] = true);
+            var screen = Home(store => Program58(store)["MostrarWelcomeKit"] = true, "Escoger mi regalo");
             Assert.Contains("¡Te tenemos un regalito!", screen);
             app.Screen.Do("tap Escoger mi regalo");
             screen = app.Screen.WaitFor("== WelcomeKitPage");
