@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -75,7 +74,10 @@ namespace NorleTro.Tests
         [Fact]
         public void PendingDataUpdateBlocksBackUntilSaved()
         {
-            OpenMenuItem("Mis datos", "== EditUserData", store => Person(store, "ana")["Flags"] = new JObject { ["IDActualizarDatos"] = true });
+            // Home opens the form itself when the member's data must be updated.
+            Start(store => Person(store, "ana")["Flags"] = new JObject { ["IDActualizarDatos"] = true });
+            app.Screen.WaitFor("[entry Tus nombres] Ana");
+            app.Screen.WaitIdle();
             Assert.Contains("Debe actualizar los datos", app.Screen.Do("back"));
             app.Screen.Do("tap Aceptar");
             Assert.Contains("== EditUserData", app.Screen.Text);
@@ -83,7 +85,7 @@ namespace NorleTro.Tests
             Assert.Contains("Tus datos se actualizaron correctamente", app.Screen.Do("tap Guardar cambios"));
             Assert.Null(Person("ana")["Flags"]["IDActualizarDatos"]);
             app.Screen.Do("tap Aceptar");
-            Assert.Contains("== ProfilePagev2", app.Screen.Do("back"));
+            Assert.Contains("== MainPage", app.Screen.Do("back"));
         }
 
         [Fact]
@@ -259,8 +261,11 @@ namespace NorleTro.Tests
             var signOut = Regex.Match(screen, @"(\d+)\. Cerrar sesión").Groups[1].Value;
             app.Screen.Do("pick ItemsView " + signOut);
             app.Screen.WaitFor("== PageSwich");
-            Assert.True(string.IsNullOrEmpty(Helpers.Settings.UserName));
-            Assert.True(string.IsNullOrEmpty(Helpers.Settings.jwtToken));
+            // Opened again, the app asks how to sign in.
+            app.Restart();
+            app.Screen.WaitFor("== PageSwich");
+            app.Screen.WaitIdle();
+            Assert.DoesNotContain("tabs:", app.Screen.Text);
         }
 
         [Fact]
@@ -305,18 +310,9 @@ namespace NorleTro.Tests
 
         void OpenProfile()
         {
+            app.Screen.WaitFor("tabs: [Inicio]");
             app.Screen.WaitIdle();
-            Thread.Sleep(1000);
-            if (app.Screen.Text.Contains("popup PopUp_WebView"))
-            {
-                app.Screen.Do("tap Aceptar");
-            }
-            app.Screen.Invoke(() =>
-            {
-                var navigation = (Prism.Navigation.INavigationService)typeof(Prism.PrismApplicationBase)
-                    .GetProperty("NavigationService", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(app.Screen.App);
-                return navigation.NavigateAsync("ProfilePagev2");
-            }).Wait();
+            app.Screen.Do("tap Perfil");
             app.Screen.WaitFor("Cerrar sesión");
             app.Screen.WaitIdle();
         }
