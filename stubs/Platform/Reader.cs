@@ -287,6 +287,9 @@ namespace NorleTro.Platform
                 case CheckBox check:
                     Emit(Add(Named(new Target { Kind = "check", Enabled = check.IsEnabled, Tap = () => check.IsChecked = !check.IsChecked }, check, null, null)) + (check.IsChecked ? " on" : " off"));
                     return;
+                case ZXing.Net.Mobile.Forms.ZXingBarcodeImageView code:
+                    Emit("[" + code.BarcodeFormat + " " + code.BarcodeValue + "]");
+                    return;
                 case WebView web:
                     Emit("[web " + ((web.Source as UrlWebViewSource)?.Url ?? "page") + "]");
                     return;

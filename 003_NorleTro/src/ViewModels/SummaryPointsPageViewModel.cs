@@ -224,6 +224,7 @@ namespace NorleTro.ViewModels
                     LoadingCommand = new DelegateCommand<object>(LoadingAsync);
                     LoadingNextCommand = new DelegateCommand(LoadingNextAsync);
                     LoadingBackCommand = new DelegateCommand(LoadingBackAsync);
+                    OnPropertyChanged(string.Empty);
                 }
                 catch (Exception)
                 {
