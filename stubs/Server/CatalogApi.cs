@@ -9,7 +9,7 @@ namespace NorleTro.Server
 {
     public static class CatalogApi
     {
-        const int PageSize = 5;
+        const int PageSize = 20;
         const int TodosLosCatalogos = 99999;
 
         public static void Map(Routes routes)
@@ -119,7 +119,7 @@ namespace NorleTro.Server
                         ["IDPremio"] = item["IDPremio"],
                         ["Nombre"] = item["Nombre"],
                         ["Cantidad"] = item["Cantidad"],
-                        ["IDCaracteristica"] = item["IDCaracteristica"],
+                        ["IDCaracteristica"] = (int?)item["IDCaracteristica"] ?? 0,
                         ["Caracteristica"] = item["Caracteristica"],
                         ["PuntosXUnidad"] = item["PuntosXUnidad"],
                         ["IDEstado"] = o["IDEstado"],
