@@ -10,6 +10,9 @@ namespace NorleTro.Tests
     // news, new services (widgets) and notifications.
     public class BenefitsTests : IDisposable
     {
+        // Icon-font glyph of the coupon's share button.
+        const string Share = "\uE943";
+
         AppSession app;
 
         public BenefitsTests()
@@ -28,6 +31,23 @@ namespace NorleTro.Tests
         {
             app = AppSession.Start("ana", store => store.Program(58)["HomeDefault"] = "HOME_BENEFICIOS");
             return app.Screen.WaitFor("Restaurante El Fogón");
+        }
+
+        /// <summary>What the phone printed (browser, share) while the action ran.</summary>
+        static string Printed(Action action)
+        {
+            var output = Console.Out;
+            var printed = new StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            return printed.ToString();
         }
 
         string Benefit(string merchant, int benefit)
@@ -77,8 +97,12 @@ namespace NorleTro.Tests
             Assert.Contains("== QrProducto", screen);
             Assert.Contains(coupon, screen);
 
+            Assert.Contains("[share] " + coupon, Printed(() => app.Screen.Do("tap " + Share)));
+
             // The coupon is the account's own: the same one next time.
             app.Screen.Do("back");
+            Assert.Contains("== Image_ProductBenefit: 20% en el plato del día", app.Screen.Do("tap beneficio-9001"));
+            app.Screen.Do("tap Cerrar");
             app.Screen.Do("back");
             screen = app.Screen.Do("pick ListViewProductosDestacados 1");
             Assert.Contains(coupon, app.Screen.Do("tap Qr"));
@@ -141,18 +165,8 @@ namespace NorleTro.Tests
             Assert.Contains("== NewsPageWidget2: Nuevos servicios", screen);
             Assert.Contains("1. Recarga tu celular con puntos", screen);
 
-            var output = Console.Out;
-            var browser = new StringWriter();
-            Console.SetOut(browser);
-            try
-            {
-                app.Screen.Do("pick 1 2");
-            }
-            finally
-            {
-                Console.SetOut(output);
-            }
-            Assert.Contains("[browser] http://localhost:5058/servicios/seguros?IDCuenta=1001&IDPersona=1&IDPrograma=58&id_despliegue=home_principal&Latitud=0&Longitud=0&idSession=", browser.ToString());
+            Assert.Contains("[browser] http://localhost:5058/servicios/seguros?IDCuenta=1001&IDPersona=1&IDPrograma=58&id_despliegue=home_principal&Latitud=0&Longitud=0&idSession=",
+                Printed(() => app.Screen.Do("pick 1 2")));
         }
 
         [Fact]
