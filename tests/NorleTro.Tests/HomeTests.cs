@@ -160,6 +160,26 @@ namespace NorleTro.Tests
             app.Screen.WaitFor("== MainPage: Inicio");
             Assert.Equal("Nueva#2027", (string)Person("ana")["Password"]);
             Assert.Contains("Hola Ana", app.Screen.WaitFor("Productos destacados"));
+
+            // Signed out, the old password no longer signs in; the new one does.
+            app.Screen.WaitIdle();
+            app.Screen.Do("tap Perfil");
+            app.Screen.Do("pick ItemsView " + Items(app.Screen.WaitFor("Cerrar sesión |"), "ItemsView").First(i => i.Contains("Cerrar sesión")).Split('.')[0]);
+            app.Screen.WaitFor("== PageSwich");
+            app.Screen.WaitIdle();
+            if (app.Screen.Text.Contains("popup PopUp_WebView"))
+            {
+                app.Screen.Do("tap Aceptar");
+            }
+            app.Screen.Do("tap Iniciar sesión");
+            app.Screen.WaitFor("== LoginPage");
+            app.Screen.Do("type Usuario ana");
+            app.Screen.Do("type Contraseña Clave123");
+            Assert.Contains("Usuario o contraseña incorrectos", app.Screen.Do("tap Iniciar sesión"));
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("type Contraseña Nueva#2027");
+            app.Screen.Do("tap Iniciar sesión");
+            Assert.Contains("Hola Ana", app.Screen.WaitFor("Productos destacados"));
         }
 
         [Fact]
