@@ -75,7 +75,8 @@ namespace NorleTro.Server
                         CodigoArea = (string)person["Indicativo"],
                         NombresPersonaCuenta = $"{person["Nombres"]} {person["Apellidos"]}",
                         Pais = (string)program?["Pais"],
-                        lstPuntosVencimiento = expiring
+                        lstPuntosVencimiento = expiring,
+                        DireccionEstablecimiento = store.Where("direcciones", "IDCuenta", (int)account["IDCuenta"]).OrderByDescending(a => (bool?)a["Principal"] == true).FirstOrDefault()
                     }
                 };
             });

@@ -395,6 +395,20 @@ namespace NorleTro.Tests
             Assert.Contains("Celular:", screen);
             screen = app.Screen.Do("tap Redimir");
             Assert.Contains("Ingresa un celular de 10 dígitos que empiece por 3", screen);
+            app.Screen.Do("tap Aceptar");
+
+            // A one-item cart goes to checkout, where nothing needs ticking.
+            app.Screen.Do("type Celular: 3007654321");
+            screen = app.Screen.Do("tap Redimir");
+            screen = app.Screen.WaitFor("== CheckoutPage");
+            Assert.Contains("3007654321", screen);
+            app.Screen.Do("tap Continuar");
+            screen = app.Screen.WaitFor("== popup PopUp_CompletePurchase");
+            Assert.Contains("número de pedido: 5002", screen);
+            var order = Order(5002);
+            Assert.Equal("103_1", $"{order["Items"][0]["IDPremio"]}_{order["Items"][0]["Cantidad"]}");
+            Assert.StartsWith("1_3007654321", (string)order["Items"][0]["DatosRedencion"]);
+            Assert.Equal(23800, Balance());
         }
     }
 }
