@@ -49,6 +49,9 @@ namespace NorleTro.Tests
             session.Store.Reset();
             arrange?.Invoke(session.Store);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", session.dataFolder);
+            // A new process holds no account and no pending push of an earlier run.
+            App.CurrentUserAccount = null;
+            App.NotificationData = null;
             if (signedInAs != null)
             {
                 session.KeepSignIn(signedInAs);

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Com.OneSignal;
+using Com.OneSignal.Abstractions;
 using NorleTro.Server;
 using Xunit;
 
@@ -15,6 +17,49 @@ namespace NorleTro.Tests
         public void Dispose() => app?.Dispose();
 
         static void Program58(Store store, string flag, object value) => store.Program(58)[flag] = JToken.FromObject(value);
+
+        [Fact]
+        public void PushBeforeSignInIsKeptAndOpenedAfterIt()
+        {
+            app = AppSession.Start();
+            app.Screen.WaitFor("== popup PopUp_WebView");
+            app.Screen.Do("tap Aceptar");
+            var screen = app.Screen.Do("push {\"Redirection\":\"Misiones\",\"FirstValue\":\"2\"}");
+            Assert.Contains("== PageSwich", screen);
+
+            LogIn("ana", "Clave123");
+            screen = app.Screen.WaitFor("== MissionDetailPage");
+            Assert.Contains("Embajador Polar", screen);
+            app.Screen.Do("back");
+            Assert.Contains("== MissionsPage", app.Screen.WaitIdle() ? app.Screen.Text : "");
+        }
+
+        [Fact]
+        public void InAppMessageLinkOpensThePageItNames()
+        {
+            app = AppSession.Start("ana");
+            app.Screen.WaitFor("== MainPage: Inicio");
+            app.Screen.WaitIdle();
+            app.Screen.Invoke(() => OneSignal.Current.InAppMessageClickedHandler(new OSInAppMessageAction { clickName = "https://polar.example/promo?redireccion=Misiones&valor=2" }));
+            var screen = app.Screen.WaitFor("== MissionDetailPage");
+            Assert.Contains("Embajador Polar", screen);
+        }
+
+        [Fact]
+        public void PushIdReachesTheServer()
+        {
+            app = AppSession.Start("ana");
+            app.Screen.WaitFor("== MainPage: Inicio");
+            var token = Eventually(() => app.Store.List("pushTokens").OfType<JObject>().SingleOrDefault());
+            string playerId = null;
+            OneSignal.Current.IdsAvailable((id, pushToken) => playerId = id);
+            Assert.Equal(playerId, (string)token["TokenRegistro"]);
+            Assert.Equal(1, (int)token["IDPersona"]);
+            Assert.Equal(58, (int)token["IDPrograma"]);
+            Assert.Equal("Android", (string)token["SO"]);
+            Assert.Equal("ONESIGNAL", (string)token["Observaciones"]);
+            Assert.Equal("1001", OneSignal.Current.ExternalUserId);
+        }
 
         [Fact]
         public void MarketingContactIsUpsertedAtSignInWhenTheProgramTurnsItOn()
@@ -68,12 +113,20 @@ namespace NorleTro.Tests
         [Fact]
         public void NewerStoreVersionShowsTheUpdatePopupAndAnEqualOneDoesNot()
         {
+            app = AppSession.Start("ana", store => store.Data["storeVersion"] = "1.0.1");
+            var screen = app.Screen.WaitFor("== popup PopUp_ActualizarVersion");
+            Assert.Contains("== MainPage: Inicio", screen);
+            Assert.Contains("Hay una nueva versión de la aplicación.", screen);
+            app.Screen.Do("tap Cancelar");
+            app.Dispose();
+
+            // Signed out, on the closed program's notice.
             app = AppSession.Start(arrange: store =>
             {
                 Program58(store, "AppEsCerrada", true);
                 store.Data["storeVersion"] = "1.0.1";
             });
-            var screen = app.Screen.WaitFor("== popup PopUp_ActualizarVersion");
+            screen = app.Screen.WaitFor("== popup PopUp_ActualizarVersion");
             Assert.Contains("== WarningPage", screen);
             Assert.Contains("Hay una nueva versión de la aplicación.", screen);
             screen = app.Screen.Do("tap Cancelar");
@@ -91,17 +144,21 @@ namespace NorleTro.Tests
         }
 
         [Fact]
-        public void AnalyticsLogTheOpeningAndTheWelcomeChoice()
+        public void AnalyticsFollowTheMemberFromTheOpeningToTheSignIn()
         {
             app = AppSession.Start();
-            app.Screen.WaitFor("== PageSwich");
+            app.Screen.WaitFor("== popup PopUp_WebView");
             app.Screen.Do("tap Aceptar");
-            app.Screen.Do("tap Iniciar sesión");
-            app.Screen.WaitFor("== LoginPage");
+            LogIn("ana", "Clave123");
+            app.Screen.WaitFor("== MainPage: Inicio");
+            app.Screen.WaitIdle();
             Assert.Equal(new[]
             {
                 "[analytics] app_open",
-                "[analytics] sign_up ParameterTarget=bienvenida ParameterLocation=Central ParameterType=btn ParameterText=iniciosesion"
+                "[analytics] sign_up ParameterTarget=bienvenida ParameterLocation=Central ParameterType=btn ParameterText=iniciosesion",
+                "[analytics] login ParameterTarget=Login ParameterLocation=Central ParameterType=Button ParameterText=iniciosesion",
+                "[analytics] user id 1",
+                "[analytics] user name ana"
             }, app.Screen.Log.Where(l => l.StartsWith("[analytics]")));
         }
 
