@@ -140,6 +140,7 @@ namespace NorleTro.Server
                 return found.Count == 0 ? null : found;
             });
 
+            // Anonymous too: the sign-up form (8) is read before any sign-in.
             routes.Add("v1/programas/Formulario", call =>
             {
                 var form = store.List("formularios").OfType<JObject>().FirstOrDefault(f => (int)f["NumFormulario"] == call.QInt("idFormulario"));
@@ -149,7 +150,7 @@ namespace NorleTro.Server
                     return new { Message = "Formulario no encontrado" };
                 }
                 return form;
-            });
+            }, anonymous: true);
 
             routes.Add("v1/referencias/ConceptosReferenciales", call =>
                 store.List("referencias").OfType<JObject>()

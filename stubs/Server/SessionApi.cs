@@ -182,14 +182,19 @@ namespace NorleTro.Server
         static object Register(Store store, JObject body, string provider, string providerId)
         {
             var program = (int?)body["IdPrograma"] ?? 0;
-            var userName = ((string)body["UserName"])?.Trim();
-            if (string.IsNullOrEmpty(userName) || store.Program(program) == null)
+            // Without a user name the member signs in with the e-mail.
+            var userName = ((string)body["UserName"])?.Trim() ?? ((string)body["Email"])?.Trim();
+            if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty((string)body["Password"]) || store.Program(program) == null)
             {
                 return new { IdError = 3, MensajeError = "Datos de registro incompletos" };
             }
             if (FindUser(store, userName, program) != null || FindUser(store, (string)body["Email"], program) != null)
             {
                 return new { IdError = 4, MensajeError = "El usuario ya se encuentra registrado" };
+            }
+            if (store.Where("people", "IDPrograma", program).Any(p => (string)p["NumeroIdentificacion"] == (string)body["NumeroIdentificacion"]))
+            {
+                return new { IdError = 5, MensajeError = "El número de identificación ya se encuentra registrado" };
             }
             var person = new JObject
             {

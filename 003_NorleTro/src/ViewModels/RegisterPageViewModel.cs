@@ -1471,7 +1471,7 @@ namespace NorleTro.ViewModels
                                     var idPersonaAutenticada = loginRes.IdPersonaAutenticada;
 
                                     App.CurrentProgram = await DataAccess.DataAccess.GetProgramAsync();
-                                    App.CurrentNotifications = await DataAccess.DataAccess.GetNotificaciones(Settings.IdCuenta, App.CurrentProgram.IdPrograma);
+                                    App.CurrentNotifications = await DataAccess.DataAccess.GetNotificaciones(idCuenta, App.CurrentProgram.IdPrograma);
                                     App.CurrentUserAccount = await DataAccess.DataAccess.GetCuentaMapUserAccountAsync(idCuenta);
 
                                     App.IsLoggedIn = true;
