@@ -83,6 +83,7 @@ namespace NorleTro.Server
                 }
                 person["DataAdicional"] = body["PersonaDataAdicional"]?["DataAdicional"] ?? new JArray();
                 (person["Flags"] as JObject)?.Remove("IDActualizarDatos");
+                (person["Flags"] as JObject)?.Remove("RequiereActualizarInfoPersona");
                 Backend.Log($"personal data of {person["UserName"]} updated");
                 return new { Errores = new JArray(), IDError = 0, Error = "Tus datos se actualizaron correctamente" };
             });

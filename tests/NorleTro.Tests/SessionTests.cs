@@ -42,6 +42,20 @@ namespace NorleTro.Tests
             }
         }
 
+        /// <summary>Arrange: the member's own flags, which the server merges into the program.</summary>
+        static System.Action<Server.Store> Flags(string user, string flags) => store =>
+            store.List("people").OfType<JObject>().Single(p => (string)p["UserName"] == user)["Flags"] = JObject.Parse(flags);
+
+        static string Home(AppSession app) => app.Screen.WaitFor("== MainPage", System.TimeSpan.FromSeconds(20));
+
+        static bool SignedInOnServer(AppSession app)
+        {
+            lock (app.Store.Gate)
+            {
+                return app.Store.SessionOf(Helpers.Settings.jwtToken)?.IdCuenta == Helpers.Settings.IdCuenta;
+            }
+        }
+
         static T ViewModel<T>(AppSession app) => app.Screen.Invoke(() => (T)app.Screen.Page.BindingContext);
 
         [Fact]
@@ -165,6 +179,234 @@ namespace NorleTro.Tests
             app.Screen.Do("type Confirmar contraseña Nueva124");
             Assert.Contains("Las claves no coinciden", app.Screen.Do("tap Aceptar"));
             Assert.Equal("Clave123", (string)Person(app, "ana")["Password"]);
+        }
+
+        [Fact]
+        public void MemberLogsInAndSeesTheBalanceTheServerHolds()
+        {
+            using var app = AppSession.Start(arrange: store => store.Account(1001)["SaldoPuntos"] = 31500);
+            OpenLogin(app);
+
+            LogIn(app, "ana", "Clave123");
+            Assert.Contains("31,500", Home(app));
+            Assert.Equal("ana", Helpers.Settings.UserName);
+            Assert.Equal(1001, Helpers.Settings.IdCuenta);
+            Assert.True(SignedInOnServer(app));
+        }
+
+        [Fact]
+        public void OneTimeCodeFromTheServerLogsIn()
+        {
+            using var app = AppSession.Start();
+            app.Screen.WaitFor("== popup PopUp_WebView");
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("tap Ingresar con código");
+            app.Screen.Do("type entry 3001234567");
+            app.Screen.Do("tap Enviar");
+            app.Screen.Do("tap Aceptar");
+            app.Screen.WaitFor("== RecoveryCodePage");
+
+            app.Screen.Do("type Código " + CodeSentTo(app, "3001234567"));
+            app.Screen.Do("tap Validar");
+            Assert.Contains("25,000", Home(app));
+            Assert.Equal("ana", Helpers.Settings.UserName);
+            Assert.True(SignedInOnServer(app));
+        }
+
+        static void StartRegistration(AppSession app)
+        {
+            app.Screen.WaitFor("== popup PopUp_WebView");
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("tap Registrarme");
+            app.Screen.WaitFor("[picker Selecciona el tipo de identificación]");
+        }
+
+        static void FillAccountData(AppSession app, string email, string password, string confirmation)
+        {
+            app.Screen.Do("type Tus nombres Marta");
+            app.Screen.Do("type Tus apellidos Rojas");
+            app.Screen.Do("type correo@ejemplo.com " + email);
+            app.Screen.Do("type Contraseña " + password);
+            app.Screen.Do("type Confirmar contraseña " + confirmation);
+            app.Screen.Do("type Celular de 10 dígitos 3005556677");
+            app.Screen.Do("tap Acepto términos");
+        }
+
+        [Fact]
+        public void NewMemberRegistersInTwoStepsAndIsSignedIn()
+        {
+            using var app = AppSession.Start();
+            StartRegistration(app);
+            app.Screen.Do("pick Selecciona el tipo de identificación 1");
+            app.Screen.Do("type Número de identificación 4040404040");
+            app.Screen.Do("tap Continuar");
+            app.Screen.WaitFor("== RegisterPage");
+
+            FillAccountData(app, "marta@correo.com", "Marta1234", "Marta1234");
+            app.Screen.Do("tap Registrarme");
+            Home(app);
+
+            var marta = Person(app, "marta@correo.com");
+            Assert.Equal("4040404040", (string)marta["NumeroIdentificacion"]);
+            Assert.Equal("3005556677", (string)marta["TelefonoMovil"]);
+            Assert.Equal("marta@correo.com", Helpers.Settings.UserName);
+            Assert.Equal((int)marta["IDCuenta"], Helpers.Settings.IdCuenta);
+            Assert.True(SignedInOnServer(app));
+        }
+
+        [Fact]
+        public void RegistrationChecksTheFormAndTheServerRefusesATakenEmail()
+        {
+            using var app = AppSession.Start();
+            StartRegistration(app);
+            app.Screen.Do("type Número de identificación 12ab");
+            var screen = app.Screen.Do("tap Continuar");
+            Assert.Contains("-Ingresa tu número de identificación, solo números (6 a 12) / -Selecciona el tipo de identificación", screen);
+            app.Screen.Do("tap Aceptar");
+
+            app.Screen.Do("pick Selecciona el tipo de identificación 1");
+            app.Screen.Do("type Número de identificación 5050505050");
+            app.Screen.Do("tap Continuar");
+            app.Screen.WaitFor("== RegisterPage");
+
+            FillAccountData(app, "ana@correo.com", "Marta1234", "Marta9999");
+            Assert.Contains("Las contraseñas no son iguales", app.Screen.Do("tap Registrarme"));
+            app.Screen.Do("tap Aceptar");
+
+            app.Screen.Do("type Confirmar contraseña Marta1234");
+            app.Screen.Do("tap Registrarme");
+            Assert.Contains("El usuario ya se encuentra registrado", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
+            Assert.Equal(2, app.Store.Where("people", "IDPrograma", 58).Count());
+        }
+
+        static void RecoverBy(AppSession app, string way, string sentTo)
+        {
+            OpenLogin(app);
+            app.Screen.Do("tap ¿Olvidaste tu contraseña?");
+            app.Screen.Do("type Usuario / Correo electrónico ana");
+            app.Screen.Do("tap " + way);
+            if (way == "Enviar SMS")
+            {
+                Assert.Contains("******4567", app.Screen.WaitFor("== SmsRecoveryPage"));
+                app.Screen.Do("tap Aceptar");
+            }
+            app.Screen.WaitFor("== PopUp_MensajeGenerico");
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("type Código " + CodeSentTo(app, sentTo));
+            app.Screen.Do("tap Validar");
+            app.Screen.WaitFor("== CreatePasswordPage");
+            app.Screen.Do("type Contraseña nueva Nueva123");
+            app.Screen.Do("type Confirmar contraseña Nueva123");
+            app.Screen.Do("tap Aceptar");
+            Home(app);
+        }
+
+        [Fact]
+        public void ForgottenPasswordIsResetByEmailAndOnlyTheNewOneWorks()
+        {
+            using var app = AppSession.Start();
+            RecoverBy(app, "Enviar mail", "ana@correo.com");
+            Assert.Equal("Nueva123", (string)Person(app, "ana")["Password"]);
+
+            app.Screen.Do("tap Ayuda");
+            app.Screen.Do("tap Cerrar sesión");
+            app.Screen.Do("tap Iniciar sesión");
+            LogIn(app, "ana", "Clave123");
+            Assert.Contains("Usuario o contraseña incorrectos", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
+            app.Screen.Do("tap Aceptar");
+            LogIn(app, "ana", "Nueva123");
+            Home(app);
+        }
+
+        [Fact]
+        public void ForgottenPasswordIsResetBySmsCode()
+        {
+            using var app = AppSession.Start();
+            RecoverBy(app, "Enviar SMS", "3001234567");
+            Assert.Equal("Nueva123", (string)Person(app, "ana")["Password"]);
+            Assert.Equal("ana", Helpers.Settings.UserName);
+        }
+
+        [Fact]
+        public void SmsRecoveryNeedsAPhoneOnFile()
+        {
+            using var app = AppSession.Start(arrange: store => store.Person(2).Remove("TelefonoMovil"));
+            OpenLogin(app);
+            app.Screen.Do("tap ¿Olvidaste tu contraseña?");
+            app.Screen.Do("type Usuario / Correo electrónico carlos");
+            Assert.Contains("El usuario no cuenta con un número de celular registrado", app.Screen.Do("tap Enviar SMS"));
+        }
+
+        [Fact]
+        public void TermsToReacceptShowOnHomeAndClearOnceAccepted()
+        {
+            using var app = AppSession.Start("ana", Flags("ana", "{\"ActualizarTyC\": true}"));
+            app.Screen.WaitFor("== popup PopUpAceptacionTerminosYcondiciones", System.TimeSpan.FromSeconds(20));
+
+            app.Screen.Do("tap Aceptar");
+            Assert.DoesNotContain("PopUpAceptacionTerminosYcondiciones", app.Screen.Text);
+            Assert.Null(Person(app, "ana")["Flags"]["ActualizarTyC"]);
+
+            app.Restart();
+            Home(app);
+            app.Screen.WaitIdle();
+            Assert.DoesNotContain("PopUpAceptacionTerminosYcondiciones", app.Screen.Text);
+        }
+
+        [Fact]
+        public void ForcedPasswordChangeChecksItsFieldsAndClearsOnceDone()
+        {
+            using var app = AppSession.Start("ana", Flags("ana", "{\"RequiereActualizarClave\": true}"));
+            app.Screen.WaitFor("== popup PopUp_RequiereActualizarClave", System.TimeSpan.FromSeconds(20));
+
+            Assert.Contains("Todos los campos son obligatorios", app.Screen.Do("tap Actualizar"));
+            app.Screen.Do("answer Aceptar");
+            app.Screen.Do("type EdTxtClaveActual Clave999");
+            app.Screen.Do("type EdTxtClaveNueva Nueva123");
+            app.Screen.Do("type EdTxtClaveNuevaConfirmacion Nueva124");
+            Assert.Contains("Las claves no coinciden", app.Screen.Do("tap Actualizar"));
+            app.Screen.Do("answer Aceptar");
+            app.Screen.Do("type EdTxtClaveNuevaConfirmacion Nueva123");
+            Assert.Contains("La clave actual no es correcta", app.Screen.Do("tap Actualizar"));
+            app.Screen.Do("answer Aceptar");
+
+            app.Screen.Do("type EdTxtClaveActual Clave123");
+            app.Screen.Do("tap Actualizar");
+            app.Screen.WaitIdle();
+            Assert.DoesNotContain("PopUp_RequiereActualizarClave", app.Screen.Text);
+            Assert.Equal("Nueva123", (string)Person(app, "ana")["Password"]);
+            Assert.Null(Person(app, "ana")["Flags"]["RequiereActualizarClave"]);
+        }
+
+        [Fact]
+        public void ContactDataAreConfirmedAfterSignInWhenTheServerAsks()
+        {
+            using var app = AppSession.Start(arrange: Flags("ana", "{\"RequiereActualizarInfoPersona\": true}"));
+            OpenLogin(app);
+            LogIn(app, "ana", "Clave123");
+            var screen = app.Screen.WaitFor("== UpdateContactPage");
+            Assert.Contains("[entry Correo electrónico] ana@correo.com", screen);
+
+            app.Screen.Do("type Celular 3119998877");
+            app.Screen.Do("tap Guardar");
+            Home(app);
+            Assert.Equal("3119998877", (string)Person(app, "ana")["TelefonoMovil"]);
+            Assert.Null(Person(app, "ana")["Flags"]["RequiereActualizarInfoPersona"]);
+        }
+
+        [Fact]
+        public void SignOutClearsTheSessionAndARestartShowsTheWelcomeScreen()
+        {
+            using var app = AppSession.Start("ana");
+            Home(app);
+            app.Screen.Do("tap Ayuda");
+            app.Screen.Do("tap Cerrar sesión");
+            app.Screen.WaitFor("== PageSwich");
+            Assert.True(string.IsNullOrEmpty(Helpers.Settings.UserName));
+            Assert.True(string.IsNullOrEmpty(Helpers.Settings.jwtToken));
+
+            app.Restart();
+            app.Screen.WaitFor("== PageSwich");
         }
     }
 }
