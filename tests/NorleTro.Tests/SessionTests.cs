@@ -276,7 +276,7 @@ namespace NorleTro.Tests
             app.Screen.Do("type Confirmar contraseña Marta1234");
             app.Screen.Do("tap Registrarme");
             Assert.Contains("El usuario ya se encuentra registrado", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
-            Assert.Equal(2, app.Store.Where("people", "IDPrograma", 58).Count());
+            Assert.Empty(app.Store.Where("people", "NumeroIdentificacion", "5050505050"));
         }
 
         static void RecoverBy(AppSession app, string way, string sentTo)
@@ -356,8 +356,11 @@ namespace NorleTro.Tests
         [Fact]
         public void ForcedPasswordChangeChecksItsFieldsAndClearsOnceDone()
         {
-            using var app = AppSession.Start("ana", Flags("ana", "{\"RequiereActualizarClave\": true}"));
-            app.Screen.WaitFor("== popup PopUp_RequiereActualizarClave", System.TimeSpan.FromSeconds(20));
+            // The seed asks sofia for both; home shows the terms over the password change.
+            using var app = AppSession.Start("sofia");
+            app.Screen.WaitFor("== popup PopUpAceptacionTerminosYcondiciones", System.TimeSpan.FromSeconds(20));
+            Assert.Contains("== popup PopUp_RequiereActualizarClave", app.Screen.Text);
+            app.Screen.Do("tap Rechazar");
 
             Assert.Contains("Todos los campos son obligatorios", app.Screen.Do("tap Actualizar"));
             app.Screen.Do("answer Aceptar");
@@ -370,12 +373,12 @@ namespace NorleTro.Tests
             Assert.Contains("La clave actual no es correcta", app.Screen.Do("tap Actualizar"));
             app.Screen.Do("answer Aceptar");
 
-            app.Screen.Do("type EdTxtClaveActual Clave123");
+            app.Screen.Do("type EdTxtClaveActual Clave321");
             app.Screen.Do("tap Actualizar");
             app.Screen.WaitIdle();
             Assert.DoesNotContain("PopUp_RequiereActualizarClave", app.Screen.Text);
-            Assert.Equal("Nueva123", (string)Person(app, "ana")["Password"]);
-            Assert.Null(Person(app, "ana")["Flags"]["RequiereActualizarClave"]);
+            Assert.Equal("Nueva123", (string)Person(app, "sofia")["Password"]);
+            Assert.Null(Person(app, "sofia")["Flags"]["RequiereActualizarClave"]);
         }
 
         [Fact]

@@ -62,7 +62,8 @@ namespace NorleTro.ViewModels
             try
             {
                 App.Instance.ShowPopupLoading();
-                var user = App.CurrentUserAccount.User;
+                // The rest of the member's data goes back as the server holds it.
+                var user = (await DataAccess.DataAccess.LeerInfoUserData()).Data;
                 var result = await DataAccess.DataAccess.UpdateUserIndo(new EditUser
                 {
                     Usuario = Settings.UserName,
@@ -72,9 +73,14 @@ namespace NorleTro.ViewModels
                     Nombres = user.Nombres,
                     Apellidos = user.Apellidos,
                     IDTipoIdentificacion = user.IDTipoIdentificacion,
-                    NumeroIdentificacion = user.Document,
-                    Indicativo = user.CodigoArea,
+                    NumeroIdentificacion = user.NumeroIdentificacion,
+                    Indicativo = App.CurrentAccount?.CodigoArea,
                     IDOcupacion = user.IDOcupacion,
+                    IDEstadoCivil = user.IDEstadoCivil,
+                    IDPaisExpedicionIdentificacion = user.IDPaisExpedicionIdentificacion,
+                    IDGenero = user.IDGenero,
+                    FechaNacimiento = user.FechaNacimiento,
+                    PersonaDataAdicional = user.PersonaDataAdicional,
                     Email = Email.Trim(),
                     TelefonoMovil = Celular.Trim(),
                     IDPrograma = Constants.IdProgram,
