@@ -1,4 +1,4 @@
-// Stand-in for the app's backend: codes, transfers, payments and recharges (issue 13): code redemption, transfers, points for money, services, recharges, contact us.
+// Stand-in for the app's backend: codes, transfers, payments and recharges (issue 13): code redemption, transfers, points for money, services, recharges, contact us, parametric menus.
 using System;
 using System.Linq;
 using System.Security.Cryptography;
@@ -221,6 +221,15 @@ namespace NorleTro.Server
                 answer["Celular"] = recharge ? phone : null;
                 answer["Operador"] = recharge ? call.Body["Operador"] : null;
                 return answer;
+            });
+
+            // The program's parametric menus (10 help, 11 profile, 17 WhatsApp button), kept in the seed
+            // by program and menu id; a menu the program lacks is not found.
+            routes.Add("v1/programas/MenuParametrico", call =>
+            {
+                var menu = store.Data["menusParametricos"]?[call.Session.IdPrograma.ToString()]?[call.QInt("idMenu").ToString()];
+                call.Status = menu == null ? 404 : 200;
+                return menu ?? (object)new { Message = "El menú no existe" };
             });
 
             // The message is kept as a ticket and mailed to the program's support (the log).
