@@ -196,5 +196,51 @@ namespace NorleTro.Tests
             app.Screen.Do("tap Enviar mail");
             return app.Screen.WaitFor("== PopUp_MensajeGenerico");
         }
+
+        [Fact]
+        public void StorePromptAfterAnOrderUntilTheMemberRates()
+        {
+            App.Cart = null;
+            App.CurrentIDDireccion = null;
+            app = AppSession.Start("ana");
+            app.Screen.WaitFor("Productos destacados");
+            app.Screen.WaitIdle();
+
+            var screen = OrderAward();
+            Assert.Contains("== alert: Calificación ==", screen);
+            Assert.Contains("¿Te gusta Polar? Califícanos en la tienda.", screen);
+            app.Screen.Do("answer Calificar");
+            Assert.Contains("[rating] the store asks to rate the app", app.Screen.Log);
+
+            // Rated: the next order does not ask again.
+            app.Screen.Do("tap Continuar");
+            app.Screen.WaitFor("== ExpensesPage");
+            app.Screen.Do("back");
+            screen = OrderAward();
+            Assert.DoesNotContain("Calificación", screen);
+        }
+
+        /// <summary>From home: the catalog's first award, to the cart and ordered with points; the order popup closed.</summary>
+        string OrderAward()
+        {
+            app.Screen.Do("tap Catálogo");
+            app.Screen.WaitFor("4. Bonos");
+            app.Screen.Do("tap Todos los premios");
+            app.Screen.WaitFor("1. ");
+            app.Screen.Do("pick 1 1");
+            app.Screen.WaitFor("== ProductDetailPage");
+            app.Screen.Do("tap Agregar al carrito");
+            app.Screen.Do("tap \uE82A");
+            app.Screen.Do("tap carrito");
+            app.Screen.Do("tap Pagar con puntos");
+            app.Screen.WaitFor("Calle 100 # 15-20");
+            app.Screen.Do("tap checkBoxStatus");
+            app.Screen.Do("tap checkBoxTYC");
+            app.Screen.Do("tap Continuar");
+            app.Screen.WaitFor("== popup PopUp_CompletePurchase");
+            app.Screen.Do("tap Aceptar");
+            app.Screen.WaitIdle();
+            return app.Screen.Text;
+        }
     }
 }
