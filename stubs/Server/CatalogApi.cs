@@ -174,6 +174,7 @@ namespace NorleTro.Server
             var program = store.Program((int)account["IDPrograma"]);
             var pointName = (string)program?["TipoPunto"] ?? "puntos";
             var items = new JArray();
+            var awards = new JArray();
             foreach (var line in ((string)call.Body["IDPremios_Cantidades"] ?? "").Split('|', StringSplitOptions.RemoveEmptyEntries))
             {
                 var parts = line.Split('_', 4);
@@ -183,6 +184,9 @@ namespace NorleTro.Server
                 {
                     return Failure($"El premio {parts[0]} no está disponible");
                 }
+                var redeemed = (JObject)award.DeepClone();
+                redeemed["Cantidad"] = quantity;
+                awards.Add(redeemed);
                 var feature = parts.Length > 2 ? award["lstCaracteristicas"]?.FirstOrDefault(f => f["IDCaracteristica"].ToString() == parts[2]) : null;
                 items.Add(new JObject
                 {
@@ -260,7 +264,7 @@ namespace NorleTro.Server
                 ["NuevoSaldo"] = account["SaldoPuntos"],
                 ["Estado"] = order["Estado"],
                 ["FechaPedido"] = order["Fecha"],
-                ["lstPremios"] = new JArray(items.Select(i => new JObject { ["IDPremio"] = i["IDPremio"], ["Nombre"] = i["Nombre"], ["Cantidad"] = i["Cantidad"], ["Puntos"] = i["PuntosXUnidad"] }))
+                ["lstPremios"] = awards
             };
             if (mixed)
             {

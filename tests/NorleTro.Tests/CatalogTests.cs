@@ -259,6 +259,7 @@ namespace NorleTro.Tests
             screen = app.Screen.WaitFor("== popup PopUp_CompletePurchase");
             Assert.Contains("Se redimió correctamente y se generó el número de pedido: 5002", screen);
             Assert.Contains("Nuevo saldo: 16,000", screen);
+            Assert.Contains("Audífonos / Cantidad: 2", screen);
 
             var order = Order(5002);
             Assert.Equal(1001, (int)order["IDCuenta"]);
