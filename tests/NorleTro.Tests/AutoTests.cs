@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Com.OneSignal;
+using Com.OneSignal.Abstractions;
 using NorleTro.Server;
 using Xunit;
 
@@ -15,6 +17,49 @@ namespace NorleTro.Tests
         public void Dispose() => app?.Dispose();
 
         static void Program58(Store store, string flag, object value) => store.Program(58)[flag] = JToken.FromObject(value);
+
+        [Fact]
+        public void PushBeforeSignInIsKeptAndOpenedAfterIt()
+        {
+            app = AppSession.Start();
+            app.Screen.WaitFor("== popup PopUp_WebView");
+            app.Screen.Do("tap Aceptar");
+            var screen = app.Screen.Do("push {\"Redirection\":\"Misiones\",\"FirstValue\":\"2\"}");
+            Assert.Contains("== PageSwich", screen);
+
+            LogIn("ana", "Clave123");
+            screen = app.Screen.WaitFor("== MissionDetailPage");
+            Assert.Contains("Embajador Polar", screen);
+            app.Screen.Do("back");
+            Assert.Contains("== MissionsPage", app.Screen.WaitIdle() ? app.Screen.Text : "");
+        }
+
+        [Fact]
+        public void InAppMessageLinkOpensThePageItNames()
+        {
+            app = AppSession.Start("ana");
+            app.Screen.WaitFor("== MainPage: Inicio");
+            app.Screen.WaitIdle();
+            app.Screen.Invoke(() => OneSignal.Current.InAppMessageClickedHandler(new OSInAppMessageAction { clickName = "https://polar.example/promo?redireccion=Misiones&valor=2" }));
+            var screen = app.Screen.WaitFor("== MissionDetailPage");
+            Assert.Contains("Embajador Polar", screen);
+        }
+
+        [Fact]
+        public void PushIdReachesTheServer()
+        {
+            app = AppSession.Start("ana");
+            app.Screen.WaitFor("== MainPage: Inicio");
+            var token = Eventually(() => app.Store.List("pushTokens").OfType<JObject>().SingleOrDefault());
+            string playerId = null;
+            OneSignal.Current.IdsAvailable((id, pushToken) => playerId = id);
+            Assert.Equal(playerId, (string)token["TokenRegistro"]);
+            Assert.Equal(1, (int)token["IDPersona"]);
+            Assert.Equal(58, (int)token["IDPrograma"]);
+            Assert.Equal("Android", (string)token["SO"]);
+            Assert.Equal("ONESIGNAL", (string)token["Observaciones"]);
+            Assert.Equal("1001", OneSignal.Current.ExternalUserId);
+        }
 
         [Fact]
         public void MarketingContactIsUpsertedAtSignInWhenTheProgramTurnsItOn()
@@ -68,12 +113,20 @@ namespace NorleTro.Tests
         [Fact]
         public void NewerStoreVersionShowsTheUpdatePopupAndAnEqualOneDoesNot()
         {
+            app = AppSession.Start("ana", store => store.Data["storeVersion"] = "1.0.1");
+            var screen = app.Screen.WaitFor("== popup PopUp_ActualizarVersion");
+            Assert.Contains("== MainPage: Inicio", screen);
+            Assert.Contains("Hay una nueva versión de la aplicación.", screen);
+            app.Screen.Do("tap Cancelar");
+            app.Dispose();
+
+            // Signed out, on the closed program's notice.
             app = AppSession.Start(arrange: store =>
             {
                 Program58(store, "AppEsCerrada", true);
                 store.Data["storeVersion"] = "1.0.1";
             });
-            var screen = app.Screen.WaitFor("== popup PopUp_ActualizarVersion");
+            screen = app.Screen.WaitFor("== popup PopUp_ActualizarVersion");
             Assert.Contains("== WarningPage", screen);
             Assert.Contains("Hay una nueva versión de la aplicación.", screen);
             screen = app.Screen.Do("tap Cancelar");
@@ -91,17 +144,21 @@ namespace NorleTro.Tests
         }
 
         [Fact]
-        public void AnalyticsLogTheOpeningAndTheWelcomeChoice()
+        public void AnalyticsFollowTheMemberFromTheOpeningToTheSignIn()
         {
             app = AppSession.Start();
-            app.Screen.WaitFor("== PageSwich");
+            app.Screen.WaitFor("== popup PopUp_WebView");
             app.Screen.Do("tap Aceptar");
-            app.Screen.Do("tap Iniciar sesión");
-            app.Screen.WaitFor("== LoginPage");
+            LogIn("ana", "Clave123");
+            app.Screen.WaitFor("== MainPage: Inicio");
+            app.Screen.WaitIdle();
             Assert.Equal(new[]
             {
                 "[analytics] app_open",
-                "[analytics] sign_up ParameterTarget=bienvenida ParameterLocation=Central ParameterType=btn ParameterText=iniciosesion"
+                "[analytics] sign_up ParameterTarget=bienvenida ParameterLocation=Central ParameterType=btn ParameterText=iniciosesion",
+                "[analytics] login ParameterTarget=Login ParameterLocation=Central ParameterType=Button ParameterText=iniciosesion",
+                "[analytics] user id 1",
+                "[analytics] user name ana"
             }, app.Screen.Log.Where(l => l.StartsWith("[analytics]")));
         }
 
@@ -138,6 +195,52 @@ namespace NorleTro.Tests
             app.Screen.Do("type entry ana");
             app.Screen.Do("tap Enviar mail");
             return app.Screen.WaitFor("== PopUp_MensajeGenerico");
+        }
+
+        [Fact]
+        public void StorePromptAfterAnOrderUntilTheMemberRates()
+        {
+            App.Cart = null;
+            App.CurrentIDDireccion = null;
+            app = AppSession.Start("ana");
+            app.Screen.WaitFor("Productos destacados");
+            app.Screen.WaitIdle();
+
+            var screen = OrderAward();
+            Assert.Contains("== alert: Calificación ==", screen);
+            Assert.Contains("¿Te gusta Polar? Califícanos en la tienda.", screen);
+            app.Screen.Do("answer Calificar");
+            Assert.Contains("[rating] the store asks to rate the app", app.Screen.Log);
+
+            // Rated: the next order does not ask again.
+            app.Screen.Do("tap Continuar");
+            app.Screen.WaitFor("== ExpensesPage");
+            app.Screen.Do("back");
+            screen = OrderAward();
+            Assert.DoesNotContain("Calificación", screen);
+        }
+
+        /// <summary>From home: the catalog's first award, to the cart and ordered with points; the order popup closed.</summary>
+        string OrderAward()
+        {
+            app.Screen.Do("tap Catálogo");
+            app.Screen.WaitFor("4. Bonos");
+            app.Screen.Do("tap Todos los premios");
+            app.Screen.WaitFor("1. ");
+            app.Screen.Do("pick 1 1");
+            app.Screen.WaitFor("== ProductDetailPage");
+            app.Screen.Do("tap Agregar al carrito");
+            app.Screen.Do("tap \uE82A");
+            app.Screen.Do("tap carrito");
+            app.Screen.Do("tap Pagar con puntos");
+            app.Screen.WaitFor("Calle 100 # 15-20");
+            app.Screen.Do("tap checkBoxStatus");
+            app.Screen.Do("tap checkBoxTYC");
+            app.Screen.Do("tap Continuar");
+            app.Screen.WaitFor("== popup PopUp_CompletePurchase");
+            app.Screen.Do("tap Aceptar");
+            app.Screen.WaitIdle();
+            return app.Screen.Text;
         }
     }
 }
