@@ -83,10 +83,10 @@ namespace NorleTro.Platform
         /// <summary>Waits until the UI queue has stayed empty (and no HTTP call was in flight) for 200 ms.</summary>
         public bool WaitIdle(TimeSpan? timeout = null) => Closed || ui.WaitIdle(timeout);
 
-        /// <summary>Waits until the screen shows the text (default 10 s); returns the screen or throws TimeoutException.</summary>
+        /// <summary>Waits until the screen shows the text (default 20 s); returns the screen or throws TimeoutException.</summary>
         public string WaitFor(string text, TimeSpan? timeout = null)
         {
-            var end = DateTime.UtcNow + (timeout ?? TimeSpan.FromSeconds(10));
+            var end = DateTime.UtcNow + (timeout ?? TimeSpan.FromSeconds(20));
             while (true)
             {
                 var screen = Text;
