@@ -186,6 +186,7 @@ namespace NorleTro.Server
                 }
                 var redeemed = (JObject)award.DeepClone();
                 redeemed["Cantidad"] = quantity;
+                redeemed["ParametrosRedimir"] ??= new JArray(); // the success page reads the first item's list
                 awards.Add(redeemed);
                 var feature = parts.Length > 2 ? award["lstCaracteristicas"]?.FirstOrDefault(f => f["IDCaracteristica"].ToString() == parts[2]) : null;
                 items.Add(new JObject
