@@ -43,13 +43,21 @@ namespace NorleTro.Tests
         public void PersonalDataShowsTheFirstMessageOfTheFormOrTheServer()
         {
             // A country the list lacks leaves the country unpicked; that field has no message of
-            // its own, so its placeholder is shown. Each refusal puts the form's message under an
-            // empty one (the dynamic fields' message, empty while a fixed field fails).
-            OpenMenuItem("Mis datos", "== EditUserData", store => Person(store, "ana")["IDPaisExpedicionIdentificacion"] = 999);
+            // its own, so its placeholder is shown. Each refusal puts the form's message under the
+            // dynamic fields' message (empty when they are right).
+            OpenMenuItem("Mis datos", "== EditUserData", store =>
+            {
+                Person(store, "ana")["IDPaisExpedicionIdentificacion"] = 999;
+                Person(store, "ana")["DataAdicional"] = new JArray();
+            });
             app.Screen.Do("type Tus nombres Ana 2");
             app.Screen.Do("type Tu número de identificación 12ab");
-            Assert.Contains("Ingresa tus nombres, solo letras", Refused());
+            // With the size unpicked too, the message of the program's own (dynamic) fields
+            // comes on top.
+            Assert.Contains("- Selecciona tu talla de camiseta", app.Screen.Do("tap Guardar cambios"));
+            Assert.Contains("Ingresa tus nombres, solo letras", app.Screen.Do("tap Aceptar"));
             app.Screen.Do("tap Cerrar");
+            app.Screen.Do("pick Talla de camiseta 1");
 
             app.Screen.Do("type Tus nombres Ana");
             Assert.Contains("Ingresa tu número de identificación, de 6 a 12 dígitos", Refused());
