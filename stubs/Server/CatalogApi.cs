@@ -100,14 +100,8 @@ namespace NorleTro.Server
                 {
                     return null;
                 }
-                return new JArray(Orders(store, account).Select((o, i) => new JObject
+                return new JArray(Orders(store, account).Select((o, i) => new JObject(OrderHead(o, i))
                 {
-                    ["num"] = i + 1,
-                    ["IDPedido"] = o["IDPedido"],
-                    ["Estado"] = o["Estado"],
-                    ["IDEstado"] = o["IDEstado"],
-                    ["PuntosRedimidos"] = o["PuntosRedimidos"],
-                    ["Fecha"] = o["Fecha"],
                     ["FechaEntrega"] = o["FechaEntrega"],
                     ["FechaDespacho"] = o["FechaDespacho"],
                     ["PersonaReclama"] = o["PersonaReclama"],
@@ -140,14 +134,8 @@ namespace NorleTro.Server
                 {
                     return null;
                 }
-                return new JArray(Orders(store, account).Select((o, i) => new JObject
+                return new JArray(Orders(store, account).Select((o, i) => new JObject(OrderHead(o, i))
                 {
-                    ["num"] = i + 1,
-                    ["IDPedido"] = o["IDPedido"],
-                    ["Estado"] = o["Estado"],
-                    ["IDEstado"] = o["IDEstado"],
-                    ["PuntosRedimidos"] = o["PuntosRedimidos"],
-                    ["Fecha"] = o["Fecha"],
                     ["Direccion"] = o["Direccion"],
                     ["lstPremios"] = new JArray(o["Items"].Select(item => new JObject { ["IDPremio"] = item["IDPremio"], ["Nombre"] = item["Nombre"], ["Cantidad"] = item["Cantidad"] }))
                 }));
@@ -252,9 +240,8 @@ namespace NorleTro.Server
                 ["Items"] = items
             };
             store.List("pedidos").Add(order);
-            account["SaldoPuntos"] = balance - points;
+            PaymentApi.Move(store, account, -points, "Redencion", "Pedido " + id);
             account["Redimidos"] = ((double?)account["Redimidos"] ?? 0) + points;
-            store.List("transactions").Add(new JObject { ["IDTransaccion"] = store.NextId("transactions", "IDTransaccion"), ["IDCuenta"] = account["IDCuenta"], ["Tipo"] = "Redencion", ["Puntos"] = -points, ["Descripcion"] = "Pedido " + id, ["Fecha"] = DateTime.Now });
             Backend.Log($"order {id}: account {account["IDCuenta"]} redeemed {points} {pointName}" + (mixed ? $" and owes {money} in money" : ""));
             var answer = new JObject
             {
@@ -306,6 +293,17 @@ namespace NorleTro.Server
             answer["TotalRegs"] = total;
             return answer;
         }
+
+        /// <summary>What both order lists say of an order (its row number, id, state, points, date).</summary>
+        static JObject OrderHead(JToken o, int i) => new JObject
+        {
+            ["num"] = i + 1,
+            ["IDPedido"] = o["IDPedido"],
+            ["Estado"] = o["Estado"],
+            ["IDEstado"] = o["IDEstado"],
+            ["PuntosRedimidos"] = o["PuntosRedimidos"],
+            ["Fecha"] = o["Fecha"],
+        };
 
         static System.Collections.Generic.IEnumerable<JObject> Orders(Store store, JObject account) =>
             store.Where("pedidos", "IDCuenta", (int)account["IDCuenta"]).OrderByDescending(o => (int)o["IDPedido"]);

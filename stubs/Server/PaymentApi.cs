@@ -295,7 +295,7 @@ namespace NorleTro.Server
         };
 
         /// <summary>Adds points to the account (negative: takes them) and records it; the transaction id.</summary>
-        static int Move(Store store, JObject account, double points, string kind, string description)
+        internal static int Move(Store store, JObject account, double points, string kind, string description)
         {
             account["SaldoPuntos"] = (double)account["SaldoPuntos"] + points;
             var id = store.NextId("transactions", "IDTransaccion");
