@@ -99,6 +99,11 @@ namespace NorleTro.Server
                     .Where(c => (string)c["Departamento"] == call.Q("idDepartamento") && (call.QInt("idPais") == 0 || Departments(store, call.QInt("idPais")).Any(d => (string)d["Codigo"] == (string)c["Departamento"])))
                     .Select(c => new { Codigo = (string)c["Codigo"], Descripcion = (string)c["Descripcion"] }).ToList(), anonymous: true);
 
+            // The old address editor's reference lists: every city, address type and phone type.
+            routes.Add("v1/referencias/CiudadesGeneral", call => General(store, "ciudades"));
+            routes.Add("v1/referencias/TiposDireccionGeneral", call => General(store, "tiposDireccion"));
+            routes.Add("v1/referencias/TiposTelefonoGeneral", call => General(store, "tiposTelefono"));
+
             // Delivery addresses of the session's account.
             routes.Add("v1/direcciones/DireccionesCuenta", call => AccountApi.OwnAccount(store, call, call.QInt("idCuenta")) == null ? null : store.Where("direcciones", "IDCuenta", call.Session.IdCuenta).ToList());
 
@@ -183,6 +188,9 @@ namespace NorleTro.Server
         }
 
         static JObject Error(int code, string message) => new JObject { ["IDCodigo"] = code, ["Mensaje"] = message };
+
+        static object General(Store store, string list) =>
+            store.List(list).OfType<JObject>().Select(r => new { IDCodigo = r["Codigo"].Value<int>(), Descripcion1 = (string)r["Descripcion"] }).ToList();
 
         static JObject[] Departments(Store store, int idPais) =>
             store.Where("departamentos", "IdPais", idPais).Select(d => new JObject { ["Codigo"] = d["Codigo"], ["Descripcion"] = d["Descripcion"] }).ToArray();

@@ -49,9 +49,10 @@ namespace NorleTro.Tests
             session.Store.Reset();
             arrange?.Invoke(session.Store);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", session.dataFolder);
-            // A new process holds no account and no pending push of an earlier run.
+            // A new process holds no account, no pending push and no checkout of an earlier run.
             App.CurrentUserAccount = null;
             App.NotificationData = null;
+            ViewModels.CheckoutPageViewModel.Instance = null;
             if (signedInAs != null)
             {
                 session.KeepSignIn(signedInAs);

@@ -35,6 +35,18 @@ namespace NorleTro.Tests
         }
 
         [Fact]
+        public void OrdersPushBeforeSignInOpensTheOrdersAfterIt()
+        {
+            app = AppSession.Start();
+            app.Screen.WaitFor("== popup PopUp_WebView");
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("push {\"Redirection\":\"pedidos\"}");
+
+            LogIn("ana", "Clave123");
+            Assert.Contains("Bono de cine | Pedido: 5001", app.Screen.WaitFor("== ExpensesPage"));
+        }
+
+        [Fact]
         public void InAppMessageLinkOpensThePageItNames()
         {
             app = AppSession.Start("ana");

@@ -192,6 +192,20 @@ namespace NorleTro.Tests
         }
 
         [Fact]
+        public void NotificationsOpenedFromTheMoreMenuAreListed()
+        {
+            app = AppSession.Start("ana");
+            app.Screen.WaitFor("[button Más]");
+            app.Screen.WaitIdle();
+            app.Screen.Do("tap Más");
+            var screen = app.Screen.Do("pick listaMenus 1");
+
+            Assert.Contains("== NotificationsPage: Notificaciones ==", screen);
+            Assert.Contains("1. Nueva misión disponible", screen);
+            Assert.Contains("2. ¡Bienvenida a Polar!", screen);
+        }
+
+        [Fact]
         public void ReadNotificationsShowGrey()
         {
             app = AppSession.Start("ana", store => store.Find("notifications", "notificationId", "0b7e1c2a-4d5f-4a6b-9c8d-1e2f3a4b5c01")["stateId"] = 9);

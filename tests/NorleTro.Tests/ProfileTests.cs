@@ -230,6 +230,15 @@ namespace NorleTro.Tests
         }
 
         [Fact]
+        public void ContactIsPickedFromTheProfile()
+        {
+            OpenMenuItem("Mis contactos", "== MyContacto");
+            var screen = app.Screen.Do("pick Contactos 1");
+            Assert.Contains("[button Continuar]", screen);
+            Assert.Contains("== ProfilePagev2", app.Screen.Do("tap Continuar"));
+        }
+
+        [Fact]
         public void ContactNeedsEMailAndPhoneAndTheServerChecksThem()
         {
             OpenMenuItem("Mis contactos", "== MyContacto");
@@ -283,12 +292,18 @@ namespace NorleTro.Tests
             Assert.Contains("1. CONTACTO\n  2. DIRECCIONES\n  3. DATOS BÁSICOS", screen);
             app.Screen.Do("pick 1 2");
             screen = app.Screen.WaitFor("Calle 100 # 15-20");
-            Assert.Contains("2. Tipo: | Dirección: | Carrera 43A # 1-50 | Barrio: | El Poblado", screen);
+            Assert.Contains("2. Tipo: | Tienda | Dirección: | Carrera 43A # 1-50 | Barrio: | El Poblado | Ciudad: | Medellín", screen);
 
             app.Screen.Do("pick 1 1");
-            screen = app.Screen.WaitFor("== EditAddressPage");
+            screen = app.Screen.WaitFor("[picker PickerExtenderCiudad] Bogotá");
+            Assert.Contains("[picker PickerExtenderAddresses] Casa", screen);
             Assert.Contains("[entry Dirección*] Calle 100 # 15-20", screen);
-            Assert.Contains("El campo Tipo Dirección es requerido.", app.Screen.Do("tap ENVIAR"));
+            Assert.Contains("El campo Tipo Teléfono es requerido.", app.Screen.Do("tap ENVIAR"));
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("pick PickerExtenderTelefono 1");
+            app.Screen.Do("type \"Número Teléfonico\" 6015550123");
+            app.Screen.Do("tap ENVIAR");
+            Assert.Contains("== UpdateAddressPage", app.Screen.Do("answer Aceptar"));
         }
 
         string Refused()

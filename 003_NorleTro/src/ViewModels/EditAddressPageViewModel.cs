@@ -154,6 +154,7 @@ namespace NorleTro.ViewModels
             // A null or absent address means add mode. Anything else is edited in place.
             Address = (LstDireccione)parameters["SelectedAddress"];
             IsNew = (Address == null);          
+            Inicializar();
         }
         /// <summary>
         /// Returns null when no entry has the given ID. The list must already be loaded, or Find is

@@ -2874,6 +2874,9 @@ namespace NorleTro.ViewModels
                         NotificationPageParameters = billsParameters;
                         redirection = "BillsDetailPage";
                         break;
+                    case "pedidos":
+                        redirection = "ExpensesPage";
+                        break;
                 }
                 
                 // Every target except "CategoryCatalogPage" is navigated to by name. This includes

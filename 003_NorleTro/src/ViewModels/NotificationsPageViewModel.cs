@@ -133,7 +133,7 @@ namespace NorleTro.ViewModels
         private void CloseDialogCallback(IDialogResult dialogResult)
         {
         }
-        private string _title;
+        private string _title = App.CurrentProgram.MenusAcceso.Where(a => a.IDMenu.Equals(920)).FirstOrDefault()?.MenuTexto;
         public string Title
         {
             get { return _title; }
@@ -230,7 +230,7 @@ namespace NorleTro.ViewModels
 
         /// <summary>
         /// The title is read both while navigating to the page and after arriving, so either path
-        /// sets it; the list is rebuilt on every arrival.
+        /// sets it; the page rebuilds the list each time it appears.
         /// </summary>
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
@@ -239,7 +239,6 @@ namespace NorleTro.ViewModels
             {
                 Title = (string)parameters["TitleMenu"];
             }
-            Inicializar();
         }
     }
 }

@@ -27,7 +27,7 @@ namespace NorleTro.Views
             {
                 ((MyContactoViewModel)BindingContext).OnItemTapped((ContactObj)e.SelectedItem);
                 ((ListView)sender).SelectedItem = null;
-                CheckoutPageViewModel.Instance.asignarEditContacto();
+                CheckoutPageViewModel.Instance?.asignarEditContacto();
             }
         }
 

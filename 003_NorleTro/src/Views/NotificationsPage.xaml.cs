@@ -14,5 +14,13 @@ namespace NorleTro.Views
             InitializeComponent();
             NavigationPage.SetBackButtonTitle(this, "");
         }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Loads however the page was made (Prism or the "Más" menu), and again on the return
+            // from a detail, which greys the notification read.
+            ((ViewModels.NotificationsPageViewModel)BindingContext).Inicializar();
+        }
     }
 }
