@@ -186,7 +186,13 @@ namespace NorleTro.Tests
             Assert.Equal(9, (int)app.Store.Find("notifications", "notificationId", "0b7e1c2a-4d5f-4a6b-9c8d-1e2f3a4b5c02")["stateId"]);
             Assert.Equal(8, (int)app.Store.Find("notifications", "notificationId", "0b7e1c2a-4d5f-4a6b-9c8d-1e2f3a4b5c01")["stateId"]);
 
+            // Back on the list, the one read shows grey.
+            app.Screen.Do("back");
+            var rows = app.Screen.Invoke(() => ((ViewModels.NotificationsPageViewModel)app.Screen.Page.BindingContext).Notifications);
+            Assert.Equal(new[] { Xamarin.Forms.Color.LightGray, Xamarin.Forms.Color.White }, rows.Select(n => n.ColorEstadoVisto));
+
             // Its button opens what it announces.
+            app.Screen.Do("pick 1 1");
             app.Screen.Do("tap Ver más >>");
             Assert.Contains("Exhibición Polar en tu tienda", app.Screen.WaitFor("== MissionDetailPage"));
         }
@@ -203,18 +209,6 @@ namespace NorleTro.Tests
             Assert.Contains("== NotificationsPage: Notificaciones ==", screen);
             Assert.Contains("1. Nueva misión disponible", screen);
             Assert.Contains("2. ¡Bienvenida a Polar!", screen);
-        }
-
-        [Fact]
-        public void ReadNotificationsShowGrey()
-        {
-            app = AppSession.Start("ana", store => store.Find("notifications", "notificationId", "0b7e1c2a-4d5f-4a6b-9c8d-1e2f3a4b5c01")["stateId"] = 9);
-            app.Screen.WaitFor("[tap Notificaciones");
-            app.Screen.Do("tap Notificaciones");
-
-            var rows = app.Screen.Invoke(() => ((ViewModels.NotificationsPageViewModel)app.Screen.Page.BindingContext).Notifications);
-            Assert.Equal(new[] { "Nueva misión disponible", "¡Bienvenida a Polar!" }, rows.Select(n => n.Titulo));
-            Assert.Equal(new[] { Xamarin.Forms.Color.White, Xamarin.Forms.Color.LightGray }, rows.Select(n => n.ColorEstadoVisto));
         }
     }
 }

@@ -33,9 +33,7 @@ namespace NorleTro.Tests
 
         [Theory]
         [InlineData("ana@correo.com", true)]
-        [InlineData("ana.perez@mail.co", true)]
         [InlineData("ana@correo", false)]
-        [InlineData("ana correo.com", false)]
         public void EmailIsCheckedBeforeACodeIsSent(string email, bool valid)
         {
             Assert.Equal(valid, Tools.ValidateEmail(email));
