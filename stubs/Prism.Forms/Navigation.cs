@@ -1,4 +1,5 @@
-// Stands in for Prism: navigation by registered page name, with parameters and callbacks.
+// Stands in for Prism: navigation by registered page name, with parameters and callbacks, which
+// the device's back through a NavigationPage gives too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,6 +91,8 @@ namespace Prism.Navigation
     /// </summary>
     internal sealed class PageNavigationService : INavigationService
     {
+        // Set while GoBack pops, so that OnPopped does not tell the view models a second time.
+        static bool goingBack;
         readonly ContainerRegistry _registry;
         readonly BindableObject _owner;
 
@@ -187,13 +190,21 @@ namespace Prism.Navigation
                 if (navigation != null && navigation.Navigation.NavigationStack.Count > 1)
                 {
                     left = PageUtilities.Aware(navigation.CurrentPage);
-                    if (toRoot)
+                    goingBack = true;
+                    try
                     {
-                        await navigation.PopToRootAsync();
+                        if (toRoot)
+                        {
+                            await navigation.PopToRootAsync();
+                        }
+                        else
+                        {
+                            await navigation.PopAsync();
+                        }
                     }
-                    else
+                    finally
                     {
-                        await navigation.PopAsync();
+                        goingBack = false;
                     }
                 }
                 else if (modal)
@@ -211,6 +222,18 @@ namespace Prism.Navigation
             catch (Exception ex)
             {
                 return new NavigationResult(ex);
+            }
+        }
+
+        /// <summary>
+        /// A NavigationPage popped a page that GoBack did not (the device's back): the popped
+        /// page's view models get OnNavigatedFrom and the shown page's OnNavigatedTo, as after GoBack.
+        /// </summary>
+        internal static void OnPopped(object sender, NavigationEventArgs e)
+        {
+            if (!goingBack)
+            {
+                Notify(PageUtilities.Aware(e.Page), PageUtilities.Aware(PageUtilities.CurrentPage()), new NavigationParameters());
             }
         }
 

@@ -33,7 +33,16 @@ namespace Prism
             Registry.Container.RegisterInstance<IPageDialogService>(new PageDialogService());
             Registry.Container.RegisterInstance<IDialogService>(new DialogService(Registry));
             NavigationService = new PageNavigationService(Registry, null);
-            PageAppearing += (sender, page) => (page.BindingContext as IPageLifecycleAware)?.OnAppearing();
+            PageAppearing += (sender, page) =>
+            {
+                (page.BindingContext as IPageLifecycleAware)?.OnAppearing();
+                // A NavigationPage on screen can pop a page by itself (the device's back).
+                if (page is NavigationPage navigation)
+                {
+                    navigation.Popped -= PageNavigationService.OnPopped;
+                    navigation.Popped += PageNavigationService.OnPopped;
+                }
+            };
             PageDisappearing += (sender, page) => (page.BindingContext as IPageLifecycleAware)?.OnDisappearing();
             RegisterTypes(Registry);
             OnInitialized();

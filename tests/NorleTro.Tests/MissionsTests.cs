@@ -124,11 +124,11 @@ namespace NorleTro.Tests
                 Assert.Equal(1001, (int)recorded["IDCuenta"]);
                 Assert.Equal("Polar Light", (string)recorded["Respuestas"]["producto"]);
             }
-            // Opened again from the menu, the mission shows the survey waiting for validation.
+            // Back on the missions list, which reloads, the mission shows the survey waiting for validation.
             app.Screen.Do("back");
             app.Screen.Do("back");
-            app.Screen.Do("back");
-            OpenMission("Exhibición Polar en tu tienda");
+            app.Screen.WaitIdle();
+            OpenMissionFromList("Exhibición Polar en tu tienda");
             Assert.Contains("1. En validación | Encuesta de tu tienda", app.Screen.Text);
         }
 
