@@ -1,7 +1,8 @@
 // Stands in for the page renderers of Xamarin.Forms.Platform.Android: it follows which pages are on
 // screen (main page, navigation stacks, modals, tabs, flyout, popups), sends them Appearing and
-// Disappearing as they come and go, marks pages platform-enabled (Page.DisplayAlert waits for it),
-// takes the alerts and action sheets pages send, and opens a picker asked for focus.
+// Disappearing as they come and go, drops the modal stack when the main page is replaced, marks
+// pages platform-enabled (Page.DisplayAlert waits for it), takes the alerts and action sheets
+// pages send, opens a picker asked for focus and scrolls a carousel asked to.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +24,17 @@ namespace NorleTro.Platform
             App = app;
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, args) => Show(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (_, args) => Show(args));
+            // As on Android, a new main page comes without the modal pages shown over the old one.
+            app.PropertyChanged += (_, args) =>
+            {
+                if (args.PropertyName == nameof(Application.MainPage))
+                {
+                    for (int i = App.NavigationProxy.ModalStack.Count; i > 0; i--)
+                    {
+                        App.NavigationProxy.PopModalAsync(false);
+                    }
+                }
+            };
         }
 
         public Application App { get; }
@@ -151,12 +163,25 @@ namespace NorleTro.Platform
             }
         }
 
-        /// <summary>Answers focus requests of the views under the element (a picker opens).</summary>
+        /// <summary>
+        /// Answers focus requests of the views under the element (a picker opens) and scroll
+        /// requests of carousels (the position follows; an index out of range changes nothing).
+        /// </summary>
         public void Hook(Element element)
         {
             if (element is VisualElement visual && !hooked.TryGetValue(visual, out _))
             {
                 hooked.Add(visual, null);
+                if (visual is Xamarin.Forms.CarouselView carousel)
+                {
+                    carousel.ScrollToRequested += (sender, args) =>
+                    {
+                        if (args.Mode == ScrollToMode.Position && args.Index >= 0 && args.Index < (carousel.ItemsSource?.Cast<object>().Count() ?? 0))
+                        {
+                            carousel.SetValueFromRenderer(Xamarin.Forms.CarouselView.PositionProperty, args.Index);
+                        }
+                    };
+                }
                 visual.FocusChangeRequested += (sender, args) =>
                 {
                     var view = (VisualElement)sender;

@@ -78,6 +78,23 @@ namespace NorleTro.Tests
         }
 
         [Fact]
+        public void NewsCarouselMovesOnEveryTenSecondsAndStaysPastTheLastSlide()
+        {
+            Home();
+            // The one-off widget scroll has moved the shared index to 1; the next tick shows slide 3.
+            app.Screen.WaitFor("> 3. [tap Temporada navideña Polar]");
+            var viewModel = app.Screen.Invoke(() => (ViewModels.MainPageViewModel)app.Screen.Page.BindingContext);
+            // Index 3 is past the last slide: the carousel stays where it is.
+            while (app.Screen.Invoke(() => viewModel.BannerPosicion) != 3)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            app.Screen.WaitIdle();
+            Assert.Contains("> 3. [tap Temporada navideña Polar]", app.Screen.Text);
+            app.Screen.WaitFor("> 1. [tap Polar patrocina la Copa de barrios]");
+        }
+
+        [Fact]
         public void ServiceMenuShowsTheAllowedItemsAndOpensThem()
         {
             Environment.SetEnvironmentVariable("NORLETRO_POSITION", "4.7364,-74.0871");

@@ -219,6 +219,8 @@ namespace NorleTro.Tests
                 Assert.Equal("3001234567", (string)payment["Celular"]);
                 Assert.Equal("COMCEL", (string)payment["Operador"]);
             }
+            // Closing the receipt, a modal page, leaves for a new home without it.
+            Assert.StartsWith("== MainPage: Inicio ==", app.Screen.Do("tap Cerrar"));
         }
 
         [Fact]
