@@ -1,8 +1,8 @@
 // Stand-in for Com.OneSignal.OneSignal (push notifications). No push service is reachable here:
 // OneSignal.Current keeps what the app passes (init settings, handlers, external user id), answers
 // IdsAvailable with a player id and push token made on first use and kept in the user's data
-// folder (NorleTro/onesignal-ids), and OpenNotification lets the phone's stand-in deliver a push
-// that the user opens, through the app's handlers.
+// folder (NorleTro/onesignal-ids); OpenNotification lets the phone's stand-in deliver a push that
+// the user opens, and ClickInAppMessage an in-app message the user clicks, through the app's handlers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -131,6 +131,14 @@ namespace Com.OneSignal
             };
             NotificationReceivedHandler?.Invoke(notification);
             NotificationOpenedHandler?.Invoke(new OSNotificationOpenedResult { notification = notification });
+        }
+
+        /// <summary>
+        /// The user clicks an in-app message whose click action is the URL: the app's handler gets it.
+        /// </summary>
+        public void ClickInAppMessage(string url)
+        {
+            InAppMessageClickedHandler?.Invoke(new OSInAppMessageAction { clickName = url });
         }
     }
 }

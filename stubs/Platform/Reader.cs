@@ -1,5 +1,6 @@
 // Stands in for the phone's display: reads what is on screen (page, menu, popups, open picker,
-// alert) into plain text, and notes every element a user could act on (a Target) for the commands.
+// alert) into plain text, an image of a file or resource as its file name, and notes every element a
+// user could act on (a Target) for the commands.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -338,7 +339,20 @@ namespace NorleTro.Platform
                 ReadTappable((View)element, gesture);
                 return;
             }
+            if (element is Image image && ImageFile(image.Source) is string file)
+            {
+                Emit(tapDepth == 0 ? "[image " + file + "]" : null);
+                return;
+            }
             Children(element);
+        }
+
+        // The name of an image's file or embedded resource ("resource://NorleTro.Images.RecaptchaNum_4.png"
+        // is RecaptchaNum_4.png); a web image has none.
+        static string ImageFile(ImageSource source)
+        {
+            var path = (source as FileImageSource)?.File ?? (source is UriImageSource uri && uri.Uri != null && !uri.Uri.Scheme.StartsWith("http") ? uri.Uri.OriginalString : null);
+            return string.IsNullOrEmpty(path) ? null : Regex.Match(path, @"[^./\\:]+(\.[^./\\]+)?$").Value;
         }
 
         void Children(Element element)

@@ -1,6 +1,6 @@
 // Stands in for the phone's screen and the user's finger: shows what the app displays as text and
-// carries out the commands a user would (type, tap, pick, answer, back, push, quit), one at a time
-// on the UI thread. Tests drive it through Do, Text, WaitFor and WaitIdle.
+// carries out the commands a user would (type, tap, pick, answer, back, push, message, quit), one at
+// a time on the UI thread. Tests drive it through Do, Text, WaitFor and WaitIdle.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -135,7 +135,7 @@ namespace NorleTro.Platform
             var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
             var layers = Reader.Read(pages).Layers;
             var top = layers.Last();
-            if (top.Kind == "dialog" && verb != "answer" && verb != "back" && verb != "push" && verb != "quit")
+            if (top.Kind == "dialog" && verb != "answer" && verb != "back" && verb != "push" && verb != "message" && verb != "quit")
             {
                 throw new CommandException("an alert is open: answer it");
             }
@@ -159,11 +159,14 @@ namespace NorleTro.Platform
                 case "push":
                     Push(rest);
                     break;
+                case "message":
+                    Message(rest);
+                    break;
                 case "quit":
                     Phone.Quit();
                     break;
                 default:
-                    throw new CommandException("unknown command \"" + verb + "\" (type, tap, pick, answer, back, push, quit)");
+                    throw new CommandException("unknown command \"" + verb + "\" (type, tap, pick, answer, back, push, message, quit)");
             }
         }
 
@@ -215,13 +218,20 @@ namespace NorleTro.Platform
         void Tap(Layer top, string rest)
         {
             var targets = top.Targets.Where(t => t.Tap != null && !t.Hidden).ToList();
-            var found = targets.Where(t => t.Kind != "row" && Named(t, rest)).ToList();
+            // "tap tool <name>" taps a toolbar item only.
+            var tool = Regex.Match(rest, @"^tool\s+(.+)$");
+            if (tool.Success)
+            {
+                targets = targets.Where(t => t.Kind == "tool").ToList();
+                rest = tool.Groups[1].Value;
+            }
+            var found = ExactFirst(targets.Where(t => t.Kind != "row" && Named(t, rest)).ToList(), rest);
             var numbered = Regex.Match(rest, @"^(\d+)\s+(.+)$");
             if (found.Count == 0 && numbered.Success)
             {
                 var item = int.Parse(numbered.Groups[1].Value);
                 var inItem = targets.Where(t => t.Item == item).ToList();
-                found = inItem.Where(t => t.Kind != "row" && Named(t, numbered.Groups[2].Value)).ToList();
+                found = ExactFirst(inItem.Where(t => t.Kind != "row" && Named(t, numbered.Groups[2].Value)).ToList(), numbered.Groups[2].Value);
                 if (found.Count == 0)
                 {
                     found = ByText(inItem, numbered.Groups[2].Value);
@@ -246,6 +256,13 @@ namespace NorleTro.Platform
                 throw new CommandException(target.Label + " is disabled");
             }
             target.Tap();
+        }
+
+        // Of targets named alike, those whose name has the exact case ("Ver más", not "VER MÁS").
+        static List<Target> ExactFirst(List<Target> found, string name)
+        {
+            var exact = found.Where(t => t.Names.Any(n => Norm(n) == Norm(name))).ToList();
+            return exact.Count > 0 ? exact : found;
         }
 
         // Tappables and list rows holding a text equal to the name, the innermost first.
@@ -331,6 +348,16 @@ namespace NorleTro.Platform
                 throw new CommandException("push <json object>, e.g. push {\"Redirection\":\"NewsPage\"}");
             }
             Com.OneSignal.OneSignal.Current.OpenNotification(json);
+        }
+
+        // The user clicks an in-app message whose action is the URL.
+        static void Message(string url)
+        {
+            if (url.Length == 0)
+            {
+                throw new CommandException("message <url>, e.g. message https://example.com/?redireccion=noticias");
+            }
+            Com.OneSignal.OneSignal.Current.ClickInAppMessage(url);
         }
 
         void Back(Layer top)

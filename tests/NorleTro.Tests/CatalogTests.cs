@@ -78,7 +78,8 @@ namespace NorleTro.Tests
         /// <summary>The screen holds the lines (as they read, one under another).</summary>
         static void Shows(string screen, string lines) => Assert.True(screen.Replace("\r", "").Contains(lines), "not found:\n" + lines + "\nin:\n" + screen);
 
-        static string[] Items(string screen) => Regex.Matches(screen.Replace("\r", ""), @"^  \d+\. (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
+        // The items of the lists on screen, without the award's picture.
+        static string[] Items(string screen) => Regex.Matches(screen.Replace("\r", ""), @"^  \d+\. (?:\[image [^\]]+\] \| )?(.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
 
         JObject Order(int id)
         {
@@ -116,13 +117,13 @@ namespace NorleTro.Tests
             Assert.Equal(new[] { "Todos los premios", "Tecnología", "Hogar", "Bonos" }, Items(screen).Select(s => s.Split(" | ")[0]));
 
             screen = app.Screen.Do("tap Tecnología");
-            screen = app.Screen.WaitFor("4. Cámara");
+            screen = app.Screen.WaitFor("4. [image premio108.png] | Cámara");
             Assert.Contains("== CatalogPage: Tecnología ==", screen);
             Assert.Equal(new[] { "Audífonos | 4,500 puntos", "Parlante | 6,000 puntos", "Reloj | 30,000 puntos", "Cámara | 15,000 puntos" }, Items(screen));
 
             app.Screen.Do("back");
             app.Screen.Do("tap Todos los premios");
-            screen = app.Screen.WaitFor("8. Cámara");
+            screen = app.Screen.WaitFor("8. [image premio108.png] | Cámara");
             Assert.Equal(8, Items(screen).Length);
 
             // The search ignores accents and case.

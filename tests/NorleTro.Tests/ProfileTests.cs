@@ -280,7 +280,7 @@ namespace NorleTro.Tests
         public void OldPersonalDataMenuListsTheAddressesAndChecksTheEditForm()
         {
             var screen = OpenMenuItem("Datos personales", "== MyDataPage");
-            Assert.Contains("1. CONTACTO\n  2. DIRECCIONES\n  3. DATOS BÁSICOS", screen);
+            Assert.Contains("1. CONTACTO | [image arrow_forward.png]\n  2. DIRECCIONES | [image arrow_forward.png]\n  3. DATOS BÁSICOS", screen);
             app.Screen.Do("pick 1 2");
             screen = app.Screen.WaitFor("Calle 100 # 15-20");
             Assert.Contains("2. Tipo: | Dirección: | Carrera 43A # 1-50 | Barrio: | El Poblado", screen);
