@@ -27,7 +27,7 @@ namespace Dratafen.Droid
 
         public string GetAppName() => "Dratafen";
 
-        public string GetAppVersion() => "1.0.0";
+        public string GetAppVersion() => "0.9.0";
 
         public string GetOneSignalKey() => "00000071-0000-4000-8000-000000000071";
     }

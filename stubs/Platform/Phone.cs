@@ -34,6 +34,7 @@ namespace NorleTro.Platform
                 throw new InvalidOperationException("An app is already running on the phone: Stop it first.");
             }
             head = typeof(TActivity).Assembly.GetName().Name;
+            Xamarin.Essentials.AppInfo.Head = typeof(TActivity).Assembly;
             var ui = new UiThread();
             var screen = current = new Screen(ui);
             ui.Crashed = e =>

@@ -49,7 +49,12 @@ namespace NorleTro.Server
                 };
             });
 
-            routes.Add("v1/cuentas/PreguntasSeguridad", call => new JArray(store.Where("preguntasSeguridad", "IDPrograma", call.Session.IdPrograma)));
+            // The account's own security questions, each answer marked true or not.
+            routes.Add("v1/cuentas/PreguntasSeguridad", call =>
+            {
+                var account = AccountApi.OwnAccount(store, call, (int?)call.Body["IDCuenta"] ?? 0);
+                return account == null ? null : new JArray(store.Where("preguntasSeguridad", "IDCuenta", (int)account["IDCuenta"]));
+            });
 
             // The program's payment settings; the share payable in points is the program's.
             routes.Add("v1/pagos/ConfiguracionImpuestos", call =>
@@ -240,6 +245,8 @@ namespace NorleTro.Server
                 ["Items"] = items
             };
             store.List("pedidos").Add(order);
+            // A member offered the welcome kit (flag MostrarWelcomeKit) has now ordered it.
+            (person?["Flags"] as JObject)?.Remove("MostrarWelcomeKit");
             PaymentApi.Move(store, account, -points, "Redencion", "Pedido " + id);
             account["Redimidos"] = ((double?)account["Redimidos"] ?? 0) + points;
             Backend.Log($"order {id}: account {account["IDCuenta"]} redeemed {points} {pointName}" + (mixed ? $" and owes {money} in money" : ""));

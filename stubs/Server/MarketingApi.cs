@@ -26,6 +26,7 @@ namespace NorleTro.Server
                     store.List("smContacts").Add(known);
                 }
                 known.Merge(contact);
+                Backend.Log($"marketing contact {known["email"]} saved ({known["contactId"]})");
                 return new { success = true, message = new string[0], contactId = (string)known["contactId"], externalId = (string)known["externalId"] };
             }, anonymous: true);
 
@@ -39,6 +40,7 @@ namespace NorleTro.Server
             routes.Add("salesmanago/api/v2/contact/addContactExtEvent", call =>
             {
                 store.List("smEvents").Add(new JObject { ["contactId"] = call.Body["contactId"], ["contactEvent"] = call.Body["contactEvent"] });
+                Backend.Log($"marketing event {call.Body["contactEvent"]?["contactExtEventType"]} for contact {call.Body["contactId"]}");
                 return new { success = true, message = new string[0], createdAmount = 1, failedAmount = 0 };
             }, anonymous: true);
 

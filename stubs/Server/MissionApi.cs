@@ -64,15 +64,15 @@ namespace NorleTro.Server
                 {
                     return Upload(1, "No se recibió el archivo");
                 }
-                var size = Convert.FromBase64String(file).Length;
+                var bytes = Convert.FromBase64String(file);
                 var extension = ((string)recurso["ExtensionArchivo"] ?? "").TrimStart('.').ToLowerInvariant();
                 switch ((int?)recurso["IDConcepto"] ?? 0)
                 {
                     case MissionConcept:
-                        return UploadEvidence(store, account, recurso, extension, size);
+                        return UploadEvidence(store, account, recurso, extension, bytes);
                     case BillConcept:
                     case CodeConcept:
-                        return UploadBill(store, account, recurso, extension, size);
+                        return UploadBill(store, account, recurso, extension, bytes);
                     default:
                         return Upload(1, "Concepto no válido");
                 }
@@ -299,7 +299,7 @@ namespace NorleTro.Server
         /// Evidence of an activity the account may still take part in, up to the activity's number
         /// of uploads; it waits for validation, and so does the activity.
         /// </summary>
-        static object UploadEvidence(Store store, JObject account, JObject recurso, string extension, int size)
+        static object UploadEvidence(Store store, JObject account, JObject recurso, string extension, byte[] bytes)
         {
             int idCuenta = (int)account["IDCuenta"], idMision = (int?)recurso["IDMision"] ?? 0, idActividad = (int?)recurso["IDActividad"] ?? 0;
             var activity = Activity(store, idMision, idActividad);
@@ -329,19 +329,25 @@ namespace NorleTro.Server
                 ["IDTipoMedio"] = MediaType(extension),
                 ["IdConcepto"] = MissionConcept,
                 ["Descripcion"] = (string)recurso["Descripcion"],
-                ["URLImagen"] = $"http://localhost:5058/recursos/{id}.{extension}",
+                ["URLImagen"] = Keep(store, $"recursos/{id}.{extension}", bytes),
                 ["IdEstadoCalificacion"] = 0,
                 ["EstadoCalificacion"] = "Pendiente de calificación",
                 ["CuentaActividadEstado"] = ActivityStates[59],
                 ["JsonData"] = "{\"Type\":\"\",\"Results\":[]}",
                 ["Latitud"] = recurso["Latitud"],
-                ["Longitud"] = recurso["Longitud"],
-                ["Bytes"] = size
+                ["Longitud"] = recurso["Longitud"]
             };
             store.List("recursosActividad").Add(stored);
             SetActivityState(store, idCuenta, idMision, idActividad, 59);
-            Backend.Log($"evidence {id} ({extension}, {size} bytes) for activity {idMision}/{idActividad} of account {idCuenta}");
+            Backend.Log($"evidence {id} ({extension}, {bytes.Length} bytes) for activity {idMision}/{idActividad} of account {idCuenta}");
             return Upload(0, "Tu archivo fue cargado y será validado", stored);
+        }
+
+        /// <summary>Keeps the uploaded file at the path; its link, under the server's address.</summary>
+        static string Keep(Store store, string path, byte[] bytes)
+        {
+            store.Files[path] = bytes;
+            return store.BaseUrl + path;
         }
 
         static int MediaType(string extension)
@@ -366,7 +372,7 @@ namespace NorleTro.Server
         /// A receipt (its number unused in the program) or a product code, with what the form
         /// asked; it waits for validation. Proration above 10 is refused as the app refuses it.
         /// </summary>
-        static object UploadBill(Store store, JObject account, JObject recurso, string extension, int size)
+        static object UploadBill(Store store, JObject account, JObject recurso, string extension, byte[] bytes)
         {
             var concept = (int)recurso["IDConcepto"];
             var data = recurso["DataAuxiliar"] as JObject ?? new JObject();
@@ -403,13 +409,12 @@ namespace NorleTro.Server
                 ["DescripcionEstado"] = concept == BillConcept ? "Tu factura está en revisión" : "Tu código está en revisión",
                 ["PuntosFactura"] = 0,
                 ["CausalesEstado"] = new JArray(),
-                ["URLImagen"] = $"http://localhost:5058/facturas/{id}.{extension}",
+                ["URLImagen"] = Keep(store, $"facturas/{id}.{extension}", bytes),
                 ["CantidadProrrateo"] = recurso["CantidadProrrateo"],
-                ["DataAuxiliar"] = data,
-                ["Bytes"] = size
+                ["DataAuxiliar"] = data
             };
             store.List("facturas").Add(bill);
-            Backend.Log($"{(concept == BillConcept ? "receipt" : "code")} {id} ({extension}, {size} bytes) of account {account["IDCuenta"]}");
+            Backend.Log($"{(concept == BillConcept ? "receipt" : "code")} {id} ({extension}, {bytes.Length} bytes) of account {account["IDCuenta"]}");
             return Upload(0, concept == BillConcept ? "Tu factura fue cargada y será validada" : "Tu código fue registrado y será validado", bill);
         }
     }

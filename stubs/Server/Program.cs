@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -51,13 +52,26 @@ namespace NorleTro.Server
             ProfileApi.Map(routes);
             PaymentApi.Map(routes);
             MarketingApi.Map(routes);
+            // The uploads, at the links their answers gave (an image view asks without a token).
+            foreach (var folder in new[] { "recursos", "facturas" })
+            {
+                app.MapGet("/" + folder + "/{name}", (string name) =>
+                {
+                    byte[] file;
+                    lock (store.Gate)
+                    {
+                        store.Files.TryGetValue(folder + "/" + name, out file);
+                    }
+                    return file == null ? Results.NotFound() : Results.File(file, new FileExtensionContentTypeProvider().TryGetContentType(name, out var type) ? type : "application/octet-stream");
+                });
+            }
             return app;
         }
 
         public static async Task Main(string[] args)
         {
             var url = Environment.GetEnvironmentVariable("NORLETRO_API_URL") ?? DefaultUrl;
-            var store = new Store(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            var store = new Store(Path.Combine(AppContext.BaseDirectory, "seed.json"), url.TrimEnd('/') + "/");
             var app = Create(url, store);
             Console.WriteLine($"[server] listening on {url}");
             await app.RunAsync();

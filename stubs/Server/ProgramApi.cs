@@ -58,9 +58,8 @@ namespace NorleTro.Server
             // Onboarding slides of the program (shown once, before sign-in).
             routes.Add("v1/programas/OnBoarding", call => store.Program(call.QInt("idPrograma"))?["OnBoarding"] ?? new JArray(), anonymous: true);
 
-            // The store's page of the app: the version published there.
+            // The store's page of the app (Google Play's; both heads are Android): the version published there.
             routes.Add("store/apps/details", call => new { version = (string)store.Data["storeVersion"] ?? "1.0.0" }, anonymous: true);
-            routes.Add("lookup", call => new { results = new[] { new { version = (string)store.Data["storeVersion"] ?? "1.0.0", trackViewUrl = "https://apps.example/" + call.Q("bundleId") } } }, anonymous: true);
         }
     }
 }

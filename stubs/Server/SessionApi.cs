@@ -25,22 +25,7 @@ namespace NorleTro.Server
                 return Login(store, person);
             }, anonymous: true);
 
-            routes.Add("v1/usuarios/login/oauth", call =>
-            {
-                var provider = (string)call.Body["Proveedor"];
-                var person = store.Where("people", "IDPrograma", (int?)call.Body["IdPrograma"] ?? 0)
-                    .FirstOrDefault(p => provider != null && (string)p["Proveedores"]?[provider] == (string)call.Body["Password"]);
-                if (person == null)
-                {
-                    call.Status = 400;
-                    return new { IdError = 2, MensajeError = "No hay un usuario registrado con esta cuenta de " + provider };
-                }
-                return Login(store, person);
-            }, anonymous: true);
-
-            routes.Add("v1/usuarios/RegistrarAfiliado", call => Register(store, call.Body, null, null), anonymous: true);
-
-            routes.Add("v1/usuarios/register/oauth", call => Register(store, call.Body, (string)call.Body["Proveedor"], (string)call.Body["UserId"]), anonymous: true);
+            routes.Add("v1/usuarios/RegistrarAfiliado", call => Register(store, call.Body), anonymous: true);
 
             routes.Add("v1/authorize/generate", call =>
             {
@@ -179,7 +164,7 @@ namespace NorleTro.Server
             RolesPermiteAcceso = new[] { new { IdRol = IdRoleAutenticado, Nombre = "Afiliado" } }
         };
 
-        static object Register(Store store, JObject body, string provider, string providerId)
+        static object Register(Store store, JObject body)
         {
             var program = (int?)body["IdPrograma"] ?? 0;
             // Without a user name the member signs in with the e-mail.
@@ -212,10 +197,6 @@ namespace NorleTro.Server
                 ["NumeroIdentificacion"] = body["NumeroIdentificacion"],
                 ["CodigoExterno"] = body["CodigoInvitacion"]
             };
-            if (provider != null)
-            {
-                person["Proveedores"] = new JObject { [provider] = providerId };
-            }
             store.List("people").Add(person);
             store.List("accounts").Add(new JObject
             {

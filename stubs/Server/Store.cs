@@ -17,20 +17,28 @@ namespace NorleTro.Server
         readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>();
         readonly Dictionary<string, (string Code, DateTime Until)> codes = new Dictionary<string, (string, DateTime)>();
 
-        public Store(string seedPath)
+        /// <summary>The server's own address, ending with "/": every link it gives is under it.</summary>
+        public string BaseUrl { get; set; }
+
+        /// <summary>The files members uploaded, by their path under BaseUrl.</summary>
+        public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
+
+        public Store(string seedPath, string baseUrl = null)
         {
             this.seedPath = seedPath;
+            BaseUrl = baseUrl ?? Backend.DefaultUrl;
             Reset();
         }
 
-        /// <summary>Back to the seed: no sessions, no codes.</summary>
+        /// <summary>Back to the seed, its links (written under the default address) under BaseUrl: no sessions, no codes, no uploads.</summary>
         public void Reset()
         {
             lock (Gate)
             {
-                Data = JObject.Parse(File.ReadAllText(seedPath));
+                Data = JObject.Parse(File.ReadAllText(seedPath).Replace(Backend.DefaultUrl, BaseUrl));
                 sessions.Clear();
                 codes.Clear();
+                Files.Clear();
             }
         }
 

@@ -1,15 +1,21 @@
-// Stand-in for Xamarin.Essentials' AppInfo, DeviceInfo, DeviceDisplay and MainThread: the app's
-// assembly name and version, this machine's OS version, a phone-sized display, and the main
+// Stand-in for Xamarin.Essentials' AppInfo, DeviceInfo, DeviceDisplay and MainThread: the running
+// head's assembly name and version, this machine's OS version, a phone-sized display, and the main
 // thread of Xamarin.Forms' platform services.
 using System;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Platform")]
 
 namespace Xamarin.Essentials
 {
     public static class AppInfo
     {
-        // The running app: the assembly of its Application (a test host is not the app).
-        static AssemblyName App => (Xamarin.Forms.Application.Current?.GetType().Assembly ?? Assembly.GetEntryAssembly()).GetName();
+        /// <summary>The head the phone runs (the package installed: its name and version); set by the phone stand-in.</summary>
+        internal static Assembly Head;
+
+        // The running app: its head, else the assembly of its Application (a test host is not the app).
+        static AssemblyName App => (Head ?? Xamarin.Forms.Application.Current?.GetType().Assembly ?? Assembly.GetEntryAssembly()).GetName();
 
         public static string PackageName => App.Name;
 

@@ -24,13 +24,17 @@ namespace NorleTro.Tests
             var app = Backend.Create("http://127.0.0.1:0", store);
             app.StartAsync().GetAwaiter().GetResult();
             var url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
-            Environment.SetEnvironmentVariable("NORLETRO_API_URL", url.TrimEnd('/') + "/");
+            store.BaseUrl = url.TrimEnd('/') + "/";
+            Environment.SetEnvironmentVariable("NORLETRO_API_URL", store.BaseUrl);
             return (app, store);
         });
 
         readonly string dataFolder = Path.Combine(Path.GetTempPath(), "norletro-test-" + Guid.NewGuid().ToString("N"));
 
         public Store Store => server.Value.Store;
+
+        /// <summary>The server stand-in's base URL, under which it gives every link.</summary>
+        public string Url => Store.BaseUrl;
 
         /// <summary>The server stand-in's base URL, the store reset to the seed.</summary>
         public static string ResetServer()

@@ -95,6 +95,27 @@ namespace NorleTro.Tests
             }
         }
 
+        [Fact]
+        public void MarketingContactFollowsThePushIdAndTheOrders()
+        {
+            App.Cart = null;
+            App.CurrentIDDireccion = null;
+            App.SMContactID = null;
+            app = AppSession.Start("ana", store => Program58(store, "RegistrarSalesManago", true));
+            app.Screen.WaitFor("Productos destacados");
+            app.Screen.WaitIdle();
+
+            // Signed in before: the push id's registration links the contact.
+            var contactId = (string)Eventually(() => app.Store.List("smContacts").OfType<JObject>().SingleOrDefault())["contactId"];
+            Assert.Equal(contactId, (string)Eventually(() => (string)app.Store.Account(1001)["SMContactID"]));
+
+            // An order sends its PURCHASE event and the delivery address.
+            OrderAward();
+            var purchase = Eventually(() => app.Store.List("smEvents").OfType<JObject>().SingleOrDefault(e => (string)e["contactEvent"]["contactExtEventType"] == "PURCHASE"));
+            Assert.Equal(contactId, (string)purchase["contactId"]);
+            Assert.StartsWith("Dirección: Calle 100 # 15-20", Eventually(() => (string)app.Store.List("smContacts")[0]["address"]?["streetAddress"]));
+        }
+
         /// <summary>What the server holds once the app's work in the background has reached it.</summary>
         T Eventually<T>(Func<T> read) where T : class
         {

@@ -147,7 +147,7 @@ namespace NorleTro.Tests
 
             screen = app.Screen.Do("tap Nuevos premios en el catálogo");
             Assert.Contains("== NewsDetailPage: Detalle de la noticia ==", screen);
-            Assert.Contains("[web http://localhost:5058/noticias/102.html?IDCuenta=1001&IDPrograma=58&IDPersona=1]", screen);
+            Assert.Contains($"[web {app.Url}noticias/102.html?IDCuenta=1001&IDPrograma=58&IDPersona=1]", screen);
 
             // A push naming a news item opens it.
             app.Screen.Do("push {\"Redirection\":\"noticias\",\"FirstValue\":\"Temporada navideña Polar\"}");
@@ -165,7 +165,7 @@ namespace NorleTro.Tests
             Assert.Contains("== NewsPageWidget2: Nuevos servicios", screen);
             Assert.Contains("1. Recarga tu celular con puntos", screen);
 
-            Assert.Contains("[browser] http://localhost:5058/servicios/seguros?IDCuenta=1001&IDPersona=1&IDPrograma=58&id_despliegue=home_principal&Latitud=0&Longitud=0&idSession=",
+            Assert.Contains($"[browser] {app.Url}servicios/seguros?IDCuenta=1001&IDPersona=1&IDPrograma=58&id_despliegue=home_principal&Latitud=0&Longitud=0&idSession=",
                 Printed(() => app.Screen.Do("pick 1 2")));
         }
 

@@ -44,6 +44,7 @@ namespace NorleTro.Tests
             Assert.Contains("[picker Selecciona la campaña]\n", screen.Replace("\r", ""));
             Assert.Contains("[entry Ej. FV-12345]\n", screen.Replace("\r", ""));
 
+            string link;
             lock (app.Store.Gate)
             {
                 var bill = app.Store.List("facturas").OfType<JObject>().Single(f => (int)f["IDImagen"] == 7003);
@@ -52,7 +53,12 @@ namespace NorleTro.Tests
                 Assert.Equal("85000", (string)bill["DataAuxiliar"]["TotalCompra"]);
                 Assert.Equal(302, (int)bill["DataAuxiliar"]["IDPersonaEstablecimiento"]);
                 Assert.Equal(1, (int)bill["DataAuxiliar"]["IDCampania"]);
-                Assert.Equal(1500, (int)bill["Bytes"]);
+                link = (string)bill["URLImagen"];
+            }
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                Assert.Equal(app.Url + "facturas/7003.jpg", link);
+                Assert.Equal(File.ReadAllBytes(photo), http.GetByteArrayAsync(link).Result);
             }
 
             screen = app.Screen.Do("tap Mis facturas");
@@ -159,7 +165,7 @@ namespace NorleTro.Tests
         {
             OpenBills(52);
             var screen = app.Screen.Do("tap Ayuda");
-            Assert.Contains("[web http://localhost:5058/docs/ayuda-facturas]", screen);
+            Assert.Contains($"[web {app.Url}docs/ayuda-facturas]", screen);
             app.Screen.Do("tap Atras");
 
             app.Screen.Do("tap Mis facturas");

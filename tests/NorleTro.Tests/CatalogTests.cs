@@ -33,14 +33,15 @@ namespace NorleTro.Tests
 
         static JObject Program58(Store store) => store.Program(58);
 
-        /// <summary>Signed in as ana on the home tab; the cart and the chosen address start empty, as in a new process.</summary>
-        string Home(Action<Store> arrange = null, string loaded = "Productos destacados")
+        /// <summary>Signed in (as ana unless named) on the home tab; the cart, the chosen address and the passed security questions start empty, as in a new process.</summary>
+        string Home(Action<Store> arrange = null, string loaded = "Productos destacados", string user = "ana")
         {
             App.Cart = null;
             App.CurrentIDDireccion = null;
             App.CurrentEditContacto = null;
             App.CurrentIDContacto = null;
-            app = AppSession.Start(signedInAs: "ana", arrange: arrange);
+            App.PassedValidation = false;
+            app = AppSession.Start(signedInAs: user, arrange: arrange);
             app.Screen.WaitFor(loaded);
             app.Screen.WaitIdle();
             return app.Screen.Text;
@@ -89,11 +90,11 @@ namespace NorleTro.Tests
             }
         }
 
-        double Balance()
+        double Balance(int idCuenta = 1001)
         {
             lock (app.Store.Gate)
             {
-                return (double)app.Store.Account(1001)["SaldoPuntos"];
+                return (double)app.Store.Account(idCuenta)["SaldoPuntos"];
             }
         }
 
@@ -230,6 +231,54 @@ namespace NorleTro.Tests
             Assert.Contains("Pagar con puntos y dinero", screen);
             app.Screen.Do("tap check");
             Assert.Contains("Saldo insuficiente", app.Screen.Do("tap Pagar con puntos"));
+        }
+
+        [Fact]
+        public void SecurityQuestionsGuardTheCartAndAnSmsCodeTheCheckout()
+        {
+            // Dratafen's rules and luis's questions (two right answers of three needed), on ana.
+            Catalog(arrange: store =>
+            {
+                foreach (var flag in new[] { "AutorizadorDeCodigoParaRedimirPremio", "RequierePreguntasParaRedemir", "ValidacionIdentidadNoMinimoRptasCorrectas" })
+                {
+                    Program58(store)[flag] = store.Program(71)[flag];
+                }
+                foreach (var question in store.Where("preguntasSeguridad", "IDCuenta", 1003))
+                {
+                    question["IDCuenta"] = 1001;
+                }
+            });
+            app.Screen.Do("pick 1 1");
+            app.Screen.WaitFor("== ProductDetailPage");
+            string Answer(params int[] picks)
+            {
+                app.Screen.Do("tap Agregar al carrito");
+                app.Screen.WaitFor("== popup SecurityPage");
+                for (int i = 0; i < picks.Length; i++)
+                {
+                    app.Screen.Do("pick MyListView0 " + picks[i]);
+                    app.Screen.Do(i < picks.Length - 1 ? "tap Siguiente" : "tap Validar Respuestas");
+                }
+                return app.Screen.WaitIdle() ? app.Screen.Text : "";
+            }
+            Assert.Contains("Debe contestar las preguntas correctamente para poder continuar", Answer(2, 2, 1));
+            app.Screen.Do("tap Aceptar");
+            Assert.Null(App.Cart?.Items.FirstOrDefault());
+            Assert.Contains("Agregaste un producto", Answer(2, 1, 2));
+            app.Screen.Do("tap " + CloseAdded);
+
+            app.Screen.Do("tap carrito");
+            Assert.Contains("Te hemos enviado un SMS para que continues el proceso de redención", app.Screen.Do("tap Pagar con puntos"));
+            app.Screen.Do("tap Aceptar");
+            app.Screen.WaitFor("== RecoveryCodePage");
+            app.Screen.Do("type Código " + SessionTests.CodeSentTo(app, "3001234567"));
+            app.Screen.Do("tap Validar");
+            app.Screen.WaitFor("Calle 100 # 15-20");
+            app.Screen.Do("tap checkBoxStatus");
+            app.Screen.Do("tap checkBoxTYC");
+            app.Screen.Do("tap Continuar");
+            Assert.Contains("número de pedido: 5002", app.Screen.WaitFor("== popup PopUp_CompletePurchase"));
+            Assert.Equal(20500, Balance());
         }
 
         [Fact]
@@ -387,7 +436,8 @@ namespace NorleTro.Tests
         [Fact]
         public void WelcomeKitGiftIsChosenAndOrdered()
         {
-            var screen = Home(store => Program58(store)["MostrarWelcomeKit"] = true, "Escoger mi regalo");
+            // The seed offers elena the kit.
+            var screen = Home(loaded: "Escoger mi regalo", user: "elena");
             Assert.Contains("¡Te tenemos un regalito!", screen);
             app.Screen.Do("tap Escoger mi regalo");
             screen = app.Screen.WaitFor("== WelcomeKitPage");
@@ -410,7 +460,9 @@ namespace NorleTro.Tests
             var order = Order(5002);
             Assert.Equal("103_1", $"{order["Items"][0]["IDPremio"]}_{order["Items"][0]["Cantidad"]}");
             Assert.StartsWith("1_3007654321", (string)order["Items"][0]["DatosRedencion"]);
-            Assert.Equal(23800, Balance());
+            Assert.Equal(3800, Balance(1006));
+            // Ordered: the kit is offered no more.
+            Assert.Null(app.Store.Person(6)["Flags"]["MostrarWelcomeKit"]);
         }
     }
 }

@@ -101,11 +101,11 @@ namespace NorleTro.Tests
             var screen = Home();
 
             // Menus 913-917 and the ones not allowed stay out; past eight, seven show and "Más" the rest.
-            Assert.Equal(new[] { "Misiones", "Contáctenos", "Escanear código", "Pago de servicios", "Transferir puntos", "Puntos por dinero", "Notificaciones 2" },
+            Assert.Equal(new[] { "Misiones", "Contáctenos", "Escanear código", "Pago de servicios", "Transferir puntos", "Mis códigos", "Notificaciones 2" },
                 Items(screen, "2").Select(i => i.Substring(i.IndexOf("[tap ") + 5).TrimEnd(']')));
             screen = app.Screen.Do("tap Más");
-            Assert.Equal(new[] { "1. [tap Notificaciones]", "2. [tap Nuevos servicios]", "3. [tap Mis facturas]" }, Items(screen, "listaMenus"));
-            app.Screen.Do("pick listaMenus 3");
+            Assert.Equal(new[] { "1. [tap Notificaciones]", "2. [tap Puntos por dinero]", "3. [tap Nuevos servicios]", "4. [tap Mis facturas]" }, Items(screen, "listaMenus"));
+            app.Screen.Do("pick listaMenus 4");
             Assert.Contains("7001 | Aprobada", app.Screen.WaitFor("== BillsPage"));
 
             app.Screen.Do("back");
@@ -128,8 +128,8 @@ namespace NorleTro.Tests
                 }
             });
 
-            // Seven allowed now: all shown, no "Más".
-            Assert.Equal(new[] { "Misiones", "Contáctenos", "Transferir puntos", "Puntos por dinero", "Notificaciones 2", "Nuevos servicios", "Mis facturas" },
+            // Eight allowed now: all shown, no "Más".
+            Assert.Equal(new[] { "Misiones", "Contáctenos", "Transferir puntos", "Mis códigos", "Notificaciones 2", "Puntos por dinero", "Nuevos servicios", "Mis facturas" },
                 Items(screen, "2").Select(i => i.Substring(i.IndexOf("[tap ") + 5).TrimEnd(']')));
             Assert.DoesNotContain("[button Más]", screen);
         }

@@ -98,7 +98,7 @@ namespace NorleTro.Tests
             var screen = app.Screen.Do("pick ListViewEstado 1");
 
             var url = Regex.Match(screen, @"\[web (\S+)\]").Groups[1].Value;
-            Assert.Equal("http://localhost:5058/encuestas/Encuesta?mision=1&actividad=11&cuenta=1001&nombre=Ana%20Perez", url);
+            Assert.Equal($"{app.Url}encuestas/Encuesta?mision=1&actividad=11&cuenta=1001&nombre=Ana%20Perez", url);
 
             // The survey page sends what the member answered to the survey site.
             var query = Uri.UnescapeDataString(new Uri(url).Query.TrimStart('?')).Split('&').ToDictionary(p => p.Split('=')[0], p => p.Split('=')[1]);
@@ -135,7 +135,8 @@ namespace NorleTro.Tests
         [Fact]
         public void PhotoIsUploadedWithItsDescriptionAndPositionAndListedInTheActivity()
         {
-            Environment.SetEnvironmentVariable("NORLETRO_PHOTO", WriteFile("nevera.jpg", 2048));
+            var picture = WriteFile("nevera.jpg", 2048);
+            Environment.SetEnvironmentVariable("NORLETRO_PHOTO", picture);
             OpenActivity("Exhibición Polar en tu tienda", 2);
 
             var screen = app.Screen.Do("tap " + Camera);
@@ -153,15 +154,20 @@ namespace NorleTro.Tests
             Assert.Contains("[list 1]", screen);
             Assert.DoesNotContain("Aún no tienes archivos cargados", screen);
 
+            string link;
             lock (app.Store.Gate)
             {
                 var photo = app.Store.List("recursosActividad").OfType<JObject>().Single(r => (int)r["IDActividad"] == 12);
                 Assert.Equal("Nevera llena de Polar", (string)photo["Descripcion"]);
-                Assert.Equal(2048, (int)photo["Bytes"]);
                 Assert.Equal(1, (int)photo["IDTipoMedio"]);
                 Assert.Equal(4.7364, (double)photo["Latitud"]);
                 Assert.Equal(59, (int)app.Store.List("cuentaActividades").OfType<JObject>().Single(a => (int)a["IDActividad"] == 12)["IdEstado"]);
+                link = (string)photo["URLImagen"];
             }
+            // The server keeps the photo and serves it under its own address.
+            Assert.StartsWith(app.Url + "recursos/", link);
+            using var http = new HttpClient();
+            Assert.Equal(File.ReadAllBytes(picture), http.GetByteArrayAsync(link).Result);
         }
 
         [Fact]
@@ -238,7 +244,7 @@ namespace NorleTro.Tests
             {
                 var audio = app.Store.List("recursosActividad").OfType<JObject>().Single(r => (int)r["IDActividad"] == 13);
                 Assert.Equal(3, (int)audio["IDTipoMedio"]);
-                Assert.Equal(4000, (int)audio["Bytes"]);
+                Assert.Equal(4000, app.Store.Files[((string)audio["URLImagen"]).Substring(app.Url.Length)].Length);
                 Assert.Equal("Saludo para Polar", (string)audio["Descripcion"]);
                 Assert.Equal(0, (double)audio["Latitud"]);
             }
@@ -395,16 +401,12 @@ namespace NorleTro.Tests
             app.Screen.WaitFor("== BillsDetailPage");
         }
 
+        /// <summary>The home's tile of menu 1064, which opens the code form (concept 54).</summary>
         public static void Codes(AppSession app)
         {
-            app.Screen.WaitIdle();
-            app.Screen.Invoke(() =>
-            {
-                var navigation = (Prism.Navigation.INavigationService)typeof(Prism.PrismApplicationBase)
-                    .GetProperty("NavigationService", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(app.Screen.App);
-                return navigation.NavigateAsync("BillsDetailPage", new Prism.Navigation.NavigationParameters { { "TitleMenu", "Mis códigos" }, { "Concepto", 54 } });
-            }).Wait();
-            app.Screen.WaitFor("== BillsDetailPage");
+            app.Screen.WaitFor("[tap Mis códigos]");
+            app.Screen.Do("tap Mis códigos");
+            app.Screen.WaitFor("== BillsDetailPage: Mis códigos");
         }
     }
 }

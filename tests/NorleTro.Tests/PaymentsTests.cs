@@ -237,12 +237,12 @@ namespace NorleTro.Tests
             app.Screen.Do("pick ItemsView 1");
             Assert.Contains("[open] whatsapp://send/?phone=+573005550100&text=Hola Polar, necesito ayuda", string.Join("\n", app.Screen.Log));
             app.Screen.Do("pick ItemsView 2");
-            Assert.Contains("[web http://localhost:5058/docs/preguntas]", app.Screen.WaitFor("== WebViewPage: Preguntas frecuentes"));
+            Assert.Contains($"[web {app.Url}docs/preguntas]", app.Screen.WaitFor("== WebViewPage: Preguntas frecuentes"));
             app.Screen.Do("back");
             app.Screen.Do("pick ItemsView 3");
             Assert.Contains("[launcher] tel:6015550100", stdout.ToString());
             app.Screen.Do("pick ItemsView 4");
-            Assert.Contains("[web http://localhost:5058/docs/solicitudes?cuenta=1001&programa=58]", app.Screen.WaitFor("== WebViewPage: Mis solicitudes"));
+            Assert.Contains($"[web {app.Url}docs/solicitudes?cuenta=1001&programa=58]", app.Screen.WaitFor("== WebViewPage: Mis solicitudes"));
         }
 
         [Fact]
@@ -278,7 +278,7 @@ namespace NorleTro.Tests
             screen = app.Screen.WaitFor("== HelpPage: Ayuda");
             Assert.Contains("[web page]", screen);
             var html = app.Screen.Invoke(() => ((Xamarin.Forms.HtmlWebViewSource)((Xamarin.Forms.StackLayout)((Xamarin.Forms.ContentPage)app.Screen.Page).Content).Children.OfType<Xamarin.Forms.WebView>().Single().Source).Html);
-            Assert.Contains("<iframe style='position:absolute;top:0;left:0;width:100%;height:100%' src='http://localhost:5058/docs/ayuda'", html);
+            Assert.Contains($"<iframe style='position:absolute;top:0;left:0;width:100%;height:100%' src='{app.Url}docs/ayuda'", html);
         }
 
         double Balance(int idCuenta)
@@ -297,7 +297,7 @@ namespace NorleTro.Tests
             Environment.SetEnvironmentVariable("NORLETRO_SCAN", scan);
         }
 
-        /// <summary>Signed in as ana (once), the home's tile that opens the page.</summary>
+        /// <summary>Signed in as ana (once), the home's tile or button that opens the page.</summary>
         void Open(string page)
         {
             if (app == null)
@@ -315,7 +315,7 @@ namespace NorleTro.Tests
         {
             ["ScanCode"] = "Escanear código",
             ["ScanTransferPoints"] = "Transferir puntos",
-            ["ChangePointsForMoney"] = "Puntos por dinero",
+            ["ChangePointsForMoney"] = "Cambiar puntos por dinero",
             ["PublicServicePay"] = "Pago de servicios",
             ["ContactPage"] = "Contáctenos",
         };

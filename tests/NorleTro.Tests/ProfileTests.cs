@@ -148,13 +148,13 @@ namespace NorleTro.Tests
             Assert.Contains("3. Calle 50 # 40-10 | Ciudad: | Itagüí | Departamento: | Antioquia", screen);
             lock (app.Store.Gate)
             {
-                var added = app.Store.List("direcciones").Single(a => (int)a["IDDireccion"] == 3);
+                var added = app.Store.List("direcciones").Single(a => (int)a["IDDireccion"] == 4);
                 Assert.Equal(1001, (int)added["IDCuenta"]);
                 Assert.Equal(5360, (int)added["IDCiudad"]);
                 Assert.Equal(2, (int)added["IDTipoDireccion"]);
                 Assert.Equal("Centro", (string)added["Barrio"]);
                 // A new address is the main one.
-                Assert.Equal(new[] { false, false, true }, app.Store.List("direcciones").Select(a => (bool)a["Principal"]));
+                Assert.Equal(new[] { false, false, true }, app.Store.Where("direcciones", "IDCuenta", 1001).Select(a => (bool)a["Principal"]));
             }
         }
 

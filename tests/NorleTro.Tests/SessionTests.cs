@@ -26,7 +26,7 @@ namespace NorleTro.Tests
         }
 
         /// <summary>The last code the server sent to that phone or e-mail.</summary>
-        static string CodeSentTo(AppSession app, string to)
+        internal static string CodeSentTo(AppSession app, string to)
         {
             lock (app.Store.Gate)
             {
@@ -384,17 +384,18 @@ namespace NorleTro.Tests
         [Fact]
         public void ContactDataAreConfirmedAfterSignInWhenTheServerAsks()
         {
-            using var app = AppSession.Start(arrange: Flags("ana", "{\"RequiereActualizarInfoPersona\": true}"));
+            // The seed asks pedro, who has no mobile on file.
+            using var app = AppSession.Start();
             OpenLogin(app);
-            LogIn(app, "ana", "Clave123");
+            LogIn(app, "pedro", "Clave654");
             var screen = app.Screen.WaitFor("== UpdateContactPage");
-            Assert.Contains("[entry Correo electrónico] ana@correo.com", screen);
+            Assert.Contains("[entry Correo electrónico] pedro@correo.com", screen);
 
             app.Screen.Do("type Celular 3119998877");
             app.Screen.Do("tap Guardar");
             Home(app);
-            Assert.Equal("3119998877", (string)Person(app, "ana")["TelefonoMovil"]);
-            Assert.Null(Person(app, "ana")["Flags"]["RequiereActualizarInfoPersona"]);
+            Assert.Equal("3119998877", (string)Person(app, "pedro")["TelefonoMovil"]);
+            Assert.Null(Person(app, "pedro")["Flags"]["RequiereActualizarInfoPersona"]);
         }
 
         [Fact]

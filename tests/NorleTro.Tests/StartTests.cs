@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using NorleTro.Server;
 using Xunit;
@@ -99,7 +101,7 @@ namespace NorleTro.Tests
         }
     
         [Fact]
-        public void DratafenHeadStartsProgram71()
+        public void DratafenHeadStartsProgram71ClosedAndOutdatedAndLetsItsMemberIn()
         {
             var root = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "NorleTro.sln")))
@@ -115,13 +117,26 @@ namespace NorleTro.Tests
             head.Environment["NORLETRO_API_URL"] = AppSession.ResetServer();
             head.Environment["XDG_DATA_HOME"] = Path.Combine(Path.GetTempPath(), "norletro-test-" + Guid.NewGuid().ToString("N"));
             using var process = Process.Start(head);
-            process.StandardInput.WriteLine("quit");
-            var screen = process.StandardOutput.ReadToEnd();
+            var commands = new[] { "tap Saltar", "tap Cancelar", "tap Continuar", "type Usuario luis", "type Contraseña Clave789", "tap Iniciar sesión", "quit" };
+            foreach (var command in commands)
+            {
+                process.StandardInput.WriteLine(command);
+            }
+            // The screen after each command (the screen echoes each one as "> command").
+            var screens = Regex.Split(process.StandardOutput.ReadToEnd().Replace("\r", ""), "\n> (?:" + string.Join("|", commands.Select(Regex.Escape)) + ")\n");
             process.WaitForExit(60000);
 
             // Program 71 shows its onboarding before the welcome screen.
-            Assert.Contains("== WizardOnboarding", screen);
-            Assert.Contains("Acumula puntos", screen);
+            Assert.Contains("== WizardOnboarding", screens[0]);
+            Assert.Contains("Acumula puntos", screens[0]);
+            // The program is closed, and the store has a newer version (1.0.0) than the head's (0.9.0).
+            Assert.Contains("== WarningPage ==", screens[1]);
+            Assert.Contains("El programa Dratafen se encuentra cerrado.", screens[1]);
+            Assert.Contains("== popup PopUp_ActualizarVersion ==", screens[1]);
+            Assert.Contains("Hay una nueva versión de Dratafen en la tienda.", screens[1]);
+            Assert.Contains("== LoginPage", screens[3]);
+            Assert.Contains("== MainPage_HomeBeneficios: Inicio ==", screens[6]);
+            Assert.Contains("12,000", screens[6]);
         }
     }
 }
