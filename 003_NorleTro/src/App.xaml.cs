@@ -615,6 +615,8 @@ namespace NorleTro
         /// </summary>
         public void ClearNavigationToLogin()
         {
+            // The signed-out member's cart is not handed to the next one.
+            Cart = new Cart();
             try
             {
                 HidePopup();

@@ -210,17 +210,27 @@ namespace NorleTro.Tests
             Add(1);
             var screen = app.Screen.Do("tap carrito");
             Assert.Contains("Pagar con puntos 4,500 puntos", screen);
-            Assert.Contains("Pagar con puntos 9,000 puntos", app.Screen.Do("tap 1 " + Plus));
+            // The line shows its quantity beside the total.
+            screen = app.Screen.Do("tap 1 " + Plus);
+            Assert.Contains("Pagar con puntos 9,000 puntos", screen);
+            Assert.Contains(" | 4,500 puntos | [tap \uE8DA] | 2 | [tap \uE8D7]", Items(screen)[0]);
             Assert.Contains("Pagar con puntos 13,500 puntos", app.Screen.Do("tap 1 " + Plus));
-            Assert.Contains("Pagar con puntos 9,000 puntos", app.Screen.Do("tap 1 " + Minus));
+            screen = app.Screen.Do("tap 1 " + Minus);
+            Assert.Contains("Pagar con puntos 9,000 puntos", screen);
+            Assert.EndsWith(" | 2 | [tap \uE8D7]", Items(screen)[0]);
             app.Screen.Do("tap 1 " + Minus);
             screen = app.Screen.Do("tap 1 " + Minus);
             Assert.Contains("No has hecho pedidos aún", screen);
             Assert.Empty(App.Cart.Items);
 
+            // Android's back does not leave the cart; "Pedir ya" goes to the catalog.
+            Assert.StartsWith("== ShoppingCartPage", app.Screen.Do("back"));
+            app.Screen.Do("tap Pedir ya");
+            app.Screen.WaitFor("4. Bonos");
+            app.Screen.Do("tap Todos los premios");
+            app.Screen.WaitFor("8. Cámara");
+
             // 26,000 points against 25,000: only points and money, unless the box is cleared.
-            app.Screen.Do("back");
-            app.Screen.Do("back");
             Add(6);
             app.Screen.Do("back");
             Add(4);
@@ -275,6 +285,26 @@ namespace NorleTro.Tests
             screen = app.Screen.Do("tap Continuar");
             screen = app.Screen.WaitFor("Pedido: 5002");
             Assert.Contains("== ExpensesPage: Mis Redenciones ==", screen);
+        }
+
+        [Fact]
+        public void CheckoutWithoutAddressOrContactLetsTheMemberAddThem()
+        {
+            Catalog(arrange: store =>
+            {
+                store.List("direcciones").Clear();
+                store.List("contactos").Clear();
+            });
+            Add(1);
+            app.Screen.Do("tap carrito");
+            app.Screen.Do("tap Pagar con puntos");
+            var screen = app.Screen.WaitFor("== CheckoutPage");
+            app.Screen.WaitIdle();
+            screen = app.Screen.Text;
+            Assert.Contains("No tienes una dirección de envío registrada", screen);
+            Assert.DoesNotContain("== popup", screen);
+            Assert.Contains("[button Continuar] (disabled)", screen);
+            Assert.Contains("== MyAddresses", app.Screen.Do("tap Cambiar dirección"));
         }
 
         [Fact]

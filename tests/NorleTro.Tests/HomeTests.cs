@@ -237,5 +237,58 @@ namespace NorleTro.Tests
 
             Assert.Contains("3,200\npuntos a vencer el\n31/01/2027", app.Screen.Do("tap A vencer"));
         }
+        [Fact]
+        public void TransactionsArePagedOverEveryKindOfMovement()
+        {
+            // Twelve bills and the seed's five movements: seventeen rows, two of them of type 4.
+            Home(store =>
+            {
+                for (var i = 1; i <= 12; i++)
+                {
+                    store.List("transactions").Add(new JObject { ["IDTransaccion"] = 9100 + i, ["IDCuenta"] = 1001, ["Tipo"] = "Facturas", ["Puntos"] = 10 * i, ["Descripcion"] = "Factura " + (7000 + i), ["Fecha"] = new DateTime(2026, 12, i, 12, 0, 0) });
+                }
+            });
+
+            app.Screen.Do("tap VER MÁS");
+            Assert.Equal(10, Items(app.Screen.WaitFor("Factura 7012"), "1").Length);
+            app.Screen.WaitIdle();
+            app.Screen.Do("tap Siguiente");
+            var screen = app.Screen.WaitFor("Compras de agosto");
+            Assert.Equal(new[] { "1. Factura Factura 7002 | 2 dic 26 | + 20", "2. Factura Factura 7001 | 1 dic 26 | + 10" }, Items(screen, "1").Take(2));
+            Assert.Equal(7, Items(screen, "1").Length);
+        }
+
+        [Fact]
+        public void InicioShowsTheBalanceAfterACodeIsRedeemed()
+        {
+            Home();
+            app.Screen.Do("tap Escanear código");
+            app.Screen.Do("tap Escribir / código");
+            app.Screen.Do("type EdTxtCodigo POLAR7K2M9Q");
+            app.Screen.Do("tap Enviar");
+            app.Screen.WaitFor("== alert");
+            app.Screen.Do("answer OK");
+            app.Screen.Do("back");
+            app.Screen.Do("tap Catálogo");
+            Assert.Contains("25,500\npuntos disponibles", app.Screen.Do("tap Inicio"));
+        }
+
+        [Fact]
+        public void PointsByBrandPageShowsTheLatestMovementsOfEachKind()
+        {
+            // A profile menu item names the page.
+            Home(store => ((JArray)store.Data["menusParametricos"]["58"]["11"]["SubMenuSeccion"]["SubMenus"]).Insert(0, new JObject
+            {
+                ["IDMenu"] = 1105, ["IDPagina"] = 1105, ["PermiteAcceso"] = true, ["MenuTexto"] = "Puntos por marca", ["URLRedirection"] = "SummaryPointsBrandPage", ["ObjectType"] = "0"
+            }));
+            app.Screen.Do("tap Perfil");
+            app.Screen.WaitFor("Puntos por marca");
+            app.Screen.Do("pick ItemsView 1");
+            var screen = app.Screen.WaitFor("5. Exhibición Polar en tu tienda");
+            Assert.Contains("== SummaryPointsBrandPage", screen);
+            Assert.Equal(new[] { "1. Pedido 5001 | -1,200 puntos", "2. Compras de agosto | 15,000 puntos", "3. Factura 4711 | 3,700 puntos", "4. Factura 4587 | 4,500 puntos",
+                "5. Exhibición Polar en tu tienda | 3,000 puntos" }, Items(screen, "1"));
+            Assert.Equal(new[] { "1. Polar | Top #1 | 21,700  ptos", "2. Maltín | Top #2 | 4,500  ptos" }, Items(screen, "2"));
+        }
     }
 }

@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using NorleTro.ViewModels;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 
@@ -111,7 +114,24 @@ namespace NorleTro.Tests
             Assert.Contains("Por favor resuelva el ReCaptcha", app.Screen.WaitFor("== PopUp_MensajeGenerico"));
             app.Screen.Do("tap Aceptar");
             Assert.Contains("== LoginPage", app.Screen.Text);
+
+            // The digits are pictures the app carries.
+            var digits = app.Screen.Invoke(() => ImageSources(app.Screen.Page).ToList()).Select(source => Regex.Match(source, @"^resource://(NorleTro\.Images\.RecaptchaNum_(\d)\.png)$")).ToList();
+            Assert.Equal(2, digits.Count(d => d.Success));
+            foreach (var digit in digits)
+            {
+                using var stream = typeof(App).Assembly.GetManifestResourceStream(digit.Groups[1].Value);
+                Assert.NotNull(stream);
+                Assert.NotNull(SkiaSharp.SKBitmap.Decode(stream));
+            }
+            app.Screen.Do("type Resultado " + digits.Sum(d => int.Parse(d.Groups[2].Value)));
+            LogIn(app, "ana", "Clave123");
+            Home(app);
         }
+
+        static IEnumerable<string> ImageSources(Element element) =>
+            (element is Image { Source: UriImageSource source } ? new[] { source.Uri.OriginalString } : Enumerable.Empty<string>())
+            .Concat(((IElementController)element).LogicalChildren.SelectMany(ImageSources));
 
         [Fact]
         public void GoogleAndFacebookComeBackNotAuthenticated()
@@ -219,6 +239,19 @@ namespace NorleTro.Tests
             app.Screen.Do("tap Aceptar");
             app.Screen.Do("tap Registrarme");
             app.Screen.WaitFor("[picker Selecciona el tipo de identificación]");
+        }
+
+        [Fact]
+        public void InvitationCodeIsCheckedAtStepOne()
+        {
+            using var app = AppSession.Start();
+            StartRegistration(app);
+            app.Screen.Do("pick Selecciona el tipo de identificación 1");
+            app.Screen.Do("type Número de identificación 4040404040");
+            app.Screen.Do("type Código de invitación AB-1");
+            Assert.Contains("-El código de invitación solo lleva letras y números", app.Screen.Do("tap Continuar"));
+            app.Screen.Do("tap Aceptar");
+            Assert.StartsWith("== StartRegisterPage", app.Screen.Text);
         }
 
         static void FillAccountData(AppSession app, string email, string password, string confirmation)
@@ -353,6 +386,50 @@ namespace NorleTro.Tests
             Assert.DoesNotContain("PopUpAceptacionTerminosYcondiciones", app.Screen.Text);
         }
 
+        /// <summary>From the home: the catalog's first award goes to the cart, and the product page stays open.</summary>
+        static void AddToCart(AppSession app)
+        {
+            App.Cart = null;
+            App.CurrentIDDireccion = null;
+            App.CurrentEditContacto = null;
+            App.CurrentIDContacto = null;
+            app.Screen.Do("tap Catálogo");
+            app.Screen.Do("tap Todos los premios");
+            app.Screen.WaitFor("8. Cámara");
+            app.Screen.Do("pick 1 1");
+            app.Screen.Do("tap Agregar al carrito");
+            app.Screen.Do("tap \uE82A");
+        }
+
+        [Fact]
+        public void TermsReacceptedAtCheckoutCloseTheirOwnPopup()
+        {
+            using var app = AppSession.Start("ana", Flags("ana", "{\"ActualizarTyC\": true}"));
+            app.Screen.WaitFor("== popup PopUpAceptacionTerminosYcondiciones", System.TimeSpan.FromSeconds(20));
+            app.Screen.Do("tap Rechazar");
+            AddToCart(app);
+            app.Screen.Do("tap carrito");
+            Assert.Contains("== popup PopUpAceptacionTerminosYcondiciones", app.Screen.Do("tap Pagar con puntos"));
+
+            // The checkout's loading popup comes on top while the terms are accepted; the terms' popup leaves first.
+            var closed = new List<string>();
+            System.EventHandler<Rg.Plugins.Popup.Events.PopupNavigationEventArgs> popped = (sender, e) => closed.Add(e.Page.GetType().Name);
+            PopupNavigation.Instance.Popped += popped;
+            try
+            {
+                app.Screen.Do("tap Aceptar");
+                app.Screen.WaitFor("Calle 100 # 15-20");
+                app.Screen.WaitIdle();
+            }
+            finally
+            {
+                PopupNavigation.Instance.Popped -= popped;
+            }
+            Assert.Equal("PopUpAceptacionTerminosYcondiciones", closed.First());
+            Assert.DoesNotContain("== popup", app.Screen.Text);
+            Assert.Null(Person(app, "ana")["Flags"]["ActualizarTyC"]);
+        }
+
         [Fact]
         public void ForcedPasswordChangeChecksItsFieldsAndClearsOnceDone()
         {
@@ -410,6 +487,26 @@ namespace NorleTro.Tests
 
             app.Restart();
             app.Screen.WaitFor("== PageSwich");
+        }
+
+        [Fact]
+        public void SignOutLeavesTheNextMemberAnEmptyCart()
+        {
+            using var app = AppSession.Start("ana");
+            Home(app);
+            AddToCart(app);
+            app.Screen.Do("back");
+            app.Screen.Do("back");
+            app.Screen.Do("tap Ayuda");
+            Assert.Contains("Tiene productos en el carrito", app.Screen.Do("tap Cerrar sesión"));
+            app.Screen.Do("answer Si");
+            app.Screen.WaitFor("== popup PopUp_WebView");
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("tap Iniciar sesión");
+            LogIn(app, "carlos", "Clave456");
+            Home(app);
+            Assert.Contains("No has hecho pedidos aún", app.Screen.Do("tap Carrito"));
+            Assert.Empty(App.Cart.Items);
         }
     }
 }

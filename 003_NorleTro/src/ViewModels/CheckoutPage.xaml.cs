@@ -663,8 +663,8 @@ namespace NorleTro.ViewModels
                 if (App.CurrentIDDireccion == null)
                 {
                     // This runs as a continuation on a background thread, and the properties are
-                    // set from there. If nothing comes back, ValidacionFlujoCheck is never called,
-                    // so the continue button keeps its current state.
+                    // set from there. If nothing comes back, ValidacionFlujoCheck is never called:
+                    // the loading popup is hidden and the continue button keeps its current state.
                     DataAccess.DataAccess.GetAddressUser(App.CurrentUserAccount.AccountId).ContinueWith((result =>
                     {
                         var ListaDirecciones = result.Result;
@@ -702,6 +702,7 @@ namespace NorleTro.ViewModels
                         {
                             DireccionEnvio = false;
                             SinDireccionEnvio = true;
+                            App.Instance.HidePopup();
                         }
                     }));
                 }
@@ -776,6 +777,10 @@ namespace NorleTro.ViewModels
                                 }
                                 AsignarDatosContactoUser();
                                 ValidacionFlujoCheck();
+                            }
+                            else
+                            {
+                                App.Instance.HidePopup();
                             }
 
                         }));

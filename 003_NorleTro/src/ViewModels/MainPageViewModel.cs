@@ -1728,17 +1728,14 @@ namespace NorleTro.ViewModels
         }
 
         /// <summary>
-        /// Loads the user account only if none is cached. The greeting and points UI are then
+        /// Loads the user account again on each call. The greeting and points UI are then
         /// updated on the main thread.
         /// </summary>
         public async Task TraerInfoUsuarioActualizar(int idTipoEquipo)
         {
-            if (App.CurrentUserAccount == null)
-            {
-                App.CurrentUserAccount = await DataAccess.DataAccess.GetCuentaMapUserAccountAsync(Settings.IdCuenta);
+            App.CurrentUserAccount = await DataAccess.DataAccess.GetCuentaMapUserAccountAsync(Settings.IdCuenta);
 
-                Settings.idCluster = App.CurrentAccount.IDCluster;
-            }
+            Settings.idCluster = App.CurrentAccount.IDCluster;
 
             Device.BeginInvokeOnMainThread(() =>
             {

@@ -446,7 +446,7 @@ namespace NorleTro.ViewModels
                             case "txtNumeroIdentificacion":
                                 valor = NumeroIdentificacion;
                                 break;
-                            case "CodigoInvitacion":
+                            case "txtCodigoInvitacion":
                                 valor = CodigoExterno;
                                 break;
                             default:

@@ -283,7 +283,7 @@ namespace NorleTro.ViewModels
                 var pointsFacturas = result.Data.TransactionsAccounts.Where(l => l.IdTransactionType == 1).ToList();
                 var pointsTransacciones = result.Data.TransactionsAccounts.Where(l => l.IdTransactionType == 2).ToList();
                 // These counts drive the next-page checks in ValidarsihaymasdatosSiguiente.
-                _totalTransactions = pointsAlerts.Count;
+                _totalTransactions = result.Data.TransactionsAccounts.Count;
                 _totalMisions = pointsTransacciones.Count;
                 _totalFacturas = pointsFacturas.Count;
                 // The full list is cached in Application.Current.Properties only once. Later loads

@@ -70,7 +70,7 @@ namespace NorleTro.Views
             }
             // Runs whether or not consent was recorded, so a failed acceptance also closes the
             // popup.
-            PopupNavigation.PopAsync(true);
+            PopupNavigation.Instance.RemovePageAsync(this, true);
         }
     }
 }

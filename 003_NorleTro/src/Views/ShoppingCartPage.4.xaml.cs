@@ -17,6 +17,13 @@ namespace NorleTro.Views
 {
     public partial class ShoppingCartPage : ContentPage
     {
+        protected override bool OnBackButtonPressed()
+        {
+            // Returning true marks the hardware back press as handled, so the page is never popped
+            // by it.
+            return true;
+        }
+
         private DataTemplate CreateCartItemTemplate()
         {
             // The factory runs once per realized row, so every element and gesture recognizer here

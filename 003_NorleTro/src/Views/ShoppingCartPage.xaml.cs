@@ -17,6 +17,9 @@ namespace NorleTro.Views
             // Each constructed page replaces the static Instance, so it always refers to the most
             // recently created cart page, not necessarily the visible one.
             Instance = this;
+            // Hides the navigation bar back arrow; together with OnBackButtonPressed this leaves
+            // the user no back route from this screen except what the page itself offers.
+            NavigationPage.SetHasBackButton(this, false);
             InitializeComponent();
             // An empty back-button title makes pages pushed from here show only the arrow.
             NavigationPage.SetBackButtonTitle(this, "");

@@ -10,12 +10,15 @@ namespace NorleTro.Views
     {
         public SummaryPointsBrandPage()
         {
+            // The mission row's points font (fv looks in the page's resources before the application's,
+            // where CalibriCursiva is a Label style).
+            Resources.Add("CalibriCursiva", "sans-serif");
             InitializeComponent();
         }
 
         private object LoadPointsMissionItem()
         {
-            return new fv().LoadDataTemplate();
+            return new fv { parentValues = new object[] { this } }.LoadDataTemplate();
         }
 
         private object LoadBrandPointsItem()
