@@ -229,7 +229,7 @@ namespace NorleTro.Tests
             app.Screen.Do("tap Pedir ya");
             app.Screen.WaitFor("4. Bonos");
             app.Screen.Do("tap Todos los premios");
-            app.Screen.WaitFor("8. Cámara");
+            app.Screen.WaitFor("8. [image premio108.png] | Cámara");
 
             // 26,000 points against 25,000: only points and money, unless the box is cleared.
             Add(6);

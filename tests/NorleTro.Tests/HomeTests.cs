@@ -293,7 +293,8 @@ namespace NorleTro.Tests
         [Fact]
         public void PointsByBrandPageShowsTheLatestMovementsOfEachKind()
         {
-            // A profile menu item names the page.
+            // A profile menu item names the page (a new process has not cached the menu yet).
+            App.CurrentItemsProfileMenu = null;
             Home(store => ((JArray)store.Data["menusParametricos"]["58"]["11"]["SubMenuSeccion"]["SubMenus"]).Insert(0, new JObject
             {
                 ["IDMenu"] = 1105, ["IDPagina"] = 1105, ["PermiteAcceso"] = true, ["MenuTexto"] = "Puntos por marca", ["URLRedirection"] = "SummaryPointsBrandPage", ["ObjectType"] = "0"
@@ -301,10 +302,11 @@ namespace NorleTro.Tests
             app.Screen.Do("tap Perfil");
             app.Screen.WaitFor("Puntos por marca");
             app.Screen.Do("pick ItemsView 1");
-            var screen = app.Screen.WaitFor("5. Exhibición Polar en tu tienda");
+            var screen = app.Screen.WaitFor("| Exhibición Polar en tu tienda | 3,000 puntos");
             Assert.Contains("== SummaryPointsBrandPage", screen);
-            Assert.Equal(new[] { "1. Pedido 5001 | -1,200 puntos", "2. Compras de agosto | 15,000 puntos", "3. Factura 4711 | 3,700 puntos", "4. Factura 4587 | 4,500 puntos",
-                "5. Exhibición Polar en tu tienda | 3,000 puntos" }, Items(screen, "1"));
+            Assert.Equal(new[] { "1. [image Transaccion2.svg] | Pedido 5001 | -1,200 puntos", "2. [image Transaccion2.svg] | Compras de agosto | 15,000 puntos",
+                "3. [image Facturas.svg] | Factura 4711 | 3,700 puntos", "4. [image Facturas.svg] | Factura 4587 | 4,500 puntos",
+                "5. [image Misiones.svg] | Exhibición Polar en tu tienda | 3,000 puntos" }, Items(screen, "1"));
             Assert.Equal(new[] { "1. Polar | Top #1 | 21,700  ptos", "2. Maltín | Top #2 | 4,500  ptos" }, Items(screen, "2"));
         }
     }

@@ -395,7 +395,7 @@ namespace NorleTro.Tests
             App.CurrentIDContacto = null;
             app.Screen.Do("tap Catálogo");
             app.Screen.Do("tap Todos los premios");
-            app.Screen.WaitFor("8. Cámara");
+            app.Screen.WaitFor("8. [image premio108.png] | Cámara");
             app.Screen.Do("pick 1 1");
             app.Screen.Do("tap Agregar al carrito");
             app.Screen.Do("tap \uE82A");
