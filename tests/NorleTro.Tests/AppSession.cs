@@ -49,10 +49,11 @@ namespace NorleTro.Tests
             session.Store.Reset();
             arrange?.Invoke(session.Store);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", session.dataFolder);
-            // A new process holds no account, no pending push and no checkout of an earlier run.
+            // A new process holds no account, no pending push, no checkout and no cached profile menu of an earlier run.
             App.CurrentUserAccount = null;
             App.NotificationData = null;
             ViewModels.CheckoutPageViewModel.Instance = null;
+            App.CurrentItemsProfileMenu = null;
             if (signedInAs != null)
             {
                 session.KeepSignIn(signedInAs);

@@ -293,8 +293,7 @@ namespace NorleTro.Tests
         [Fact]
         public void PointsByBrandPageShowsTheLatestMovementsOfEachKind()
         {
-            // A profile menu item names the page (a new process has not cached the menu yet).
-            App.CurrentItemsProfileMenu = null;
+            // A profile menu item names the page.
             Home(store => ((JArray)store.Data["menusParametricos"]["58"]["11"]["SubMenuSeccion"]["SubMenus"]).Insert(0, new JObject
             {
                 ["IDMenu"] = 1105, ["IDPagina"] = 1105, ["PermiteAcceso"] = true, ["MenuTexto"] = "Puntos por marca", ["URLRedirection"] = "SummaryPointsBrandPage", ["ObjectType"] = "0"
