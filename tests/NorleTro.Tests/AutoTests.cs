@@ -153,25 +153,10 @@ namespace NorleTro.Tests
             app.Screen.Do("tap Cancelar");
             app.Dispose();
 
-            // Signed out, on the closed program's notice.
-            app = AppSession.Start(arrange: store =>
-            {
-                Program58(store, "AppEsCerrada", true);
-                store.Data["storeVersion"] = "1.0.1";
-            });
-            screen = app.Screen.WaitFor("== popup PopUp_ActualizarVersion");
-            Assert.Contains("== WarningPage", screen);
-            Assert.Contains("Hay una nueva versión de la aplicación.", screen);
-            screen = app.Screen.Do("tap Cancelar");
-            Assert.DoesNotContain("PopUp_ActualizarVersion", screen);
-
-            // The store has the installed version (1.0.0): no popup.
-            lock (app.Store.Gate)
-            {
-                app.Store.Data["storeVersion"] = "1.0.0";
-            }
-            app.Restart();
-            screen = app.Screen.WaitFor("== WarningPage");
+            // The store has the installed version (1.0.0): no popup. (The closed program's notice
+            // shows the popup too: the Dratafen head's start test.)
+            app = AppSession.Start("ana");
+            app.Screen.WaitFor("== MainPage: Inicio");
             app.Screen.WaitIdle();
             Assert.DoesNotContain("PopUp_ActualizarVersion", app.Screen.Text);
         }

@@ -777,7 +777,6 @@ namespace NorleTro.ViewModels
                     // The list is emptied before the reload, so the bound view is cleared while
                     // the data is fetched again.
                     this.PointsAccountTransactionsList.Clear();
-                    this.GetTransactionsData();
                     // Only the page counter of the selected tab moves. The other tabs keep their
                     // position.
                     if (IsSelectTransacciones)
@@ -792,6 +791,7 @@ namespace NorleTro.ViewModels
                     {
                         _currentMissionPage = _currentMissionPage - 1;
                     }
+                    this.GetTransactionsData();
                     App.Instance.HidePopup();
                 }
             }
@@ -811,7 +811,6 @@ namespace NorleTro.ViewModels
                 if (ValidarsihaymasdatosSiguiente())
                 {
                     this.PointsAccountTransactionsList.Clear();
-                    this.GetTransactionsData();
                     if (IsSelectTransacciones)
                     {
                         _currentTransactionPage = _currentTransactionPage + 1;
@@ -824,6 +823,7 @@ namespace NorleTro.ViewModels
                     {
                         _currentMissionPage = _currentMissionPage + 1;
                     }
+                    this.GetTransactionsData();
                 }
                 App.Instance.HidePopup();
             }
