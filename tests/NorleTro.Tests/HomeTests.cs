@@ -294,13 +294,9 @@ namespace NorleTro.Tests
         public void PointsByBrandPageShowsTheLatestMovementsOfEachKind()
         {
             // A profile menu item names the page.
-            Home(store => ((JArray)store.Data["menusParametricos"]["58"]["11"]["SubMenuSeccion"]["SubMenus"]).Insert(0, new JObject
-            {
-                ["IDMenu"] = 1105, ["IDPagina"] = 1105, ["PermiteAcceso"] = true, ["MenuTexto"] = "Puntos por marca", ["URLRedirection"] = "SummaryPointsBrandPage", ["ObjectType"] = "0"
-            }));
+            Home();
             app.Screen.Do("tap Perfil");
-            app.Screen.WaitFor("Puntos por marca");
-            app.Screen.Do("pick ItemsView 1");
+            app.Screen.Do("pick ItemsView " + Items(app.Screen.WaitFor("Puntos por marca |"), "ItemsView").First(i => i.Contains("Puntos por marca")).Split('.')[0]);
             var screen = app.Screen.WaitFor("| Exhibición Polar en tu tienda | 3,000 puntos");
             Assert.Contains("== SummaryPointsBrandPage", screen);
             Assert.Equal(new[] { "1. [image Transaccion2.svg] | Pedido 5001 | -1,200 puntos", "2. [image Transaccion2.svg] | Compras de agosto | 15,000 puntos",
