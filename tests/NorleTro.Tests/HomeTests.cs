@@ -225,20 +225,23 @@ namespace NorleTro.Tests
         [Fact]
         public void PointsSummaryShowsTheHistoryByKindTenAPage()
         {
+            // Six codes and six bills besides the seed's five movements: seventeen rows, of which
+            // only eight are of the transactions kind; the tab pages all of them.
             Home(store =>
             {
                 for (var i = 1; i <= 12; i++)
                 {
-                    store.List("transactions").Add(new JObject { ["IDTransaccion"] = 9100 + i, ["IDCuenta"] = 1001, ["Tipo"] = "Codigos", ["Puntos"] = 10 * i, ["Descripcion"] = "Código " + i, ["Fecha"] = new DateTime(2026, 12, i, 12, 0, 0) });
+                    var kind = i <= 6 ? "Codigos" : "Facturas";
+                    store.List("transactions").Add(new JObject { ["IDTransaccion"] = 9100 + i, ["IDCuenta"] = 1001, ["Tipo"] = kind, ["Puntos"] = 10 * i, ["Descripcion"] = (i <= 6 ? "Código " : "Factura ") + i, ["Fecha"] = new DateTime(2026, 12, i, 12, 0, 0) });
                 }
             });
 
             var screen = app.Screen.Do("tap VER MÁS");
-            screen = app.Screen.WaitFor("Código 12");
+            screen = app.Screen.WaitFor("Factura 12");
             Assert.Contains("Resumen de mis puntos\n25,000\ndisponibles", screen);
             var page1 = Items(screen, "1");
             Assert.Equal(10, page1.Length);
-            Assert.Equal("1. Código Código 12 | 12 dic 26 | + 120", page1[0]);
+            Assert.Equal("1. Factura Factura 12 | 12 dic 26 | + 120", page1[0]);
             Assert.Equal("10. Código Código 3 | 3 dic 26 | + 30", page1[9]);
 
             screen = app.Screen.Do("tap Siguiente");
@@ -248,33 +251,14 @@ namespace NorleTro.Tests
                 "7. Acumulación Compras de agosto | 1 sep 26 | + 15000" }, Items(screen, "1"));
 
             screen = app.Screen.Do("tap Facturas");
-            Assert.Equal(new[] { "1. Factura Factura 4711 | 5 nov 26 | + 3700", "2. Factura Factura 4587 | 3 oct 26 | + 4500" }, Items(screen, "1"));
+            Assert.Equal(new[] { "1. Factura Factura 12 | 12 dic 26 | + 120", "2. Factura Factura 11 | 11 dic 26 | + 110", "3. Factura Factura 10 | 10 dic 26 | + 100",
+                "4. Factura Factura 9 | 9 dic 26 | + 90", "5. Factura Factura 8 | 8 dic 26 | + 80", "6. Factura Factura 7 | 7 dic 26 | + 70",
+                "7. Factura Factura 4711 | 5 nov 26 | + 3700", "8. Factura Factura 4587 | 3 oct 26 | + 4500" }, Items(screen, "1"));
             screen = app.Screen.Do("tap Misiones");
             Assert.Equal(new[] { "1. Misión Exhibición Polar en tu tienda | 20 oct 26 | + 3000" }, Items(screen, "1"));
 
             Assert.Contains("3,200\npuntos a vencer el\n31/01/2027", app.Screen.Do("tap A vencer"));
         }
-        [Fact]
-        public void TransactionsArePagedOverEveryKindOfMovement()
-        {
-            // Twelve bills and the seed's five movements: seventeen rows, two of them of type 4.
-            Home(store =>
-            {
-                for (var i = 1; i <= 12; i++)
-                {
-                    store.List("transactions").Add(new JObject { ["IDTransaccion"] = 9100 + i, ["IDCuenta"] = 1001, ["Tipo"] = "Facturas", ["Puntos"] = 10 * i, ["Descripcion"] = "Factura " + (7000 + i), ["Fecha"] = new DateTime(2026, 12, i, 12, 0, 0) });
-                }
-            });
-
-            app.Screen.Do("tap VER MÁS");
-            Assert.Equal(10, Items(app.Screen.WaitFor("Factura 7012"), "1").Length);
-            app.Screen.WaitIdle();
-            app.Screen.Do("tap Siguiente");
-            var screen = app.Screen.WaitFor("Compras de agosto");
-            Assert.Equal(new[] { "1. Factura Factura 7002 | 2 dic 26 | + 20", "2. Factura Factura 7001 | 1 dic 26 | + 10" }, Items(screen, "1").Take(2));
-            Assert.Equal(7, Items(screen, "1").Length);
-        }
-
         [Fact]
         public void InicioShowsTheBalanceAfterACodeIsRedeemed()
         {
