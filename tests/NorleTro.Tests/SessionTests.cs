@@ -241,19 +241,6 @@ namespace NorleTro.Tests
             app.Screen.WaitFor("[picker Selecciona el tipo de identificación]");
         }
 
-        [Fact]
-        public void InvitationCodeIsCheckedAtStepOne()
-        {
-            using var app = AppSession.Start();
-            StartRegistration(app);
-            app.Screen.Do("pick Selecciona el tipo de identificación 1");
-            app.Screen.Do("type Número de identificación 4040404040");
-            app.Screen.Do("type Código de invitación AB-1");
-            Assert.Contains("-El código de invitación solo lleva letras y números", app.Screen.Do("tap Continuar"));
-            app.Screen.Do("tap Aceptar");
-            Assert.StartsWith("== StartRegisterPage", app.Screen.Text);
-        }
-
         static void FillAccountData(AppSession app, string email, string password, string confirmation)
         {
             app.Screen.Do("type Tus nombres Marta");
@@ -299,6 +286,10 @@ namespace NorleTro.Tests
 
             app.Screen.Do("pick Selecciona el tipo de identificación 1");
             app.Screen.Do("type Número de identificación 5050505050");
+            app.Screen.Do("type Código de invitación AB-1");
+            Assert.Contains("-El código de invitación solo lleva letras y números", app.Screen.Do("tap Continuar"));
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("type Código de invitación");
             app.Screen.Do("tap Continuar");
             app.Screen.WaitFor("== RegisterPage");
 
