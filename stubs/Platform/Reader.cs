@@ -292,7 +292,9 @@ namespace NorleTro.Platform
                     Emit("[" + code.BarcodeFormat + " " + code.BarcodeValue + "]");
                     return;
                 case WebView web:
-                    Emit("[web " + ((web.Source as UrlWebViewSource)?.Url ?? "page") + "]");
+                    // A page of markup shows the address of the frame it plays (a video's iframe), if any.
+                    var frame = Regex.Match((web.Source as HtmlWebViewSource)?.Html ?? "", "<iframe[^>]* src='([^']*)'").Groups[1].Value;
+                    Emit("[web " + ((web.Source as UrlWebViewSource)?.Url ?? (frame == "" ? "page" : "page " + frame)) + "]");
                     return;
                 case Xamarin.Forms.Maps.Map map:
                     Emit("[map]");

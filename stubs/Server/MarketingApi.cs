@@ -26,7 +26,7 @@ namespace NorleTro.Server
                     store.List("smContacts").Add(known);
                 }
                 known.Merge(contact);
-                Backend.Log($"marketing contact {known["email"]} saved ({known["contactId"]})");
+                Backend.Log($"marketing contact {known["email"]} saved ({known["contactId"]}){((contact["address"] as JObject)?["streetAddress"] is JValue street ? ", address: " + street : "")}");
                 return new { success = true, message = new string[0], contactId = (string)known["contactId"], externalId = (string)known["externalId"] };
             }, anonymous: true);
 

@@ -317,6 +317,7 @@ namespace NorleTro.Server
                 return Upload(1, "Ya subiste el límite de archivos permitidos para esta actividad");
             }
             var id = Math.Max(store.NextId("recursosActividad", "IDImagen"), 5001);
+            var link = Keep(store, $"recursos/{id}.{extension}", bytes);
             var stored = new JObject
             {
                 ["IDImagen"] = id,
@@ -329,7 +330,8 @@ namespace NorleTro.Server
                 ["IDTipoMedio"] = MediaType(extension),
                 ["IdConcepto"] = MissionConcept,
                 ["Descripcion"] = (string)recurso["Descripcion"],
-                ["URLImagen"] = Keep(store, $"recursos/{id}.{extension}", bytes),
+                ["URLImagen"] = link,
+                ["RutaRecurso"] = link,
                 ["IdEstadoCalificacion"] = 0,
                 ["EstadoCalificacion"] = "Pendiente de calificación",
                 ["CuentaActividadEstado"] = ActivityStates[59],

@@ -128,7 +128,7 @@ namespace NorleTro.Server
                 string.Equals((string)p["Email"], userOrEmail?.Trim(), StringComparison.OrdinalIgnoreCase));
 
         static JObject FindByContact(Store store, string contact, int idPrograma) =>
-            FindUser(store, contact, idPrograma) ?? store.Where("people", "IDPrograma", idPrograma).FirstOrDefault(p => (string)p["TelefonoMovil"] == contact?.Trim());
+            string.IsNullOrWhiteSpace(contact) ? null : FindUser(store, contact, idPrograma) ?? store.Where("people", "IDPrograma", idPrograma).FirstOrDefault(p => (string)p["TelefonoMovil"] == contact.Trim());
 
         /// <summary>Concepts 15 and 11 are for the signed-in account; the others name the user or the contact.</summary>
         static JObject CodeOwner(Store store, JObject body, Session session)

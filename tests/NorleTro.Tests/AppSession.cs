@@ -53,9 +53,10 @@ namespace NorleTro.Tests
             session.Store.Reset();
             arrange?.Invoke(session.Store);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", session.dataFolder);
-            // A new process holds no account, no pending push, no checkout, no cached profile menu
-            // and no store-version answer of an earlier run.
+            // A new process holds no account, no pending push, no checkout, no cached profile menu,
+            // no marketing contact id and no store-version answer of an earlier run.
             App.CurrentUserAccount = null;
+            App.SMContactID = null;
             App.IsUpdatedLastVersion = App.IsShowUpdatedLastVersion = false;
             App.NotificationData = null;
             ViewModels.CheckoutPageViewModel.Instance = null;

@@ -3,7 +3,6 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using Com.OneSignal;
 using Com.OneSignal.Abstractions;
-using NorleTro.Server;
 using Xunit;
 
 namespace NorleTro.Tests
@@ -15,8 +14,6 @@ namespace NorleTro.Tests
         AppSession app;
 
         public void Dispose() => app?.Dispose();
-
-        static void Program58(Store store, string flag, object value) => store.Program(58)[flag] = JToken.FromObject(value);
 
         [Fact]
         public void PushBeforeSignInIsKeptAndOpenedAfterIt()
@@ -76,7 +73,7 @@ namespace NorleTro.Tests
         [Fact]
         public void MarketingContactIsUpsertedAtSignInWhenTheProgramTurnsItOn()
         {
-            app = AppSession.Start(arrange: store => Program58(store, "RegistrarSalesManago", true));
+            app = AppSession.Start();
             app.Screen.WaitFor("== popup PopUp_WebView");
             app.Screen.Do("tap Aceptar");
             LogIn("ana", "Clave123");
@@ -100,8 +97,7 @@ namespace NorleTro.Tests
         {
             App.Cart = null;
             App.CurrentIDDireccion = null;
-            App.SMContactID = null;
-            app = AppSession.Start("ana", store => Program58(store, "RegistrarSalesManago", true));
+            app = AppSession.Start("ana");
             app.Screen.WaitFor("Productos destacados");
             app.Screen.WaitIdle();
 

@@ -71,6 +71,12 @@ namespace NorleTro.Tests
             // The merchant's benefit that ended in November is not offered.
             Assert.Contains("2. Entretenimiento | Cinema Paraíso | [tap 2x1 en boletas los martes Válido hasta: 01/31/2027] | Más beneficios +", screen);
             Assert.DoesNotContain("crispetas", screen);
+
+            // Each benefit line opens its benefit.
+            Assert.Contains("Presenta el cupón al pagar.", app.Screen.Do("tap 20% en el plato del día Válido hasta: 03/31/2027"));
+            app.Screen.Do("back");
+            screen = app.Screen.Do("tap Postre de cortesía");
+            Assert.Contains("== CommerceBenefitsDetail: Detalle del beneficio ==\n[tool Cart]\n[tool Qr]\n[tap beneficio-9002]\nPostre de cortesía", screen.Replace("\r", ""));
         }
 
         [Fact]
@@ -173,8 +179,10 @@ namespace NorleTro.Tests
         public void NotificationsNewestFirstAndOpeningOneMarksItRead()
         {
             app = AppSession.Start("ana");
-            app.Screen.WaitFor("[tap Notificaciones");
-            var screen = app.Screen.Do("tap Notificaciones");
+            app.Screen.WaitFor("[button Más]");
+            app.Screen.WaitIdle();
+            app.Screen.Do("tap Más");
+            var screen = app.Screen.Do("pick listaMenus 2");
 
             Assert.Contains("== NotificationsPage: Notificaciones ==", screen);
             Assert.Contains("1. Nueva misión disponible | Completa la misión Encuesta de satisfacción y gana... | 10/12/2026", screen);
@@ -195,20 +203,6 @@ namespace NorleTro.Tests
             app.Screen.Do("pick 1 1");
             app.Screen.Do("tap Ver más >>");
             Assert.Contains("Exhibición Polar en tu tienda", app.Screen.WaitFor("== MissionDetailPage"));
-        }
-
-        [Fact]
-        public void NotificationsOpenedFromTheMoreMenuAreListed()
-        {
-            app = AppSession.Start("ana");
-            app.Screen.WaitFor("[button Más]");
-            app.Screen.WaitIdle();
-            app.Screen.Do("tap Más");
-            var screen = app.Screen.Do("pick listaMenus 1");
-
-            Assert.Contains("== NotificationsPage: Notificaciones ==", screen);
-            Assert.Contains("1. Nueva misión disponible", screen);
-            Assert.Contains("2. ¡Bienvenida a Polar!", screen);
         }
     }
 }

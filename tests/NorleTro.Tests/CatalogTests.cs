@@ -355,6 +355,23 @@ namespace NorleTro.Tests
             Assert.DoesNotContain("== popup", screen);
             Assert.Contains("[button Continuar] (disabled)", screen);
             Assert.Contains("== MyAddresses", app.Screen.Do("tap Cambiar dirección"));
+
+            // The address added and picked shows on the checkout, without the notice.
+            app.Screen.Do("tap Agregar dirección");
+            app.Screen.WaitFor("== AddressCreate");
+            app.Screen.WaitIdle();
+            app.Screen.Do("pick Departamento 1");
+            app.Screen.Do("pick Ciudad 2");
+            app.Screen.Do("pick Tipo de dirección 1");
+            app.Screen.Do("type Dirección Calle 50 # 40-10");
+            app.Screen.Do("type Barrio Centro");
+            app.Screen.Do("tap Guardar dirección");
+            app.Screen.WaitFor("1. Calle 50 # 40-10");
+            app.Screen.Do("pick Direcciones 1");
+            app.Screen.Do("tap Continuar");
+            screen = app.Screen.WaitFor("Itagüí - Antioquia");
+            Assert.Contains("Dirección de envío\nCalle 50 # 40-10\nItagüí - Antioquia", screen.Replace("\r", ""));
+            Assert.DoesNotContain("No tienes una dirección", screen);
         }
 
         [Fact]

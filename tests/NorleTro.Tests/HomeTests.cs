@@ -101,14 +101,21 @@ namespace NorleTro.Tests
             var screen = Home();
 
             // Menus 913-917 and the ones not allowed stay out; past eight, seven show and "Más" the rest.
-            Assert.Equal(new[] { "Misiones", "Contáctenos", "Escanear código", "Pago de servicios", "Transferir puntos", "Mis códigos", "Notificaciones 2" },
+            Assert.Equal(new[] { "Misiones", "Contáctenos", "Escanear código", "Pago de servicios", "Transferir puntos", "Mis códigos", "Nuevos servicios" },
                 Items(screen, "2").Select(i => i.Substring(i.IndexOf("[tap ") + 5).TrimEnd(']')));
+            Assert.Contains("1. Recarga tu celular con puntos", app.Screen.Do("pick 2 7"));
+            app.Screen.Do("back");
+            // "Más" and the Ayuda tab leave out the first seven of the menus without 913-915 and 917.
             screen = app.Screen.Do("tap Más");
-            Assert.Equal(new[] { "1. [tap Notificaciones]", "2. [tap Puntos por dinero]", "3. [tap Nuevos servicios]", "4. [tap Mis facturas]" }, Items(screen, "listaMenus"));
+            Assert.Equal(new[] { "1. [tap Noticias]", "2. [tap Notificaciones]", "3. [tap Puntos por dinero]", "4. [tap Mis facturas]" }, Items(screen, "listaMenus"));
             app.Screen.Do("pick listaMenus 4");
             Assert.Contains("7001 | Aprobada", app.Screen.WaitFor("== BillsPage"));
+            app.Screen.Do("back");
+            Assert.Equal(new[] { "1. Noticias", "2. Notificaciones", "3. Puntos por dinero", "4. Mis facturas" }, Items(app.Screen.Do("tap Ayuda"), "1"));
+            Assert.Contains("== NewsPage: Noticias", app.Screen.Do("pick 1 1"));
 
             app.Screen.Do("back");
+            app.Screen.Do("tap Inicio");
             app.Screen.Do("tap Misiones");
             Assert.Contains("Exhibición Polar en tu tienda", app.Screen.WaitFor("== MissionsPage: Misiones"));
             app.Screen.Do("back");
@@ -129,7 +136,7 @@ namespace NorleTro.Tests
             });
 
             // Eight allowed now: all shown, no "Más".
-            Assert.Equal(new[] { "Misiones", "Contáctenos", "Transferir puntos", "Mis códigos", "Notificaciones 2", "Puntos por dinero", "Nuevos servicios", "Mis facturas" },
+            Assert.Equal(new[] { "Misiones", "Contáctenos", "Transferir puntos", "Mis códigos", "Nuevos servicios", "Notificaciones 2", "Puntos por dinero", "Mis facturas" },
                 Items(screen, "2").Select(i => i.Substring(i.IndexOf("[tap ") + 5).TrimEnd(']')));
             Assert.DoesNotContain("[button Más]", screen);
         }

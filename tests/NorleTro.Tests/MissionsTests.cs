@@ -313,6 +313,7 @@ namespace NorleTro.Tests
 
             screen = app.Screen.Do("pick 1 1");
             Assert.Contains("== VideoDetailPage: Detalle de video ==", screen);
+            Assert.Contains($"[web page {app.Url}recursos/5002.mp4]", screen);
             Assert.Contains("Mi tienda por dentro", screen);
             app.Screen.Do("tap Eliminar");
             screen = app.Screen.Do("answer Si");

@@ -276,9 +276,7 @@ namespace NorleTro.Tests
             app.Screen.WaitFor("5. Video de ayuda");
             var screen = app.Screen.Do("pick ItemsView 5");
             screen = app.Screen.WaitFor("== HelpPage: Ayuda");
-            Assert.Contains("[web page]", screen);
-            var html = app.Screen.Invoke(() => ((Xamarin.Forms.HtmlWebViewSource)((Xamarin.Forms.StackLayout)((Xamarin.Forms.ContentPage)app.Screen.Page).Content).Children.OfType<Xamarin.Forms.WebView>().Single().Source).Html);
-            Assert.Contains($"<iframe style='position:absolute;top:0;left:0;width:100%;height:100%' src='{app.Url}docs/ayuda'", html);
+            Assert.Contains($"[web page {app.Url}docs/ayuda]", screen);
         }
 
         double Balance(int idCuenta)

@@ -352,11 +352,15 @@ namespace NorleTro.Tests
         }
 
         [Fact]
-        public void SmsRecoveryNeedsAPhoneOnFile()
+        public void RecoveryRefusesAnUnknownUserAndAnSmsWithoutAPhoneOnFile()
         {
             using var app = AppSession.Start(arrange: store => store.Person(2).Remove("TelefonoMovil"));
             OpenLogin(app);
             app.Screen.Do("tap ¿Olvidaste tu contraseña?");
+            app.Screen.Do("type Usuario / Correo electrónico nadie");
+            Assert.Contains("No encontramos un usuario con estos datos", app.Screen.Do("tap Enviar mail"));
+            Assert.Empty(app.Store.List("outbox"));
+            app.Screen.Do("tap Aceptar");
             app.Screen.Do("type Usuario / Correo electrónico carlos");
             Assert.Contains("El usuario no cuenta con un número de celular registrado", app.Screen.Do("tap Enviar SMS"));
         }

@@ -711,6 +711,7 @@ namespace NorleTro.ViewModels
                     Direccion = App.CurrentIDDireccion.Direccion;
                     Ciudad = App.CurrentIDDireccion.Ciudad;
                     Departamento = App.CurrentIDDireccion.Departamento;
+                    SinDireccionEnvio = false;
                     DireccionEnvio = true;
                     if (string.IsNullOrEmpty(Departamento))
                     {

@@ -94,7 +94,7 @@ namespace NorleTro.Views {
                 benefit1Tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, "IDComercio");
                 // The handler receives this recognizer as sender, so it can read the
                 // CommandParameter bound to IDComercio on the row's own item.
-                benefit1Tap.Tapped += root.TapGestureRecognizer_TappedBeneficio1;
+                benefit1Tap.Tapped += (sender, e) => root.TapGestureRecognizer_TappedBeneficio1(sender, (TappedEventArgs)e);
                 benefit1Grid.GestureRecognizers.Add(benefit1Tap);
 
                 var benefit1Label = new Label {
@@ -161,6 +161,7 @@ namespace NorleTro.Views {
                 benefit2Grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(35, GridUnitType.Star) });
                 var benefit2Tap = new TapGestureRecognizer();
                 benefit2Tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, "IDComercio");
+                benefit2Tap.Tapped += (sender, e) => root.TapGestureRecognizer_TappedBeneficio2(sender, (TappedEventArgs)e);
                 benefit2Grid.GestureRecognizers.Add(benefit2Tap);
 
                 var benefit2Label = new Label {
