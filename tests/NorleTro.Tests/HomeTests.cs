@@ -111,6 +111,10 @@ namespace NorleTro.Tests
             app.Screen.Do("pick listaMenus 4");
             Assert.Contains("7001 | Aprobada", app.Screen.WaitFor("== BillsPage"));
             app.Screen.Do("back");
+            app.Screen.Do("tap Más");
+            app.Screen.Do("pick listaMenus 1");
+            Assert.Contains("== NewsPage: Noticias", app.Screen.WaitFor("Temporada navideña Polar"));
+            app.Screen.Do("back");
             Assert.Equal(new[] { "1. Noticias", "2. Notificaciones", "3. Puntos por dinero", "4. Mis facturas" }, Items(app.Screen.Do("tap Ayuda"), "1"));
             Assert.Contains("== NewsPage: Noticias", app.Screen.Do("pick 1 1"));
 

@@ -61,7 +61,7 @@ namespace NorleTro.Views
             switch (itemSelected.IDMenu)
             {
                 case 916: //Novedades
-                    Navigation.PushAsync(new NewsPage());
+                    Navigation.PushAsync(new NewsPage(new Prism.Navigation.NavigationParameters()));
                     break;
                 case 918: //Misiones
                     Navigation.PushAsync(new MissionsPage());
