@@ -628,7 +628,7 @@ namespace NorleTro
                 }
                 else { Current.Properties["HasViewOnboard"] = true; IsViewOnboard = true; }
 
-                if (IsViewOnboard && App.CurrentProgram.MostrarOnboarding)
+                if (IsViewOnboard && App.CurrentProgram != null && App.CurrentProgram.MostrarOnboarding)
                 {
                     // The flag is cleared before the wizard is shown, so the next call skips
                     // onboarding.
@@ -644,7 +644,7 @@ namespace NorleTro
                     }
                     else
                     {
-                        if (App.CurrentProgram.AppEsCerrada)
+                        if (App.CurrentProgram != null && App.CurrentProgram.AppEsCerrada)
 
                         {
                             MainPage = new NavigationPage(new WarningPage());
@@ -969,7 +969,7 @@ namespace NorleTro
 
             foreach (Permission permiso in PermisoSolicitado)
             {
-                var status = await CrossPermissions.Current.CheckPermissionStatusAsync<CalendarPermission>();
+                var status = await CrossPermissions.Current.CheckPermissionStatusAsync(permiso);
                 if (status != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                     NeedRequestPermison = true;
             }
