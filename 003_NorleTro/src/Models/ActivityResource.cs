@@ -92,15 +92,15 @@ namespace NorleTro.Models
         public string JsonData { get; set; }
         /// <summary>
         /// JsonData is parsed again on every read, and nothing is cached. Null or empty JSON gives
-        /// null, so the members that read DataImg.Results then throw.
+        /// null, and the members that read DataImg.Results then treat it as no results.
         /// </summary>
-        public DataImagen DataImg => Newtonsoft.Json.JsonConvert.DeserializeObject<DataImagen>(JsonData);
+        public DataImagen DataImg => string.IsNullOrEmpty(JsonData) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<DataImagen>(JsonData);
 
         public List<ActivityResource> ImgRelated { get; set; }
         /// <summary>
         /// 25 per result plus 25 for the header, so 3 results give 100. No results give 0.
         /// </summary>
-        public int HeigthListDataImg => DataImg.Results != null && DataImg.Results.Count > 0 ? DataImg.Results.Count * 25 + 25 : 0;
+        public int HeigthListDataImg => DataImg?.Results != null && DataImg.Results.Count > 0 ? DataImg.Results.Count * 25 + 25 : 0;
         /// <summary>
         /// True only when the parsed image data has at least one result.
         /// </summary>
@@ -108,7 +108,7 @@ namespace NorleTro.Models
         {
             get
             {
-                if (DataImg.Results == null) return false;
+                if (DataImg?.Results == null) return false;
                 if (DataImg.Results.Count <= 0) return false;
                 return true;
             }
