@@ -138,8 +138,8 @@ namespace NorleTro.Models
         }
 
         /// <summary>
-        /// Icon name from the type id and the state. It switches on the Mision enum, while
-        /// IconoMision casts to TipoMisionActividad, so both enums must keep the same numbers.
+        /// Icon name from the type id and the state. It switches on TipoMisionActividad, the
+        /// same enum that IconoMision casts to.
         /// </summary>
         public string ImageActivity
         {            
@@ -149,7 +149,7 @@ namespace NorleTro.Models
                 {
                     // For surveys, any state with no case falls to the validation icon, Proceso
                     // included.
-                    case (int)Mision.ResponderEncuesta:
+                    case (int)TipoMisionActividad.ResponderEncuesta:
 
                         switch (CuentaActividadIdEstado)
                         {
@@ -167,7 +167,7 @@ namespace NorleTro.Models
 
                     // For photo and any other type, a state with no case falls to the "not
                     // available" icon.
-                    case (int)Mision.TomarFoto:
+                    case (int)TipoMisionActividad.TomarFoto:
 
                         switch (CuentaActividadIdEstado)
                         {
@@ -183,7 +183,7 @@ namespace NorleTro.Models
                                 return "iconFotoNodisponible";
                         }
                     // Video reuses the photo icons.
-                    case (int)Mision.TomaVideo:
+                    case (int)TipoMisionActividad.TomaVideo:
 
                         switch (CuentaActividadIdEstado)
                         {
