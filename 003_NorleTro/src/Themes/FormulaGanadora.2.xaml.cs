@@ -8,7 +8,7 @@ namespace NorleTro.Themes
     /// the dictionary is used.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public class FormulaGanadora : ResourceDictionary
+    public partial class FormulaGanadora : ResourceDictionary
     {
         public FormulaGanadora()
         {
