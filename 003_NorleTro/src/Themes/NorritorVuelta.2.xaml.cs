@@ -8,6 +8,7 @@ namespace NorleTro.Themes
     {
         public NorritorVuelta()
         {
+            InitializeComponent();
         }
     }
 }
