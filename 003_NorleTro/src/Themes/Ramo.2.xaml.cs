@@ -4,7 +4,7 @@ namespace NorleTro.Themes
     /// XAML compiled ahead of time, so markup errors fail the build, not runtime.
     /// </summary>
     [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public class Ramo : Xamarin.Forms.ResourceDictionary
+    public partial class Ramo : Xamarin.Forms.ResourceDictionary
     {
     }
 }
