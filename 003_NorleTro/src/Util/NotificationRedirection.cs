@@ -176,7 +176,7 @@ namespace NorleTro.Util {
                     break;
             }
             // Unlike the notification path this compares page names exactly, without lowercasing.
-            var TituloAndAppMenu = App.CurrentProgram.MenusAcceso.FirstOrDefault(a => a.PageName == pantalla.ToString())?.MenuTexto;
+            var TituloAndAppMenu = App.CurrentProgram.MenusAcceso?.FirstOrDefault(a => a.PageName == pantalla.ToString())?.MenuTexto;
             modelrediretion.Add("TitleMenu", string.IsNullOrEmpty(TituloAndAppMenu) ? TitleMenu : TituloAndAppMenu);
             navigationService.NavigateAsync(pantalla, modelrediretion);
         }
