@@ -18,14 +18,15 @@ namespace NorleTro.Util {
                 var resultsStorage = await CrossPermissions.Current.RequestPermissionAsync<StoragePermission>();
                 var resultsphotos = await CrossPermissions.Current.RequestPermissionAsync<PhotosPermission>();
                 if (Xamarin.Forms.Device.RuntimePlatform != "iOS") {
-                    // Off iOS, media library access is also checked; if it is already granted the
-                    // code falls through to true, ignoring the three request results.
+                    // Off iOS, media library access is also checked; if it is already granted only
+                    // the three request results decide.
                     if (await CrossPermissions.Current.CheckPermissionStatusAsync<MediaLibraryPermission>() != PermissionStatus.Granted) {
                         var results = await CrossPermissions.Current.RequestPermissionAsync<MediaLibraryPermission>();
                         // Only an explicit Denied fails; other non-granted states still count as
                         // success.
                         return (resultsCamera != PermissionStatus.Denied && resultsStorage != PermissionStatus.Denied && resultsphotos != PermissionStatus.Denied && results != PermissionStatus.Denied);
                     }
+                    return (resultsCamera != PermissionStatus.Denied && resultsStorage != PermissionStatus.Denied && resultsphotos != PermissionStatus.Denied);
                 } else {
                     return (resultsCamera != PermissionStatus.Denied && resultsStorage != PermissionStatus.Denied && resultsphotos != PermissionStatus.Denied);
                 }
