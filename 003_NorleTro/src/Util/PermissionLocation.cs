@@ -97,9 +97,9 @@ namespace NorleTro.Util {
                     await Task.Delay(200);
                     status = await Xamarin.Essentials.Permissions.CheckStatusAsync<TPermission>();
                 }
-                // Casts between the two PermissionStatus enums by underlying value, so their
-                // members must line up.
-                return (PermissionStatus)status;
+                // Maps between the two PermissionStatus enums by member name, since their
+                // underlying values differ.
+                return Enum.TryParse<PermissionStatus>(status.ToString(), out var mapped) ? mapped : PermissionStatus.Unknown;
             } else {
                 // On other platforms the plugin request is used, whatever TPermission is.
                 return await CrossPermissions.Current.RequestPermissionAsync<LocationPermission>();
