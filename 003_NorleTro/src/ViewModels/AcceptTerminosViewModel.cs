@@ -112,8 +112,7 @@ namespace NorleTro.ViewModels
 
         /// <summary>
         /// Registers the member, then signs in with the same password and stores the session. A
-        /// null result from the service ends silently, and the loading popup is not hidden on that
-        /// path.
+        /// null result from the service ends silently after the loading popup is hidden.
         /// </summary>
         private async void RegistrarUsuario()
         {
@@ -146,7 +145,7 @@ namespace NorleTro.ViewModels
                         });
 
                         // A null login makes the comparison false, so a failed sign-in after a
-                        // successful registration does nothing visible.
+                        // successful registration only closes the loading popup.
                         if (login?.IdError == 0 && login.IdPersonaAutenticada != 0)
                         {
                             //Guardar JWT
@@ -201,6 +200,10 @@ namespace NorleTro.ViewModels
                             App.Instance.ClearNavigationToHome();
 
                         }
+                        else
+                        {
+                            App.Instance.HidePopup();
+                        }
 
                     }
                     else
@@ -234,6 +237,10 @@ namespace NorleTro.ViewModels
                         }
                        
                     }
+                }
+                else
+                {
+                    App.Instance.HidePopup();
                 }
             }
             catch (Exception exp)
