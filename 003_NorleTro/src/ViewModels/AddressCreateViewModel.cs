@@ -160,16 +160,25 @@ namespace NorleTro.ViewModels
             App.Instance.ShowPopupLoading();
 
             // Results arrive on a worker thread. SetProperty raises the change there, and a
-            // faulted task throws on a.Result inside the continuation, so nothing reaches this
-            // constructor.
+            // faulted task shows the generic error popup instead of filling the list.
             DataAccess.DataAccess.GetDepartamentosAddress(App.CurrentUserAccount.User.IDCountry).ContinueWith((a) =>
             {
+                if (a.IsFaulted || a.IsCanceled)
+                {
+                    ShowUnexpectedError();
+                    return;
+                }
                 ListaDepartamentos = a.Result; 
             });
 
             // se trae la lista de tipo de direcciones
             DataAccess.DataAccess.GetTypeAddress(App.CurrentProgram.IdPrograma).ContinueWith((a) =>
             {
+                if (a.IsFaulted || a.IsCanceled)
+                {
+                    ShowUnexpectedError();
+                    return;
+                }
                 ListaTiposDireccion = a.Result;
             });
 
@@ -197,6 +206,11 @@ namespace NorleTro.ViewModels
                     // country.
                     DataAccess.DataAccess.GetCiudadesAddress(DepartamentoSelected.Codigo, App.CurrentProgram.EsMultiPais ? Convert.ToInt32(App.CurrentUserAccount.User.IDCountry) : App.CurrentProgram.IdPais).ContinueWith((f) =>
                     {
+                        if (f.IsFaulted || f.IsCanceled)
+                        {
+                            ShowUnexpectedError();
+                            return;
+                        }
                         ListaCiudades = f.Result;
                     });
                 }
@@ -261,12 +275,16 @@ namespace NorleTro.ViewModels
 
                     ResponseDireccion direccion = await DataAccess.DataAccess.PostCreateDireccion(directionObj);
                     App.Instance.HidePopup();
-                    // Only IDCodigo 0 leaves the page. Any other code keeps the form open with no
-                    // message.
+                    // Only IDCodigo 0 leaves the page. Any other code keeps the form open and
+                    // shows an error message.
                     if (direccion.IDCodigo == 0 ) 
                     {
                         await _navigationService.GoBackAsync();
                         
+                    }
+                    else
+                    {
+                        ShowUnexpectedError();
                     }
                     
                 }
@@ -303,6 +321,19 @@ namespace NorleTro.ViewModels
         private void CloseDialogCallback(IDialogResult dialogResult)
         {
            
+        }
+
+        private void ShowUnexpectedError()
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                var parameters = new DialogParameters();
+                parameters.Add("Message", "Ha ocurrido un error inesperado");
+                parameters.Add("Button", "Aceptar");
+                parameters.Add("SVGImage", "SVGError.svg");
+
+                _PopUpService.ShowDialog("PopUp_MensajeGenerico", parameters, CloseDialogCallback);
+            });
         }
 
 
