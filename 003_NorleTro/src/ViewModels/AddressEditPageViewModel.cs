@@ -236,7 +236,7 @@ namespace NorleTro.ViewModels
                 {
                     // Codes are compared as strings because the stored address and the list may
                     // hold different types; if several entries match, the last one wins.
-                    foreach (var departamento in ListaDepartamentos.Where(departamento => departamento.Codigo.ToString() == ObjetoDireccion.Departamento.ToString()))
+                    foreach (var departamento in ListaDepartamentos.Where(departamento => departamento.Codigo.ToString() == ObjetoDireccion.Departamento.ToString() || departamento.Descripcion == ObjetoDireccion.Departamento.ToString()))
                     {
                         DepartamentoSelected = departamento;
                     }
@@ -270,14 +270,16 @@ namespace NorleTro.ViewModels
                     TipoDireccionSelected = tipodireccion;
                 }
 
-                // If any step above throws, the loading popup stays open and the flag stays false,
-                // so city reloads stay off.
+                // If any step above throws, the catch block hides the loading popup and turns
+                // city reloads back on.
                 App.Instance.HidePopup();
 
                 RecargaListaCiudades = true;
             }
             catch (Exception ex)
             {
+                App.Instance.HidePopup();
+                RecargaListaCiudades = true;
                 DialogParameters Param = new DialogParameters();
                 Param.Add("Message", "Ha ocurrido un error inesperado");
                 Param.Add("Button", "Aceptar");
@@ -312,9 +314,11 @@ namespace NorleTro.ViewModels
             if (FormValido)
             {
                 App.Instance.ShowPopupLoading(false);
+                try
+                {
 
-                // Int32.Parse throws on non-numeric codes, and this call has no try block, so a
-                // failure escapes the async void method with the loading popup still shown.
+                // Int32.Parse throws on non-numeric codes; a failure hides the loading popup
+                // and shows an error message.
                 ResponseDireccion response = await DataAccess.DataAccess.UpdateDireccion(new AddressObj()
                 {
                     IDDireccion = ObjetoDireccion.IDDireccion,
@@ -345,6 +349,16 @@ namespace NorleTro.ViewModels
                 {
                     DialogParameters Param = new DialogParameters();
                     Param.Add("Message", response.Mensaje);
+                    Param.Add("Button", "Aceptar");
+                    Param.Add("SVGImage", "SVGError.svg");
+                    _PopUpService.ShowDialog("PopUp_MensajeGenerico", Param, CloseDialogCallback);
+                }
+                }
+                catch (Exception ex)
+                {
+                    App.Instance.HidePopup();
+                    DialogParameters Param = new DialogParameters();
+                    Param.Add("Message", "Ha ocurrido un error inesperado");
                     Param.Add("Button", "Aceptar");
                     Param.Add("SVGImage", "SVGError.svg");
                     _PopUpService.ShowDialog("PopUp_MensajeGenerico", Param, CloseDialogCallback);
