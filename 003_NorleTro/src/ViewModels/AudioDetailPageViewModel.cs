@@ -75,12 +75,12 @@ namespace NorleTro.ViewModels
                 // Init runs on every tap before any player state is read.
                 CrossMediaManager.Current.Init();
 
-                // A tap while playing stops playback and then still plays the file again from the
-                // start.
+                // A tap while playing stops playback and returns without playing again.
                 if (CrossMediaManager.Current.IsPlaying())
                 {
                     await CrossMediaManager.Current.Stop();
                     IconoReproduccion = "\ue99b";
+                    return;
                 }else
                     IconoReproduccion = "\ue991";
 
