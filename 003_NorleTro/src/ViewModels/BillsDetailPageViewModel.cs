@@ -772,7 +772,7 @@ namespace NorleTro.ViewModels
         public bool ValidaFormulario()
         {
             bool esValido = true;
-            var campos = Formulario.Propiedades.Where(t => t.Requerido && t.Visible).ToList();
+            var campos = Formulario?.Propiedades?.Where(t => t.Requerido && t.Visible).ToList() ?? new List<Campos>();
             var count = campos.Count;
             // Iterates indices 0 through count-1. With no required visible fields, the loop does
             // not run and the form is valid.
