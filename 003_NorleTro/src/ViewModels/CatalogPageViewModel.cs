@@ -503,9 +503,9 @@ namespace NorleTro.ViewModels
 
                 if (duplicateKeys.Count > 0)
                 {
-                    for (int i = 0; i <= duplicateKeys.Count(); i++)
+                    for (int i = 0; i < duplicateKeys.Count(); i++)
                     {
-                        var CatalogAward = ProductList[i];
+                        var CatalogAward = duplicateKeys[i].First();
                         var productos = duplicateKeys.Where(x => x.Key.Contains(CatalogAward.IDPremio.ToString())).ToList();
 
                         for (int j = 0; j < productos.Count(); j++)
