@@ -409,10 +409,10 @@ namespace NorleTro.ViewModels
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         CambioVisible = false;
-                        // Dinero is parsed again here, so the message shows the typed amount
-                        // rather than the server value. N0 adds group separators with no decimals,
+                        // The message shows the amount sent in the redemption rather than the
+                        // current field text. N0 adds group separators with no decimals,
                         // e.g. 15000 shows as "15,000" under an English culture.
-                        string nn = "Canjeaste " + Puntos + " " + TipoPuntos + " que te equivalen a " + int.Parse(Dinero).ToString("N0") +" "+ TipoMoneda;
+                        string nn = "Canjeaste " + Puntos + " " + TipoPuntos + " que te equivalen a " + postRedencion.Monto.ToString("N0") +" "+ TipoMoneda;
                         TextCanjear = nn;
                         RedencionVisible = true;
                         CodigoQrB = CotizacionRedencion.CodigoQR;
