@@ -43,7 +43,7 @@ namespace NorleTro.ViewModels
 
         public void OnDialogOpened(IDialogParameters parameters)
         {
-            parameters.GetValue<string>("Message");
+            Message = parameters.GetValue<string>("Message");
         }
     }
 }
