@@ -92,6 +92,7 @@ namespace NorleTro.ViewModels
             }
             catch (Exception)
             {
+                App.Instance.HidePopup();
                 var parameters1 = new DialogParameters();
                 parameters1.Add("Message", "Ha ocurrido un error inesperado");
                 parameters1.Add("Button", "Aceptar");
