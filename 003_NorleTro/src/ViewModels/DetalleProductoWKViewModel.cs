@@ -183,6 +183,8 @@ namespace NorleTro.ViewModels
         {
             try
             {
+                if (!parameters.ContainsKey("ProductoWK"))
+                    return;
                 Data = new ObservableCollection<RedencionParametros>();
                 // Assigning the field directly raises no change notification for ItemSelected. The
                 // lines below read it back through the property.
