@@ -43,8 +43,8 @@ namespace NorleTro.Tests
         public void PersonalDataShowsTheFirstMessageOfTheFormOrTheServer()
         {
             // A country the list lacks leaves the country unpicked; that field has no message of
-            // its own, so its placeholder is shown. Each refusal puts the form's message under the
-            // dynamic fields' message (empty when they are right).
+            // its own, so its placeholder is shown. Each refusal shows the form's first message
+            // alone; the dynamic fields' message comes once the form is right.
             OpenMenuItem("Mis datos", "== EditUserData", store =>
             {
                 Person(store, "ana")["IDPaisExpedicionIdentificacion"] = 999;
@@ -52,12 +52,8 @@ namespace NorleTro.Tests
             });
             app.Screen.Do("type Tus nombres Ana 2");
             app.Screen.Do("type Tu número de identificación 12ab");
-            // With the size unpicked too, the message of the program's own (dynamic) fields
-            // comes on top.
-            Assert.Contains("- Selecciona tu talla de camiseta", app.Screen.Do("tap Guardar cambios"));
-            Assert.Contains("Ingresa tus nombres, solo letras", app.Screen.Do("tap Aceptar"));
+            Assert.Contains("Ingresa tus nombres, solo letras", Refused());
             app.Screen.Do("tap Cerrar");
-            app.Screen.Do("pick Talla de camiseta 1");
 
             app.Screen.Do("type Tus nombres Ana");
             Assert.Contains("Ingresa tu número de identificación, de 6 a 12 dígitos", Refused());
@@ -72,8 +68,13 @@ namespace NorleTro.Tests
             Assert.Contains("Ingresa un celular de 10 dígitos que empiece por 3", Refused());
             app.Screen.Do("tap Cerrar");
 
-            // Another member's e-mail is refused by the server.
+            // The size is unpicked, so the message of the program's own (dynamic) fields comes.
             app.Screen.Do("type Tu número celular 3001234567");
+            Assert.Contains("- Selecciona tu talla de camiseta", app.Screen.Do("tap Guardar cambios"));
+            app.Screen.Do("tap Aceptar");
+            app.Screen.Do("pick Talla de camiseta 1");
+
+            // Another member's e-mail is refused by the server.
             app.Screen.Do("type correo@ejemplo.com " + (string)Person("carlos")["Email"]);
             Assert.Contains("El correo electrónico ya está registrado en el programa", app.Screen.Do("tap Guardar cambios"));
             Assert.Equal("ana@correo.com", (string)Person("ana")["Email"]);
@@ -309,8 +310,8 @@ namespace NorleTro.Tests
         string Refused()
         {
             var screen = app.Screen.Do("tap Guardar cambios");
-            Assert.Matches(@"== PopUp_MensajeGenerico ==\s+\[tap SVGError\]\s+\[button Aceptar\]", screen);
-            return app.Screen.Do("tap Aceptar");
+            Assert.DoesNotContain("[button Aceptar]", screen);
+            return screen;
         }
 
         void Start(Action<Server.Store> arrange = null)

@@ -909,6 +909,7 @@ namespace NorleTro.ViewModels
                 // passed, so its message is shown only in that case; msgvalidar is always empty
                 // before this point.
                 var datoAdic = EditUserData.Instance.GetdataParametros();
+                bool camposValidos = validar;
                 validar = validar ? datoAdic.IsValid : validar;
                 msgvalidar = string.IsNullOrWhiteSpace(msgvalidar) ? datoAdic.Message : msgvalidar;
                 if (validar)
@@ -1036,7 +1037,7 @@ namespace NorleTro.ViewModels
                         }
                     }
                 }
-                else
+                else if (camposValidos)
                 {
                     App.Instance.HidePopup();
                     CallAlert.CallAlertDefault(msgvalidar, CloseDialogCallback, _PopUpService, "SVGError.svg", "Aceptar");
