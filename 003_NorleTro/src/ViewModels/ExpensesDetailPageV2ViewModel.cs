@@ -91,9 +91,9 @@ namespace NorleTro.ViewModels
         }
 
         /// <summary>
-        /// Copies the selected order into bindable properties. OrderSelected must not be null, and
-        /// FechaEntrega and FechaDespacho must have values, or .Value throws
-        /// InvalidOperationException. The caller catches that and the later fields stay unset.
+        /// Copies the selected order into bindable properties. OrderSelected must not be null. A
+        /// missing FechaEntrega or FechaDespacho becomes DateTime.MinValue. The caller catches any
+        /// exception and the later fields stay unset.
         /// </summary>
         public void inicializar()
         {
@@ -101,8 +101,8 @@ namespace NorleTro.ViewModels
             Direccion = "Direccion: "+OrderSelected.Direccion;
             // The retry button shows only for order state 2. Every other state hides it.
             ReintentarPagoVisible = OrderSelected.IDEstado == 2;
-            FechaEntrega = OrderSelected.FechaEntrega.Value;
-            FechaDespacho = OrderSelected.FechaDespacho.Value;
+            FechaEntrega = OrderSelected.FechaEntrega.HasValue ? OrderSelected.FechaEntrega.Value : DateTime.MinValue;
+            FechaDespacho = OrderSelected.FechaDespacho.HasValue ? OrderSelected.FechaDespacho.Value : DateTime.MinValue;
             IDTransaccion = OrderSelected.IDPedido.ToString();
             Fecha = OrderSelected.TxtFecha;
             Cantidad = OrderSelected.Cantidad.ToString();
@@ -180,7 +180,7 @@ namespace NorleTro.ViewModels
                 {
                     OrderSelected = (PedidoPremio)parameters["OrderSelected"];
 
-                    // If this throws, for example on a null date, the second block is skipped and
+                    // If this throws, for example on a null App.CurrentProgram, the second block is skipped and
                     // the catch only logs the error and hides the popup.
                     inicializar();
                 }
