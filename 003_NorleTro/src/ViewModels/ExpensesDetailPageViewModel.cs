@@ -42,15 +42,15 @@ namespace NorleTro.ViewModels
         }
 
         /// <summary>
-        /// Needs a non-null OrderSelected with FechaEntrega and FechaDespacho set, since .Value on
-        /// an empty nullable throws and leaves the remaining fields unset.
+        /// Needs a non-null OrderSelected. A missing FechaEntrega or FechaDespacho is stored as
+        /// DateTime.MinValue, and the visibility flags hide it.
         /// </summary>
         public void inicializar()
         {
             Observaciones = OrderSelected.Observaciones;
             Direccion = OrderSelected.Direccion;
-            FechaEntrega = OrderSelected.FechaEntrega.Value;
-            FechaDespacho = OrderSelected.FechaDespacho.Value;
+            FechaEntrega = OrderSelected.FechaEntrega.HasValue ? OrderSelected.FechaEntrega.Value : DateTime.MinValue;
+            FechaDespacho = OrderSelected.FechaDespacho.HasValue ? OrderSelected.FechaDespacho.Value : DateTime.MinValue;
             IDTransaccion = OrderSelected.IDPedido.ToString();
             Fecha = OrderSelected.TxtFecha;
             Cantidad = OrderSelected.Cantidad.ToString();
