@@ -53,10 +53,14 @@ namespace NorleTro.ViewModels
                     var list = await DataAccess.DataAccess.GetPedidosRest(Settings.IdCuenta);
 
                     // An empty result sets NotData but still replaces Orders with an empty
-                    // collection. NotData is never set back to false here.
+                    // collection. A non-empty result sets NotData back to false.
                     if (list.Count <= 0)
                     {
                         NotData = true;
+                    }
+                    else
+                    {
+                        NotData = false;
                     }
 
                     var list_c = new ObservableRangeCollection<PedidoPremio>();
