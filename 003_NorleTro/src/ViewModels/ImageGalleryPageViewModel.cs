@@ -101,38 +101,46 @@ namespace NorleTro.ViewModels
 
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
-            // A MissionActivity parameter means a fresh load. Without one, a "Reload" flag is
-            // expected and is cast directly, so it must be present.
+            // A MissionActivity parameter means a fresh load. Without one, an optional "Reload"
+            // flag is read and treated as false when absent.
             if ((MissionActivity)parameters["MissionActivity"] != null)
             {
                 CurrentMissionActivity = (MissionActivity)parameters["MissionActivity"];
                 Gallery = new List<ActivityResource>();
-                // The load runs on a thread-pool task. Gallery starts empty so the limit check
-                // works before the results arrive.
-                var MyRunnableTask = new Task(async () =>
+                // The load runs on the UI thread without blocking it. Gallery starts empty so the
+                // limit check works before the results arrive.
+                Device.BeginInvokeOnMainThread(async () =>
                 {
                     App.Instance.ShowPopupLoading(false);
-                    // The -1 values act as no-filter ids. IDTipoRecurso 1 selects the resource
-                    // type this gallery lists.
-                    var actividadesRecursosLeerResponse = await DataAccess.DataAccess.ActividadesRecursosLeer(new GetRecActividad
+                    try
                     {
-                        IDCuenta = Settings.IdCuenta,
-                        IDMision = CurrentMissionActivity.IdMision,
-                        IDActividad = CurrentMissionActivity.IdActividad,
-                        IDActividadRow = -1,
-                        IDRecursoRow = -1,
-                        IDTipoRecurso = 1,
-                        IDMedio = -1
-                    });
+                        // The -1 values act as no-filter ids. IDTipoRecurso 1 selects the resource
+                        // type this gallery lists.
+                        var actividadesRecursosLeerResponse = await DataAccess.DataAccess.ActividadesRecursosLeer(new GetRecActividad
+                        {
+                            IDCuenta = Settings.IdCuenta,
+                            IDMision = CurrentMissionActivity.IdMision,
+                            IDActividad = CurrentMissionActivity.IdActividad,
+                            IDActividadRow = -1,
+                            IDRecursoRow = -1,
+                            IDTipoRecurso = 1,
+                            IDMedio = -1
+                        });
 
-                    Gallery = actividadesRecursosLeerResponse;
-                    App.Instance.HidePopup();
+                        Gallery = actividadesRecursosLeerResponse;
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    finally
+                    {
+                        App.Instance.HidePopup();
+                    }
                 });
-                MyRunnableTask.Start();
             }
             else
             {
-                bool reload = (bool)parameters["Reload"];
+                bool reload = parameters["Reload"] is bool reloadValue && reloadValue;
                 if (reload)
                 {
                     App.Instance.ShowPopupLoading(false);
