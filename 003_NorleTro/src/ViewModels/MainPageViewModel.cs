@@ -1132,10 +1132,8 @@ namespace NorleTro.ViewModels
                 List<MenusAcceso> ListMenu1 = App.CurrentProgram.MenusAcceso.Where(p => p.PermiteAcceso == (true) & p.IDMenu != 913 & p.IDMenu != 914
                                                               & p.IDMenu != 915 & p.IDMenu != 917 & p.IDMenu != 916 ).ToList();
 
-                // FirstOrDefault on 916 is dereferenced directly, so the program's menus must
-                // include 916. If they don't, the catch at the end swallows the exception and the
-                // menu is not built.
-                if (!App.CurrentProgram.MenusAcceso.Where(a => a.IDMenu == 916).FirstOrDefault().PermiteAcceso)
+                // When the program's menus do not include 916, the news section is hidden.
+                if (!(App.CurrentProgram.MenusAcceso.Where(a => a.IDMenu == 916).FirstOrDefault()?.PermiteAcceso ?? false))
                 {
                     Noticias = false;
                 }
@@ -1239,8 +1237,8 @@ namespace NorleTro.ViewModels
 
         async void GoToMisions()
         {
-            // First() throws if menu 918 is not in the visible home menu.
-            string namePage = ListMenu.Where(a => a.IDMenu == 918).First().MenuTexto;
+            // The title comes from the program's menu 918, which may not be in the visible home menu.
+            string namePage = App.CurrentProgram.MenusAcceso.Where(a => a.IDMenu == 918).FirstOrDefault()?.MenuTexto ?? "Misiones";
             NorleTro.Services.GasCall.Track_Event("select_content", new Dictionary<string, string> { { "kParameterContentType", "" }, { "ParameterTarget", "home" }, { "ParameterLocation", "cabecera" }, { "ParameterType", "btn" }, { "ParameterText", "ganar_mas_puntos" }, { "kParameterItemID", "" }, { "kParameterAccount", App.CurrentAccount.IDCuenta.ToString() } });
             NavigationParameters parameters = new NavigationParameters { { "TitleMenu", namePage } };
             await _navigationService.NavigateAsync("MissionsPage", parameters);
@@ -1989,13 +1987,17 @@ namespace NorleTro.ViewModels
                 case (int)enumsMenu.Misiones:
                     App.Instance.ShowPopupLoading(false);
                     // Missions need location enabled and then camera and storage permission. If
-                    // the second check fails, nothing happens and the loading popup stays on.
+                    // the second check fails, the loading popup is hidden and nothing else happens.
                     if (await PermissionLocation.validateEnableLocation())
                     {
                         if (await PermissionCameraStoragePhoto.validateEnableCameraStoragePhotos())
                         {
                             App.Instance.HidePopup();
                             await _navigationService.NavigateAsync("MissionsPage", pageParameters);
+                        }
+                        else
+                        {
+                            App.Instance.HidePopup();
                         }
                     }
                     else
@@ -2211,6 +2213,7 @@ namespace NorleTro.ViewModels
         public List<CatalogAwards> QuitarProductosRepetidos(List<CatalogAwards> ProductList)
         {
             //Quitar repetidos sin importar el orden cada elemento
+            ProductList = new List<CatalogAwards>(ProductList);
             ProductList1 = new List<CatalogAwards>();
             // This keeps only the extra occurrences, meaning every element except the first of
             // each id. Which element counts as "first" depends on the award type's default
@@ -2227,7 +2230,7 @@ namespace NorleTro.ViewModels
                 // Each pass removes every copy of a repeated id and appends one copy. It stops at
                 // the first non-repeated entry, or when only one extra occurrence remains. For
                 // example, ids [5,7,5,9,7] give extras [5,7]. The 5s are moved, giving [7,9,7,5],
-                // and then the loop stops with the list returned as it is.
+                // and then the loop stops; only the last copy of each id is returned.
                 for (int i = 0; i < final; i++)
                 {
                     ProductRepite = ProductList.Count(s => s.IDPremio.ToString().StartsWith(ProductList1[i].IDPremio.ToString()
@@ -2252,7 +2255,7 @@ namespace NorleTro.ViewModels
             else
             { listaNopertenecen = ProductList; }
 
-            return listaNopertenecen;
+            return listaNopertenecen.Where((a, idx) => listaNopertenecen.FindLastIndex(b => b.IDPremio == a.IDPremio) == idx).ToList();
         }
 
         private async void WidgetTapped0()
