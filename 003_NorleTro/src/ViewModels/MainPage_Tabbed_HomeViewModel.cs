@@ -16,7 +16,7 @@ namespace NorleTro.ViewModels
         {
             // Called without awaiting, so construction returns before the account and program are
             // loaded.
-            Inicializar();
+            Inicializar().ContinueWith(t => System.Diagnostics.Debug.WriteLine(t.Exception), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public async Task Inicializar()
