@@ -284,7 +284,7 @@ namespace NorleTro.ViewModels
                     // Two thumbnails per row at 174 units per row, rounded up so a half-filled row
                     // still counts: 5 resources give Math.Ceiling(2.5) = 3 rows, so 522. An empty
                     // list gives 0.
-                    HPhotos = Math.Ceiling(Gallery.Count / 2d) * 174;
+                    HPhotos = Math.Ceiling((Gallery?.Count ?? 0) / 2d) * 174;
                     
                 }
                 else if (parameters["Reload"] != null && (bool)parameters["Reload"])
@@ -441,9 +441,9 @@ namespace NorleTro.ViewModels
                     // List.Find returns null when the refreshed list no longer contains the
                     // mission, and the next line would then throw into the catch.
                     MissionDetailPageViewModel.Instance.CurrentMission = App.MissionsList.Find(m => m.IdMision == MissionDetailPageViewModel.Instance.CurrentMission.IdMision);
-                    // The activity is matched by IdMision, not by IdActividad, so the first
-                    // activity of the mission is taken.
-                    CurrentMissionActivity = MissionDetailPageViewModel.Instance.CurrentMission.LstActividades.FirstOrDefault(p => p.IdMision == CurrentMissionActivity.IdMision);
+                    // The activity is matched by IdActividad, so the activity being viewed is
+                    // kept.
+                    CurrentMissionActivity = MissionDetailPageViewModel.Instance.CurrentMission.LstActividades.FirstOrDefault(p => p.IdActividad == CurrentMissionActivity.IdActividad);
                     App.Instance.HidePopup();
                 }
                 catch (Exception E)
@@ -537,9 +537,9 @@ namespace NorleTro.ViewModels
             {
                 _cargando = true;
 
-                // Gallery must be non-null here. The comparison is strict, so with a limit of 3 a
+                // A null Gallery counts as no uploads. The comparison is strict, so with a limit of 3 a
                 // fourth upload is refused once 3 exist.
-                if (Gallery.Count < CurrentMissionActivity.NoMaxEventosPermitidos)
+                if ((Gallery?.Count ?? 0) < CurrentMissionActivity.NoMaxEventosPermitidos)
                 {
                     var navigationParameters = new NavigationParameters
                     {
