@@ -130,14 +130,14 @@ namespace NorleTro.ViewModels
             _navigationService.GoBackAsync();
         }
         /// <summary>
-        /// Reloads the list after a change. When no addresses are left, the selected address is
-        /// cleared so orders fall back to the establishment's address.
+        /// Reloads the list after a change. When no addresses are left, or the selected address is
+        /// no longer listed, the selected address is cleared so orders fall back to the establishment's address.
         /// </summary>
         public async void Update()
         {
             App.Instance.ShowPopupLoading();
             ListAddress = await DataAccess.DataAccess.GetAddressUser(App.CurrentUserAccount.AccountId);
-            if(ListAddress.Count() == 0){
+            if(ListAddress.Count() == 0 || (App.CurrentIDDireccion != null && !ListAddress.Any(d => d.IDDireccion == App.CurrentIDDireccion.IDDireccion))){
                 App.CurrentIDDireccion = null;
             }
             App.Instance.HidePopup();
