@@ -143,7 +143,7 @@ namespace NorleTro.ViewModels
         {
             _navigationService.GoBackAsync();
         }
-        public void Update()
+        public async void Update()
         {
             try
             {
@@ -151,23 +151,17 @@ namespace NorleTro.ViewModels
                 // The two requests run in sequence because LlenarListaContactos reads
                 // resultContacto, which has to be set before the second request's result is
                 // handled.
-                DataAccess.DataAccess.GetListarContactoAsync(App.CurrentUserAccount.AccountId).ContinueWith(a =>
+                resultContacto = await DataAccess.DataAccess.GetListarContactoAsync(App.CurrentUserAccount.AccountId);
+                var b = await DataAccess.DataAccess.GetContactoUser(App.CurrentUserAccount.AccountId);
+                ListContacto = LlenarListaContactos(b);
+                // With no contacts left, the stored chosen contact is cleared so it does
+                // not point at a record that is no longer listed.
+                if (ListContacto.Count() == 0)
                 {
-                    resultContacto = a.Result;
-                    DataAccess.DataAccess.GetContactoUser(App.CurrentUserAccount.AccountId).ContinueWith(b =>
-                    {
-                        ListContacto = LlenarListaContactos(b.Result);
-                        // With no contacts left, the stored chosen contact is cleared so it does
-                        // not point at a record that is no longer listed.
-                        if (ListContacto.Count() == 0)
-                        {
-                            App.CurrentIDContacto = null;
-                        }
+                    App.CurrentIDContacto = null;
+                }
 
-                        App.Instance.HidePopup();
-
-                    });
-                });
+                App.Instance.HidePopup();
 
 
             }
@@ -198,17 +192,20 @@ namespace NorleTro.ViewModels
 
             if (NumeroContactos > NumeroContactoscargados)
             {
-                // The padding loop reuses Lista[0] and so needs at least one loaded item. Every
-                // padded slot is the same object, so the nulls written here also reach the first
-                // entry until the next loop replaces every slot.
+                // Each padded slot gets its own empty object, which the next loop replaces.
                 for (int i = NumeroContactoscargados; i < NumeroContactos; i++)
                 {
-                    Lista.Add(Lista[0]);
+                    Lista.Add(new ContactObj());
                     Lista[i].Correo = null;
                     Lista[i].Telefono1 = null;
                     Lista[i].CodigoArea = null;
                     Lista[i].IDDato = null;
                 }
+            }
+
+            if (Lista.Count > NumeroContactos)
+            {
+                Lista.RemoveRange(NumeroContactos, Lista.Count - NumeroContactos);
             }
 
             if (NumeroContactos > 0)
