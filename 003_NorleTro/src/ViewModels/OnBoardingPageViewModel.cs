@@ -46,6 +46,8 @@ namespace NorleTro.ViewModels
            
             DataAccess.DataAccess.GetOnBoarding(App.CurrentProgram.IdPrograma).ContinueWith(rest =>
             {
+                Device.BeginInvokeOnMainThread(() =>
+                {
                 foreach (var item in rest.Result.OrderBy(a => a.Orden).ToList())
                 {
                     Data.Add(new objWizard
@@ -56,6 +58,7 @@ namespace NorleTro.ViewModels
 
                     });
                 }
+                });
             });
             #endregion
         }
