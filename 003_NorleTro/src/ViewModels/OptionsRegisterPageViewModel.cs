@@ -294,6 +294,7 @@ namespace NorleTro.ViewModels
             {
 
                 Crashes.TrackError(ex, new Dictionary<string, string>() { { "dataUser", "data" } });
+                App.Instance.HidePopup();
 
                 var parameters = new DialogParameters();
                 parameters.Add("Message", "Ha ocurrido un error inesperado");
