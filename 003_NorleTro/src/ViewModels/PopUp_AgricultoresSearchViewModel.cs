@@ -51,7 +51,7 @@ namespace NorleTro.ViewModels
 
                 // Filters only from three characters up, case-insensitive. Texts of one or two
                 // characters keep the previous result, and empty text restores the full list.
-                if (data.NewTextValue.Length > 2)
+                if (data.NewTextValue != null && data.NewTextValue.Length > 2)
                 {
                     DataAgricultores = DataAgricultoresbk.Where(a => a.NombreCompleto.ToLower().Contains(data.NewTextValue.ToLower())).ToList();
                 }
