@@ -46,7 +46,7 @@ namespace NorleTro.ViewModels
                 // Filters only when the text is longer than two characters, matching it anywhere
                 // in NombreCorto regardless of case; one or two characters leave the current list
                 // as it was.
-                if (data.NewTextValue.Length > 2)
+                if (data.NewTextValue?.Length > 2)
                 {
                     DataServicios = DataServiciosbk.Where(a => a.NombreCorto.ToLower().Contains(data.NewTextValue.ToLower()))
                                               .ToList();
