@@ -269,8 +269,8 @@ namespace NorleTro.ViewModels
             int CantidadCarrito = 0;
             if (App.Cart != null && App.Cart.Items.Count > 0)
             {
-                // The product is matched by reference, whereas AddToCart merges items by IDPremio.
-                CartItem tempcart1 = App.Cart.Items.FirstOrDefault(p => p.SelectedProduct == SelectedProduct);
+                // The product is matched by IDPremio, the same way AddToCart merges items.
+                CartItem tempcart1 = App.Cart.Items.FirstOrDefault(p => p.SelectedProduct.IDPremio == SelectedProduct.IDPremio);
                 if (tempcart1 != null)
                 {
                     CantidadCarrito = tempcart1.Amount;
@@ -459,7 +459,7 @@ namespace NorleTro.ViewModels
                 var CantidadaAdicionar = (CantidadCarrito - MaxCantidadRedimir);
                 if (App.Cart != null && App.Cart.Items.Count > 0)
                 {
-                    CartItem tempcart1 = App.Cart.Items.FirstOrDefault(p => p.SelectedProduct == SelectedProduct);
+                    CartItem tempcart1 = App.Cart.Items.FirstOrDefault(p => p.SelectedProduct.IDPremio == SelectedProduct.IDPremio);
                     if (tempcart1 != null)
                     {
                         CantidadaAdicionar = CantidadaAdicionar - tempcart1.Amount;
@@ -567,8 +567,7 @@ namespace NorleTro.ViewModels
         }
 
         /// <summary>
-        /// The "answer correctly" message is shown even after a successful AddToCart, because it is
-        /// not in an else branch.
+        /// The "answer correctly" message is shown only when validation did not pass.
         /// </summary>
         private async void Popup_completeValidate(object sender, bool e)
         {
@@ -577,12 +576,14 @@ namespace NorleTro.ViewModels
             {
                 AddToCart();
             }
-
-            var dialogParam = new DialogParameters();
-            dialogParam.Add("Message", "Debe contestar las preguntas correctamente para poder continuar");
-            dialogParam.Add("Button", "Aceptar");
-            dialogParam.Add("SVGImage", "SVGError.svg");
-            _PopUpService.ShowDialog("PopUp_MensajeGenerico", dialogParam, CloseDialogCallback);
+            else
+            {
+                var dialogParam = new DialogParameters();
+                dialogParam.Add("Message", "Debe contestar las preguntas correctamente para poder continuar");
+                dialogParam.Add("Button", "Aceptar");
+                dialogParam.Add("SVGImage", "SVGError.svg");
+                _PopUpService.ShowDialog("PopUp_MensajeGenerico", dialogParam, CloseDialogCallback);
+            }
         }
 
         private async void Popup_Disappearing(object sender, EventArgs e)
