@@ -256,7 +256,7 @@ namespace NorleTro.ViewModels
                 int acum = 0;
                 if (App.Cart != null && App.Cart.Items.Count > 0)
                 {
-                    var cartitem = App.Cart.Items.FirstOrDefault(p => p.SelectedProduct == SelectedProduct);
+                    var cartitem = App.Cart.Items.FirstOrDefault(p => p.SelectedProduct.IDPremio == SelectedProduct.IDPremio);
                     if (cartitem != null)
                         acum = cartitem.Amount;
 
@@ -335,9 +335,9 @@ namespace NorleTro.ViewModels
                     }
 
                     // A program maximum of zero means no cap on total cart items. Otherwise the
-                    // items already in the cart (summed Amounts, not lines) must be below the cap
-                    // before anything else is checked.
-                    if (App.CurrentProgram.MaximoItemsRedencion == 0 || actual < App.CurrentProgram.MaximoItemsRedencion)
+                    // items already in the cart (summed Amounts, not lines) plus the quantity being
+                    // added must not exceed the cap before anything else is checked.
+                    if (App.CurrentProgram.MaximoItemsRedencion == 0 || actual + Count <= App.CurrentProgram.MaximoItemsRedencion)
                     {
 
                         dataRedencion = NorleTro.Views.ProductDetailPage.Instance.GetdataParametros();
@@ -468,7 +468,7 @@ namespace NorleTro.ViewModels
 
             if (App.Cart != null && App.Cart.Items.Count > 0)
             {
-                var cartitem = App.Cart.Items.FirstOrDefault(p => p.SelectedProduct == SelectedProduct);
+                var cartitem = App.Cart.Items.FirstOrDefault(p => p.SelectedProduct.IDPremio == SelectedProduct.IDPremio);
                 if (cartitem != null)
                 {
                     itemsCarrito = cartitem.Amount;
@@ -493,7 +493,7 @@ namespace NorleTro.ViewModels
                 int restantes = itemsCarrito - MaxCantidadRedimir;
                 if (App.Cart != null && App.Cart.Items.Count > 0)
                 {
-                    var cartitem = App.Cart.Items.FirstOrDefault(p => p.SelectedProduct == SelectedProduct);
+                    var cartitem = App.Cart.Items.FirstOrDefault(p => p.SelectedProduct.IDPremio == SelectedProduct.IDPremio);
                     if (cartitem != null)
                     {
                         restantes = restantes - cartitem.Amount;
@@ -577,9 +577,14 @@ namespace NorleTro.ViewModels
                 App.Instance.ShowPopupLoading(false);
 
                 // Get the questions for the account.
-                App.Questions = await DataAccess.DataAccess.GetSecurityQuestions(new GetSecQuest { IDCuenta = NorleTro.Helpers.Settings.IdCuenta });
-
-                App.Instance.HidePopup();
+                try
+                {
+                    App.Questions = await DataAccess.DataAccess.GetSecurityQuestions(new GetSecQuest { IDCuenta = NorleTro.Helpers.Settings.IdCuenta });
+                }
+                finally
+                {
+                    App.Instance.HidePopup();
+                }
                 // An account with no security questions goes straight to the cart instead of being
                 // blocked.
                 if (App.Questions.Any())
