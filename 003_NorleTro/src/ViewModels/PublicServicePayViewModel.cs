@@ -49,15 +49,24 @@ namespace NorleTro.ViewModels
             _navigationService = navigationService;
             RegisterCommand = new DelegateCommand(RegisterAsync);
             // Loading starts in the constructor and is not awaited. If the request fails the
-            // exception is lost and the loading popup is not hidden.
+            // loading popup is hidden and no categories are shown.
             Iniciar();
         }
 
         public async void Iniciar()
         {
             App.Instance.ShowPopupLoading(false);
-            Categorias = await DataAccess.DataAccess.GetCategoriasServicio();
-            App.Instance.HidePopup();
+            try
+            {
+                Categorias = await DataAccess.DataAccess.GetCategoriasServicio();
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                App.Instance.HidePopup();
+            }
         }
         private async void RegisterAsync()
         {
