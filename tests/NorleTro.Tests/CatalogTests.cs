@@ -434,11 +434,21 @@ namespace NorleTro.Tests
         [Fact]
         public void RedeemHubOffersItsShortcutsAndFeaturedAwards()
         {
-            Home();
+            // Nine shortcuts, of which eight show; an award listed twice shows once.
+            Home(store =>
+            {
+                var shortcuts = (JArray)Program58(store)["MenusAcceso"][0]["SubMenuSeccion"]["SubMenus"];
+                for (int i = 0; i < 5; i++)
+                {
+                    shortcuts.Add(shortcuts[1].DeepClone());
+                }
+                store.List("premios").Add(store.Find("premios", "NombreCorto", "Bono de cine").DeepClone());
+            });
             var screen = app.Screen.Do("tap Redimir");
             screen = app.Screen.WaitFor("Destacados");
             Assert.Contains("== RedimirTusPuntos: Redimir tus puntos ==", screen);
-            Assert.Equal(new[] { "[tap Catálogo]", "[tap Pago de servicios]", "[tap Transferir puntos]", "[tap Puntos por dinero]", "[tap Audífonos 4,500 puntos]", "[tap Cafetera 8,200 puntos]", "[tap Bono de cine 1,200 puntos]" }, Items(screen));
+            Assert.Equal(new[] { "[tap Catálogo]", "[tap Pago de servicios]", "[tap Transferir puntos]", "[tap Puntos por dinero]", "[tap Pago de servicios]", "[tap Pago de servicios]",
+                "[tap Pago de servicios]", "[tap Pago de servicios]", "[tap Audífonos 4,500 puntos]", "[tap Cafetera 8,200 puntos]", "[tap Bono de cine 1,200 puntos]" }, Items(screen));
 
             screen = app.Screen.Do("tap Cafetera 8,200 puntos");
             screen = app.Screen.WaitFor("== ProductDetailPage");
@@ -447,6 +457,10 @@ namespace NorleTro.Tests
             app.Screen.Do("tap Catálogo");
             screen = app.Screen.WaitFor("tabs: Inicio | [Catálogo]");
             Assert.Contains("== CategoryCatalogPage", screen);
+            app.Screen.Do("tap Todos los premios");
+            app.Screen.WaitFor("1. ");
+            app.Screen.WaitIdle();
+            Assert.Single(Items(app.Screen.Text), i => i.StartsWith("Bono de cine"));
         }
 
         [Fact]

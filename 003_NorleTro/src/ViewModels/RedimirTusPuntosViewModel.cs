@@ -101,14 +101,14 @@ namespace NorleTro.ViewModels
             // Assumes the program has at least one access menu; only options with access allowed
             // are considered.
             var DataMenu = App.CurrentProgram.MenusAcceso[0].SubMenuSeccion.SubMenus.Where(p => p.PermiteAcceso == true).ToList();
-            // The menu is filled only for 1 to 8 allowed options; with 9 or more, or none, it
-            // stays empty.
-            if (DataMenu != null && DataMenu.Count > 0 && DataMenu.Count() <=8) //Se muestran como maximo 8 opciones
+            // The menu is filled with at most 8 of the allowed options; with none, it stays
+            // empty.
+            if (DataMenu != null && DataMenu.Count > 0) //Se muestran como maximo 8 opciones
             {
                 foreach (var item in DataMenu)
                 {
                     // Options without a background icon are never shown.
-                    if (!string.IsNullOrEmpty(item.BgIcon))
+                    if (!string.IsNullOrEmpty(item.BgIcon) && ListMenu.Count < 8)
                     {
                         ListMenu.Add(item);
                     }
@@ -291,16 +291,15 @@ namespace NorleTro.ViewModels
         public List<CatalogAwards> QuitarProductosRepetidos(List<CatalogAwards> ProductList)
         {
             List<CatalogAwards> ProductList1 = new List<CatalogAwards>();
-            var response = new List<CatalogAwards>();
+            var response = ProductList;
             // Keeps every entry except the first one of each IDPremio group, as matched by
             // Except's equality on CatalogAwards. When that equality is by reference, this is the
             // set of later copies; with ids [5, 5, 7] it holds the second 5.
             ProductList1 = ProductList.Except(ProductList.GroupBy(a => a.IDPremio.ToString()).Select(ss => ss.FirstOrDefault())).ToList();
             int xCantidad = 0;
             int xContador = 0;
-            // The loop bound comes from the whole input count, not from the duplicates list that
-            // is indexed with i.
-            var xprueba = ProductList.Count() - 1;
+            // The loop bound comes from the duplicates list that is indexed with i.
+            var xprueba = ProductList1.Count();
             if (ProductList1.Count() > 0)
             {
                 for (int i = 0; i < xprueba; i++)
@@ -311,9 +310,9 @@ namespace NorleTro.ViewModels
                         Where(s => s.IDPremio.ToString().StartsWith(ProductList1[i].IDPremio.ToString(), StringComparison.CurrentCultureIgnoreCase)).
                         Count();
 
-                    // With ids [5, 5, 7], one duplicate gives a limit of 0, so xContador < 0 fails
-                    // and the else branch returns the list as it stands.
-                    if (xCantidad > 1 && xContador < ProductList1.Count() - 1)
+                    // Each duplicate is handled at most once; otherwise the else branch returns
+                    // the list as it stands.
+                    if (xCantidad > 1 && xContador < ProductList1.Count())
                     {
                         var AuxData = ProductList1[i];
                         Console.WriteLine(" Encontrado: " + xCantidad.ToString());
