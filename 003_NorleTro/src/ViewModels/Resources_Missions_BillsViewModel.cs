@@ -26,7 +26,7 @@ namespace NorleTro.ViewModels
     /// Collects one bill image (camera or gallery) plus a description for a mission activity and
     /// uploads it as a base64 JPEG; the page closes back to the caller after any upload outcome.
     /// </summary>
-    public class Resources_Missions_BillsViewModel : BindableBase
+    public class Resources_Missions_BillsViewModel : BindableBase, INavigationAware
     {
         private readonly IPageDialogService _dialogService;
         private readonly IEventAggregator _ea;
