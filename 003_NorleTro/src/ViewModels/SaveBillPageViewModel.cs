@@ -163,7 +163,7 @@ namespace NorleTro.ViewModels
        }
         /// <summary>
         /// The method is async void, so exceptions never reach the caller. The catch block below
-        /// shows a fixed camera error, and the loading popup is only hidden on the success path.
+        /// hides the loading popup and shows a fixed camera error.
         /// </summary>
         private async void UseCamera()
         {
@@ -216,6 +216,7 @@ namespace NorleTro.ViewModels
                 App.Instance.HidePopup();
             }
             catch (Exception) {
+                App.Instance.HidePopup();
                 var logicaToast = new DialogParameters();
                 logicaToast.Add("Message", "La cámara no esta disponible");
                 logicaToast.Add("Button", "Aceptar");
@@ -283,6 +284,7 @@ namespace NorleTro.ViewModels
                 App.Instance.HidePopup();
             }
             catch (Exception ex) {
+                App.Instance.HidePopup();
                 var logicaToast = new DialogParameters();
                 logicaToast.Add("Message", ex.Message);
                 logicaToast.Add("Button", "Aceptar");
