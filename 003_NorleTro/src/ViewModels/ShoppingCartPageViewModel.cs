@@ -256,6 +256,7 @@ namespace NorleTro.ViewModels
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(e);
             }
             ValidaActivacionPagoMixto();
+            ChangeButtonName();
         }
 
         /// <summary>
@@ -314,6 +315,7 @@ namespace NorleTro.ViewModels
                 App.Instance.HidePopup();
             }
             ValidaActivacionPagoMixto();
+            ChangeButtonName();
         }
 
         /// <summary>
@@ -325,9 +327,8 @@ namespace NorleTro.ViewModels
             if (App.CurrentConfigPayment != null)
                 ActivatedMixPay = App.CurrentConfigPayment.PorcentajePagoEnPuntos < 1;
 
-            // App.CurrentConfigPayment is dereferenced here without the null check used above, so
-            // it must be set whenever the cart has items.
-            bool minimoPuntos = App.Cart != null
+            // Without a payment configuration the minimum points condition is not met.
+            bool minimoPuntos = App.Cart != null && App.CurrentConfigPayment != null
                 && App.Cart.Items.Count > 0 && ((App.Cart.Total() * App.CurrentConfigPayment.PorcentajePagoEnPuntos)
                 >= App.CurrentConfigPayment.ValorPuntosMinimoCarrito);
 
@@ -432,8 +433,8 @@ namespace NorleTro.ViewModels
         }
 
         /// <summary>
-        /// Removes an item from both App.Cart and ProductList. It does not call
-        /// ValidaActivacionPagoMixto, so the mixed-payment flags keep their previous values.
+        /// Removes an item from both App.Cart and ProductList and recomputes the mixed-payment
+        /// flags through ValidaActivacionPagoMixto.
         /// </summary>
         public void DeleteItem(CartItem item)
         {
@@ -456,6 +457,8 @@ namespace NorleTro.ViewModels
 
             ProductList.Remove(item);
             TotalTexto = string.Format(" {0:N0} {1}", App.Cart?.Total(), App.TipoPunto);
+            ValidaActivacionPagoMixto();
+            ChangeButtonName();
             if (ProductList.Count == 0)
             {
                 IsEmpty = true;
