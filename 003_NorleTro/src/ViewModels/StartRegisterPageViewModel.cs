@@ -408,6 +408,7 @@ namespace NorleTro.ViewModels
                                     { "Button", "Aceptar" },
                                     { "SVGImage", "SVGError.svg" },
                                 };
+                App.Instance.HidePopup();
                 _PopUpService.ShowDialog("PopUp_MensajeGenerico", dialogParams, CloseDialogCallback);
             }
 
@@ -853,6 +854,7 @@ namespace NorleTro.ViewModels
             }
             catch (Exception ex)
             {
+                App.Instance.HidePopup();
                 var dialogParams = new DialogParameters
                                 {
                                     { "Message", "Ha ocurrido un error inesperado" },
