@@ -98,10 +98,9 @@ namespace NorleTro.ViewModels
                 PointsMisionsList = new ObservableCollection<Models.PointType>();
                 try
                 {
-                    // Discarding the task means exceptions thrown after the first await in
-                    // Inicializar never reach this catch; only failures raised before its first
-                    // await do.
-                    _ = Inicializar();
+                    // Failures inside Inicializar, before or after its first await, are shown by
+                    // InicializarConAviso; this catch covers anything else raised here.
+                    _ = InicializarConAviso();
                 }
                 catch (Exception)
                 {
@@ -123,6 +122,27 @@ namespace NorleTro.ViewModels
                 OnTappedBlueCommand = new DelegateCommand(OnBlueTapped);
                 OnTappedRedCommand = new DelegateCommand(OnRedTapped);
                 CommandSummaryPointsPage = new DelegateCommand(NavigateToSummaryPointsPage);
+            }
+            catch (Exception)
+            {
+                DialogParameters popupParams = new DialogParameters
+                {
+                    { "Message", App.AppErrorMessage},
+                    { "Button", "Aceptar" },
+                    { "SVGImage", "SVGError.svg" },
+                };
+                _PopUpService.ShowDialog("PopUp_MensajeGenerico", popupParams, CloseDialogCallback);
+            }
+        }
+
+        /// <summary>
+        /// Runs Inicializar and shows the generic error popup if it fails at any point.
+        /// </summary>
+        private async Task InicializarConAviso()
+        {
+            try
+            {
+                await Inicializar();
             }
             catch (Exception)
             {
