@@ -316,7 +316,7 @@ namespace NorleTro.ViewModels
 
                 var file = await CrossMedia.Current.TakeVideoAsync(new StoreVideoOptions
                 {
-                    Name = $"{((DateTime.Now))}" + "video.mp4",
+                    Name = $"{DateTime.Now:yyyyMMdd_HHmmss}" + "video.mp4",
                     Directory = Constants.AppName,
                     DesiredLength = TimeSpan.FromSeconds(15),
                     CompressionQuality = 25,
@@ -418,18 +418,18 @@ namespace NorleTro.ViewModels
                     // one at quality 70; other platforms a full-size photo at quality 75.
                     if (int.Parse(versionNumberPlatform) > 8)
                     {
-                        // Not awaited, so exceptions from the capture itself do not reach the
-                        // catch in this method.
-                        LlamarCamaraResolucionAsync(PhotoSize.Medium, 85);
+                        // Awaited, so exceptions from the capture itself reach the catch in this
+                        // method.
+                        await LlamarCamaraResolucionAsync(PhotoSize.Medium, 85);
                     }
                     else
                     {
-                        LlamarCamaraResolucionAsync(PhotoSize.Small, 70);
+                        await LlamarCamaraResolucionAsync(PhotoSize.Small, 70);
                     }
                 }
                 else
                 {
-                    LlamarCamaraResolucionAsync(PhotoSize.Full, 75);
+                    await LlamarCamaraResolucionAsync(PhotoSize.Full, 75);
                 }
             }
             catch (Exception e)
