@@ -71,12 +71,28 @@ namespace NorleTro.ViewModels
 
 					// The continuation runs on a thread-pool thread, so Transactions is set off
 					// the UI thread; a failed request rethrows from a.Result inside the
-					// continuation, where the catch below never sees it.
+					// continuation and is reported from there on the UI thread.
 					DataAccess.DataAccess.GetTransaccionesCuenta(new GetCuentaRequest() { RegInicial = 0 , IDCuenta = Settings.IdCuenta }).ContinueWith(a =>
 					{
 						try
 						{
 							Transactions = a.Result;
+						}
+						catch (Exception ex)
+						{
+							var message = ex.GetBaseException().Message;
+							Device.BeginInvokeOnMainThread(() =>
+							{
+								App.Instance.HidePopup();
+								DialogParameters errorParameters = new DialogParameters
+									{
+										{ "Message", message },
+										{ "Button", "Aceptar" },
+										{ "SVGImage", "SVGError.svg" }
+									};
+
+								_PopUpService.ShowDialog("PopUp_MensajeGenerico", errorParameters);
+							});
 						}
 						finally
 						{
