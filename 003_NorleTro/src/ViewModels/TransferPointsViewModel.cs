@@ -55,6 +55,7 @@ namespace NorleTro.ViewModels
         ResponseValidateCode CurrentUserTransfer;
         ExchangeRate TasaCambio;
         ResponseTransferCode Transferencia;
+        private bool _transfiriendo;
 
         public TransferPointsViewModel(INavigationService navigationService, IPageDialogService dialogService, IEventAggregator ea, IDialogService PopUpService)
         {
@@ -278,11 +279,16 @@ namespace NorleTro.ViewModels
         }
         /// <summary>
         /// Relies on ExchangeRateOfMoneyForPoints having set TasaCambio and on OnNavigatedTo having
-        /// set CurrentUserTransfer; there is no try block, so any failure here escapes the async
-        /// void method.
+        /// set CurrentUserTransfer; any failure here is logged and shown in a popup, and only one
+        /// transfer runs at a time.
         /// </summary>
         public async void TransferirPuntos()
         {
+            if (_transfiriendo)
+                return;
+            _transfiriendo = true;
+            try
+            {
             ResponseTransferCode result = await DataAccess.DataAccess.TransferCode(new TransferbyCodeObjRest
             {
                 Valor = TasaCambio.valorCalculado,
@@ -305,6 +311,20 @@ namespace NorleTro.ViewModels
                 NumTransaccion = Transferencia.IDTransaccionOrigen + "";
                 VisibleValores = false;
                 VisibleTransaccionExitosa = true;
+            }
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+                DialogParameters popUp_Mensaje = new DialogParameters();
+                popUp_Mensaje.Add("Message", ex.Message);
+                popUp_Mensaje.Add("Button", "Aceptar");
+                popUp_Mensaje.Add("SVGImage", "SVGError.svg");
+                _PopUpService.ShowDialog("PopUp_MensajeGenerico", popUp_Mensaje);
+            }
+            finally
+            {
+                _transfiriendo = false;
             }
 
         }
