@@ -183,9 +183,9 @@ namespace NorleTro.Views
                             result = ((BorderlessEntry)Campo.Content as BorderlessEntry).Text;
                         }
 
-                        // Only fields that are enabled, visible and required are checked and read.
-                        // For any other field, valor stays empty, so its entry is sent with an
-                        // empty Valor even if the user typed something.
+                        // Only fields that are enabled, visible and required are checked.
+                        // Any other field is read without checks, so its entry is sent with
+                        // whatever the control holds.
                         if ((campo.Habilitado && campo.Visible) && campo.Requerido)
                         {
                             // Each check also needs esValido to be true. After the first failure,
@@ -237,6 +237,15 @@ namespace NorleTro.Views
                                     mensaje = "-" + campo.Mensaje + "\n\n";
                                 }
                             }
+                        }
+                        else if (result != null)
+                        {
+                            if (campo.TipoDato.Equals("L"))
+                                valor = ((ListaTabla)result).Codigo;
+                            else if (campo.TipoDato.Equals("D"))
+                                valor = ((DateTime)result).ToString("yyyyMMddTHH:mm:ssZ");
+                            else if (campo.TipoDato.Equals("C"))
+                                valor = result.ToString();
                         }
                         // Adds exactly one entry per configured field, in the same order as
                         // listaParametrosCurrent.
