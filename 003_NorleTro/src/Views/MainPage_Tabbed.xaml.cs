@@ -104,16 +104,17 @@ namespace NorleTro.Views
                     // 3 show "5".
                     int count = App.Cart.Items.Sum(P => P.Amount);
                     // With UpdateLIst false, the badges stay cleared even when the cart has items.
-                    if (UpdateLIst)
+                    int cartIndex = this.Children.IndexOf((Page)NavigationPageCarroCompra ?? TabCarrito);
+                    if (UpdateLIst && cartIndex >= 0)
                     {
                         NavigationPageCarroCompra = new ShoppingCartPage()
                         {
                             IconImageSource = "ShopCartGray.png",
                             Title = "Carrito"
                         };
-                        // The tab at index 2 is replaced by a fresh page, so the badge is set on
+                        // The cart tab is replaced by a fresh page, so the badge is set on
                         // the new page, not on TabCarrito.
-                        this.Children[2] = NavigationPageCarroCompra;
+                        this.Children[cartIndex] = NavigationPageCarroCompra;
                         TabBadge.SetBadgeTextColor(NavigationPageCarroCompra, BadgeTextColor);
                         TabBadge.SetBadgeColor(NavigationPageCarroCompra, (Color)Application.Current.Resources["PrimaryColor"]);
                         TabBadge.SetBadgeText(NavigationPageCarroCompra, count.ToString());
