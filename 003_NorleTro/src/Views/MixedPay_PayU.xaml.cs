@@ -23,7 +23,7 @@ namespace NorleTro.Views
         }
 
         /// <summary>
-        /// Builds a web view that posts Data to the gateway page and makes it the page content. The
+        /// Builds a web view that posts Data to the gateway page and adds it to MainContent. The
         /// serialized json is not passed on.
         /// </summary>
         public void CallWebView(SolicitudPagoMixto Data)
@@ -39,10 +39,8 @@ namespace NorleTro.Views
             });
             stackLayout.VerticalOptions = LayoutOptions.FillAndExpand;
             stackLayout.HorizontalOptions = LayoutOptions.FillAndExpand;
-            Content = stackLayout;
-            // Content has just been set to the new layout, and that same layout is then added to
-            // MainContent.
-            MainContent.Children.Add(Content);
+            // The new layout is added to MainContent, which stays in the page's tree.
+            MainContent.Children.Add(stackLayout);
         }
     }
 }
