@@ -45,9 +45,11 @@ namespace NorleTro.Views
         void BorderlessEntry_Unfocused(object sender, FocusEventArgs e)
         {
             Renderers.BorderlessEntry point = sender as Renderers.BorderlessEntry;
-            // Typed points are capped at the account balance. double.Parse throws on empty or
-            // non-numeric text.
-            if (double.Parse(point.Text) > App.CurrentAccount.SaldoPuntos)
+            // Typed points are capped at the account balance. Empty or non-numeric text is
+            // ignored.
+            if (!double.TryParse(point.Text, out double valor))
+                return;
+            if (valor > App.CurrentAccount.SaldoPuntos)
                 point.Text = App.CurrentAccount.SaldoPuntos.ToString();
             var num = ((ViewModels.MixedPaymentViewModel)BindingContext).CalculoConPuntos(double.Parse(point.Text), 0);
 
