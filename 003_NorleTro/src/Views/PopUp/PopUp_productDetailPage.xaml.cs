@@ -92,7 +92,9 @@ namespace NorleTro.Views.PopUp
                         BorderColor = (Color)Xamarin.Forms.Application.Current.Resources["PrimaryColor"],
                         Margin = new Thickness(10, 0, 31, 0),
                         Padding = new Thickness(0),
-                        Content = new BorderlessEntry
+                        Content = item.TipoDato == "D"
+                            ? (View)new DatePicker { HorizontalOptions = LayoutOptions.FillAndExpand }
+                            : new BorderlessEntry
                         {
                             HorizontalOptions = LayoutOptions.FillAndExpand,
                             MaxLength = 30,
