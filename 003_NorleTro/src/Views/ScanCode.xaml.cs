@@ -169,6 +169,7 @@ namespace NorleTro.Views
             catch (Exception ex)
             {
                 Console.WriteLine(ex);
+                Device.BeginInvokeOnMainThread(() => zxing.IsAnalyzing = true);
             }
         }
 
@@ -180,6 +181,7 @@ namespace NorleTro.Views
 
         protected override void OnDisappearing()
         {
+            zxing.IsScanning = false;
             base.OnDisappearing();
         }
 
