@@ -413,6 +413,8 @@ namespace NorleTro.Tests
                 Assert.Equal("NO_PAGADO", (string)JObject.Parse(http.GetStringAsync(url).Result)["estado"]);
             }
             Assert.Equal("Pendiente de pago", (string)Order(5002)["Estado"]);
+            // Back goes on to the orders.
+            Assert.StartsWith("== ExpensesPage", app.Screen.Do("back"));
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace NorleTro.Views
         {
             base.OnAppearing();
             ((SucessFulMixPayPageViewModel)BindingContext).GotoHome();
-            return false;
+            return true;
         }
     }
 }
