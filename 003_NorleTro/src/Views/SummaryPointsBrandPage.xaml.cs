@@ -177,7 +177,8 @@ namespace NorleTro.Views
 			Grid.SetRow(pointsCaptionLabel, 2);
 			Grid.SetColumn(pointsCaptionLabel, 0);
 			Grid.SetColumnSpan(pointsCaptionLabel, 2);
-			pointsCaptionLabel.SetBinding(VisualElement.IsVisibleProperty, "IsPuntosDisponibles");
+			pointsCaptionLabel.SetBinding(VisualElement.IsVisibleProperty,
+				new Binding("IsPuntosDisponibles", converter: new NorleTro.Helpers.InverseBoolConverter()));
 			pointsCaptionLabel.SetBinding(Label.TextProperty, "LabelPuntos");
 
 			var pointsCaptionRow = new StackLayout
