@@ -102,10 +102,9 @@ namespace NorleTro.Views
 
                     Frame frame = new Frame { ClassId = item.IDCodigo, Style = (Style)Application.Current.Resources["BorderEntry"], BorderColor = (Color)Application.Current.Resources["PrimaryColor"], Margin = new Thickness(10, 0, 31, 0), Padding = new Thickness(8, 0, 0, 0) };
 
-                    // The input type is chosen here by the description text, but GetdataParametros
-                    // casts by TipoDato ("D" means DatePicker). The two must agree for every
-                    // parameter, or the cast throws and the whole result becomes "".
-                    if (item.Descripcion.Equals("Fecha de nacimiento:"))
+                    // The input type is chosen by TipoDato ("D" means DatePicker), as
+                    // GetdataParametros casts it.
+                    if (item.TipoDato == "D")
                         frame.Content = new DatePicker { HorizontalOptions = LayoutOptions.FillAndExpand, Style = (Style)Application.Current.Resources["BorderlessEntry"] };
                     else
                         frame.Content = new BorderlessEntry { HorizontalOptions = LayoutOptions.FillAndExpand, MaxLength = 30, Style = (Style)Application.Current.Resources["BorderlessEntry"] };
