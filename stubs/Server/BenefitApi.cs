@@ -1,4 +1,4 @@
-// Stand-in for the app's backend: benefits, news and notifications (issue 11): merchants, benefits, locations, banners, news, widgets.
+// Stand-in for the app's backend: benefits, news and notifications: merchants, benefits, locations, banners, news, widgets.
 using System;
 using System.Globalization;
 using System.Linq;

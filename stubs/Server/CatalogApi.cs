@@ -1,4 +1,4 @@
-// Stand-in for the app's backend: catalog, cart and redemption (issue 9): catalogs, categories, awards, featured, security questions, orders, taxes and mixed payment.
+// Stand-in for the app's backend: catalog, cart and redemption: catalogs, categories, awards, featured, security questions, orders, taxes and mixed payment.
 // The payment gateway of a mixed payment is stood in for by "pagos/Pasarela": it answers unpaid.
 using System;
 using System.Globalization;

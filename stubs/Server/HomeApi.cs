@@ -1,4 +1,4 @@
-// Stand-in for the app's backend: home, account and points (issue 8): side menu, parametric menus, card, points summary and history, transactions, orders of the account.
+// Stand-in for the app's backend: home, account and points: side menu, parametric menus, card, points summary and history, transactions, orders of the account.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Stand-in for the app's backend: missions, activities and receipts (issue 10): missions, activity resources and uploads, receipts.
+// Stand-in for the app's backend: missions, activities and receipts: missions, activity resources and uploads, receipts.
 using System;
 using System.Collections.Generic;
 using System.Linq;

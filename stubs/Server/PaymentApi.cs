@@ -1,4 +1,4 @@
-// Stand-in for the app's backend: codes, transfers, payments and recharges (issue 13): code redemption, transfers, points for money, services, recharges, contact us, parametric menus.
+// Stand-in for the app's backend: codes, transfers, payments and recharges: code redemption, transfers, points for money, services, recharges, contact us, parametric menus.
 using System;
 using System.Linq;
 using System.Security.Cryptography;

@@ -1,4 +1,4 @@
-// Stand-in for the app's backend: profile, addresses and contacts (issue 12): personal data, forms and reference lists, addresses, contacts.
+// Stand-in for the app's backend: profile, addresses and contacts: personal data, forms and reference lists, addresses, contacts.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Jobs 71-80: what runs by itself: pushes, the push id, the version check, analytics, the
+    // What runs by itself: pushes, the push id, the version check, analytics, the
     // marketing contact, the daily resend counters and the store-rating prompt.
     public class AutoTests : IDisposable
     {

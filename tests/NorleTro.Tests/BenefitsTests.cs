@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Jobs 49-55: the benefits home, merchants, benefits and their coupons, the merchants' map,
+    // The benefits home, merchants, benefits and their coupons, the merchants' map,
     // news, new services (widgets) and notifications.
     public class BenefitsTests : IDisposable
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Jobs 47-48: a receipt or a product code is submitted with its photo; the receipts list and a
+    // A receipt or a product code is submitted with its photo; the receipts list and a
     // receipt's detail.
     public class BillsTests : IDisposable
     {

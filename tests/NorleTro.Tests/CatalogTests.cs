@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Jobs 31-40: the catalog, the cart, points and mixed-payment orders, the "redeem your points"
+    // The catalog, the cart, points and mixed-payment orders, the "redeem your points"
     // hub, the order history and the welcome kit.
     public class CatalogTests : IDisposable
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Jobs 21-29: the tabs, the home (balance, feeds, service menu), my account with the card,
+    // The tabs, the home (balance, feeds, service menu), my account with the card,
     // the password change, the points summary and the transactions.
     public class HomeTests : IDisposable
     {

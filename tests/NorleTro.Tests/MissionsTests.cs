@@ -11,7 +11,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Jobs 41-46: missions, their activities (survey, photo or video, audio) and the evidence.
+    // Missions, their activities (survey, photo or video, audio) and the evidence.
     public class MissionsTests : IDisposable
     {
         // Icon-font glyphs of the activity's camera and microphone buttons, the success popup's

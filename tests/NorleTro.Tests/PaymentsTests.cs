@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Jobs 62-69: codes, transfers, points for money, bills and top-ups paid with points, the help
+    // Codes, transfers, points for money, bills and top-ups paid with points, the help
     // tab, contact us and the help video.
     public class PaymentsTests : IDisposable
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Jobs 56-61: personal data, delivery addresses and contacts, the profile menu.
+    // Personal data, delivery addresses and contacts, the profile menu.
     public class ProfileTests : IDisposable
     {
         AppSession app;

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Jobs 6-19: signing in (password, social, one-time code), registration, password recovery,
+    // Signing in (password, social, one-time code), registration, password recovery,
     // terms and forced password change, sign-out.
     public class SessionTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Jobs 1-5: the app starts as the Polar head starts it and picks its first page.
+    // The app starts as the Polar head starts it and picks its first page.
     public class StartTests
     {
         static void Program58(Store store, string flag, object value) => store.Program(58)[flag] = JToken.FromObject(value);

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NorleTro.Tests
 {
-    // Issue 15: every theme App.ApplyTheme names loads, with the keys views take from it.
+    // Every theme App.ApplyTheme names loads, with the keys views take from it.
     public class ThemeTests
     {
         static readonly int[] Programs = { 6, 12, 16, 20, 24, 28, 31, 32, 33, 34, 35, 37, 40, 41, 42, 46, 47, 48, 50, 51, 53, 55, 56, 57, 58, 59, 61, 62, 63, 64, 65, 67, 68, 69, 70, 71, 72 };
