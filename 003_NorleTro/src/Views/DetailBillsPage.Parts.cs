@@ -25,7 +25,7 @@ namespace NorleTro.Views
         }
 
         /// <summary>
-        /// One reason of the state, as the row template of DetailBillsPage.2 shows it.
+        /// One reason of the state, as the row template of DetailBillsPage.StateReasonRow shows it.
         /// </summary>
         private sealed class cn
         {

@@ -6,7 +6,7 @@ using Xamarin.Forms;
 namespace NorleTro.Views
 {
     /// <summary>
-    /// What the page built in code (MainPage_HomeBeneficios.2) uses beside it: the named views it
+    /// What the page built in code (MainPage_HomeBeneficios.Layout) uses beside it: the named views it
     /// keeps, and the item templates of the banner carousel, the menu tiles and the merchant rows.
     /// </summary>
     public partial class MainPage_HomeBeneficios

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace NorleTro.Views
 {
     /// <summary>
-    /// The media lists of the code-built page (MissionActivityPage.2) and the item templates they
+    /// The media lists of the code-built page (MissionActivityPage.Layout) and the item templates they
     /// show, made by the builders of the other pieces.
     /// </summary>
     public partial class MissionActivityPage
@@ -11,17 +11,17 @@ namespace NorleTro.Views
         private ListView LstAudios;
 
         /// <summary>
-        /// A picture card with its review state (MissionActivityPage.3).
+        /// A picture card with its review state (MissionActivityPage.PictureCard).
         /// </summary>
         private object LoadImageTemplate() => CrearPlantillaMision().CreateContent();
 
         /// <summary>
-        /// A row with the microphone badge and the description (MissionActivityPage.4).
+        /// A row with the microphone badge and the description (MissionActivityPage.AudioRow).
         /// </summary>
         private object LoadAudioTemplate() => CreateActivityItemTemplate().CreateContent();
 
         /// <summary>
-        /// A video card (MissionActivityPage.5).
+        /// A video card (MissionActivityPage.VideoCard).
         /// </summary>
         private object LoadVideoTemplate() => CreateMediaItem();
     }

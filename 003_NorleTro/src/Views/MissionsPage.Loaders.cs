@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace NorleTro.Views
 {
     /// <summary>
-    /// What the code-built page (MissionsPage.2) and its mission card (MissionsPage.3) use
+    /// What the code-built page (MissionsPage.Layout) and its mission card (MissionsPage.MissionCard) use
     /// besides themselves: the mission list and the status counter row.
     /// </summary>
     public partial class MissionsPage
