@@ -108,7 +108,7 @@ namespace NorleTro.Tests
             {
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
             }
-            var head = new ProcessStartInfo("dotnet", Path.Combine(root, "002_DratafenDroid/bin/Debug/net10.0/DratafenDroid.dll"))
+            var head = new ProcessStartInfo("dotnet", Path.Combine(root, "Dratafen.Droid/bin/Debug/net10.0/DratafenDroid.dll"))
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
