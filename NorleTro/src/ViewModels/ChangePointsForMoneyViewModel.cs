@@ -412,8 +412,8 @@ namespace NorleTro.ViewModels
                         // The message shows the amount sent in the redemption rather than the
                         // current field text. N0 adds group separators with no decimals,
                         // e.g. 15000 shows as "15,000" under an English culture.
-                        string nn = "Canjeaste " + Puntos + " " + TipoPuntos + " que te equivalen a " + postRedencion.Monto.ToString("N0") +" "+ TipoMoneda;
-                        TextCanjear = nn;
+                        string mensajeCanje = "Canjeaste " + Puntos + " " + TipoPuntos + " que te equivalen a " + postRedencion.Monto.ToString("N0") +" "+ TipoMoneda;
+                        TextCanjear = mensajeCanje;
                         RedencionVisible = true;
                         CodigoQrB = CotizacionRedencion.CodigoQR;
                         // The new balance is cast to int before formatting, which drops any

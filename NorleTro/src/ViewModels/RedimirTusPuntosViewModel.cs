@@ -299,10 +299,10 @@ namespace NorleTro.ViewModels
             int xCantidad = 0;
             int xContador = 0;
             // The loop bound comes from the duplicates list that is indexed with i.
-            var xprueba = ProductList1.Count();
+            var totalRepetidos = ProductList1.Count();
             if (ProductList1.Count() > 0)
             {
-                for (int i = 0; i < xprueba; i++)
+                for (int i = 0; i < totalRepetidos; i++)
                 {
                     // StartsWith compares ids as text prefixes, so id 12 also counts entries with
                     // id 123 or 1200.

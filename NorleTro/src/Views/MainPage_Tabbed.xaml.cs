@@ -104,7 +104,7 @@ namespace NorleTro.Views
                     // 3 show "5".
                     int count = App.Cart.Items.Sum(P => P.Amount);
                     // With UpdateLIst false, the badges stay cleared even when the cart has items.
-                    int cartIndex = this.Children.IndexOf((Page)NavigationPageCarroCompra ?? TabCarrito);
+                    int cartIndex = this.Children.IndexOf(NavigationPageCarroCompra ?? TabCarrito);
                     if (UpdateLIst && cartIndex >= 0)
                     {
                         NavigationPageCarroCompra = new ShoppingCartPage()

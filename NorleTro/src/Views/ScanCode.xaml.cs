@@ -121,12 +121,10 @@ namespace NorleTro.Views
                     IDPagina = IdPagina,
                 });
 
-                var r = query;
-
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     zxing.IsAnalyzing = false;
-                    await DisplayAlert(string.Empty, r, "OK");
+                    await DisplayAlert(string.Empty, query, "OK");
                     zxing.IsAnalyzing = true;
                 });
             }
@@ -155,14 +153,12 @@ namespace NorleTro.Views
                     IDPagina = IdPagina
                 });
 
-                var r = query;
-
                 // The await can resume off the UI thread, so the alert and the scanner flags are
                 // set on the main thread.
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     zxing.IsAnalyzing = false;
-                    await DisplayAlert(string.Empty, r, "OK");
+                    await DisplayAlert(string.Empty, query, "OK");
                     zxing.IsAnalyzing = true;
                 });
             }
