@@ -317,42 +317,42 @@ namespace NorleTro.ViewModels
                 try
                 {
 
-                // Int32.Parse throws on non-numeric codes; a failure hides the loading popup
-                // and shows an error message.
-                ResponseDireccion response = await DataAccess.DataAccess.UpdateDireccion(new AddressObj()
-                {
-                    IDDireccion = ObjetoDireccion.IDDireccion,
-                    IDCuenta = App.CurrentAccount.IDCuenta,
-                    IDTipoDireccion = Int32.Parse(TipoDireccionSelected.Codigo),
-                    IDCiudad = Int32.Parse(CiudadSelected.Codigo),
-                    Direccion = Direccion,
-                    Barrio = Barrio,
-                    Departamento = DepartamentoSelected.Descripcion,
-                    Ciudad = CiudadSelected.Descripcion,
-                    CodTipoDireccion = TipoDireccionSelected.SubCodigo,
-                    Latitud = 0,
-                    Longitud = 0,
-                    DataAdicional = DataExtra,
-                    Principal = Principal,
-                    IDPersona = App.CurrentAccount.IDPersona,
-                    Observaciones = "Actualizada desde el app"
-                });
+                    // Int32.Parse throws on non-numeric codes; a failure hides the loading popup
+                    // and shows an error message.
+                    ResponseDireccion response = await DataAccess.DataAccess.UpdateDireccion(new AddressObj()
+                    {
+                        IDDireccion = ObjetoDireccion.IDDireccion,
+                        IDCuenta = App.CurrentAccount.IDCuenta,
+                        IDTipoDireccion = Int32.Parse(TipoDireccionSelected.Codigo),
+                        IDCiudad = Int32.Parse(CiudadSelected.Codigo),
+                        Direccion = Direccion,
+                        Barrio = Barrio,
+                        Departamento = DepartamentoSelected.Descripcion,
+                        Ciudad = CiudadSelected.Descripcion,
+                        CodTipoDireccion = TipoDireccionSelected.SubCodigo,
+                        Latitud = 0,
+                        Longitud = 0,
+                        DataAdicional = DataExtra,
+                        Principal = Principal,
+                        IDPersona = App.CurrentAccount.IDPersona,
+                        Observaciones = "Actualizada desde el app"
+                    });
 
-                App.Instance.HidePopup();
+                    App.Instance.HidePopup();
 
-                // A code of 0 is treated as success; any other value shows the backend's message.
-                if (response.IDCodigo == 0)
-                {
-                    _navigationService.GoBackAsync();
-                }
-                else
-                {
-                    DialogParameters Param = new DialogParameters();
-                    Param.Add("Message", response.Mensaje);
-                    Param.Add("Button", "Aceptar");
-                    Param.Add("SVGImage", "SVGError.svg");
-                    _PopUpService.ShowDialog("PopUp_MensajeGenerico", Param, CloseDialogCallback);
-                }
+                    // A code of 0 is treated as success; any other value shows the backend's message.
+                    if (response.IDCodigo == 0)
+                    {
+                        _navigationService.GoBackAsync();
+                    }
+                    else
+                    {
+                        DialogParameters Param = new DialogParameters();
+                        Param.Add("Message", response.Mensaje);
+                        Param.Add("Button", "Aceptar");
+                        Param.Add("SVGImage", "SVGError.svg");
+                        _PopUpService.ShowDialog("PopUp_MensajeGenerico", Param, CloseDialogCallback);
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -48,16 +48,16 @@ namespace NorleTro.ViewModels
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                foreach (var item in rest.Result.OrderBy(a => a.Orden).ToList())
-                {
-                    Data.Add(new objWizard
+                    foreach (var item in rest.Result.OrderBy(a => a.Orden).ToList())
                     {
-                        NameIMG = item.ImagenUrl,
-                        Titulo = item.Titulo,
-                        Texto = item.SubTitulo
+                        Data.Add(new objWizard
+                        {
+                            NameIMG = item.ImagenUrl,
+                            Titulo = item.Titulo,
+                            Texto = item.SubTitulo
 
-                    });
-                }
+                        });
+                    }
                 });
             });
             #endregion

@@ -289,29 +289,29 @@ namespace NorleTro.ViewModels
             _transfiriendo = true;
             try
             {
-            ResponseTransferCode result = await DataAccess.DataAccess.TransferCode(new TransferbyCodeObjRest
-            {
-                Valor = TasaCambio.valorCalculado,
-                IDPagina = 292,
-                IDCuentaDestino = CurrentUserTransfer.IDCuentaDestino,
-                IDCuentaOrigen = Settings.IdCuenta
+                ResponseTransferCode result = await DataAccess.DataAccess.TransferCode(new TransferbyCodeObjRest
+                {
+                    Valor = TasaCambio.valorCalculado,
+                    IDPagina = 292,
+                    IDCuentaDestino = CurrentUserTransfer.IDCuentaDestino,
+                    IDCuentaOrigen = Settings.IdCuenta
 
-            });
-            Transferencia = result;
-            // Any non-zero IDCodigo is treated as a failure and the server message is shown.
-            if (Transferencia.IDCodigo != 0)
-            {
-                TextoErrorInfo = Transferencia.Mensaje;
-                VisibleValores = false;
-                VisibleTransaccionErronea = true;
+                });
+                Transferencia = result;
+                // Any non-zero IDCodigo is treated as a failure and the server message is shown.
+                if (Transferencia.IDCodigo != 0)
+                {
+                    TextoErrorInfo = Transferencia.Mensaje;
+                    VisibleValores = false;
+                    VisibleTransaccionErronea = true;
 
-            }
-            else
-            {
-                NumTransaccion = Transferencia.IDTransaccionOrigen + "";
-                VisibleValores = false;
-                VisibleTransaccionExitosa = true;
-            }
+                }
+                else
+                {
+                    NumTransaccion = Transferencia.IDTransaccionOrigen + "";
+                    VisibleValores = false;
+                    VisibleTransaccionExitosa = true;
+                }
             }
             catch (Exception ex)
             {
