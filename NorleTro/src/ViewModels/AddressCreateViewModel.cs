@@ -15,6 +15,7 @@ using Prism.Services;
 using Prism.Commands;
 using Prism.Services.Dialogs;
 using NorleTro;
+using NorleTro.Util;
 
 namespace NorleTro.ViewModels
 {
@@ -325,15 +326,7 @@ namespace NorleTro.ViewModels
 
         private void ShowUnexpectedError()
         {
-            Device.BeginInvokeOnMainThread(() =>
-            {
-                var parameters = new DialogParameters();
-                parameters.Add("Message", "Ha ocurrido un error inesperado");
-                parameters.Add("Button", "Aceptar");
-                parameters.Add("SVGImage", "SVGError.svg");
-
-                _PopUpService.ShowDialog("PopUp_MensajeGenerico", parameters, CloseDialogCallback);
-            });
+            Device.BeginInvokeOnMainThread(() => CallAlert.CallAlertDefault("Ha ocurrido un error inesperado", CloseDialogCallback, _PopUpService));
         }
 
 

@@ -17,6 +17,7 @@ using NorleTro.Models;
 using NorleTro.Events;
 using NorleTro.Views;
 using Com.OneSignal.Abstractions;
+using NorleTro.Util;
 
 namespace NorleTro.ViewModels
 {
@@ -357,11 +358,7 @@ namespace NorleTro.ViewModels
                 catch (Exception ex)
                 {
                     App.Instance.HidePopup();
-                    DialogParameters Param = new DialogParameters();
-                    Param.Add("Message", "Ha ocurrido un error inesperado");
-                    Param.Add("Button", "Aceptar");
-                    Param.Add("SVGImage", "SVGError.svg");
-                    _PopUpService.ShowDialog("PopUp_MensajeGenerico", Param, CloseDialogCallback);
+                    CallAlert.CallAlertDefault("Ha ocurrido un error inesperado", CloseDialogCallback, _PopUpService);
                 }
 
 

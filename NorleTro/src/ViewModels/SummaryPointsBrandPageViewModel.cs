@@ -15,6 +15,7 @@ using NorleTro.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using NorleTro.Util;
 
 namespace NorleTro.ViewModels
 {
@@ -146,13 +147,7 @@ namespace NorleTro.ViewModels
             }
             catch (Exception)
             {
-                DialogParameters popupParams = new DialogParameters
-                {
-                    { "Message", App.AppErrorMessage},
-                    { "Button", "Aceptar" },
-                    { "SVGImage", "SVGError.svg" },
-                };
-                _PopUpService.ShowDialog("PopUp_MensajeGenerico", popupParams, CloseDialogCallback);
+                CallAlert.CallAlertDefault(App.AppErrorMessage, CloseDialogCallback, _PopUpService);
             }
         }
 

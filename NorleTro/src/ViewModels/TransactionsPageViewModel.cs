@@ -13,6 +13,7 @@ using NorleTro.Models.Custom;
 using NorleTro.Views.PopUp;
 using NorleTro.Helpers;
 using Prism.Services.Dialogs;
+using NorleTro.Util;
 
 namespace NorleTro.ViewModels
 {
@@ -84,14 +85,7 @@ namespace NorleTro.ViewModels
 							Device.BeginInvokeOnMainThread(() =>
 							{
 								App.Instance.HidePopup();
-								DialogParameters errorParameters = new DialogParameters
-									{
-										{ "Message", message },
-										{ "Button", "Aceptar" },
-										{ "SVGImage", "SVGError.svg" }
-									};
-
-								_PopUpService.ShowDialog("PopUp_MensajeGenerico", errorParameters);
+								CallAlert.CallAlertDefault(message, null, _PopUpService);
 							});
 						}
 						finally

@@ -16,6 +16,7 @@ using NorleTro.Models.Rest;
 using NorleTro.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using NorleTro.Util;
 
 namespace NorleTro.ViewModels
 {
@@ -316,11 +317,7 @@ namespace NorleTro.ViewModels
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
-                DialogParameters popUp_Mensaje = new DialogParameters();
-                popUp_Mensaje.Add("Message", ex.Message);
-                popUp_Mensaje.Add("Button", "Aceptar");
-                popUp_Mensaje.Add("SVGImage", "SVGError.svg");
-                _PopUpService.ShowDialog("PopUp_MensajeGenerico", popUp_Mensaje);
+                CallAlert.CallAlertDefault(ex.Message, null, _PopUpService);
             }
             finally
             {
