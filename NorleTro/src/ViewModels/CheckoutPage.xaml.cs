@@ -295,10 +295,12 @@ namespace NorleTro.ViewModels
                 // this screen.
                 if (!App.MixPayActivated)
                 {
-                    // _procesando is set to true only after an accepted order, so later taps on
-                    // the button do nothing until an exception resets it to false.
+                    // _procesando is set before the order is posted, so taps while it is sent do
+                    // nothing; a refusal or an exception resets it to false, and after an accepted
+                    // order it stays true.
                     if (!_procesando)
                     {
+                        _procesando = true;
                         App.Instance.ShowPopupLoading(false);
                         ResponseRedencion IDPedido;
                         string Productos = App.Cart.GetStringProducts();
@@ -336,10 +338,6 @@ namespace NorleTro.ViewModels
                             // means the order was accepted, and any other value makes Mensaje the
                             // text shown to the user.
                             IDPedido = await DataAccess.DataAccess.PostRedencion(Info);
-                            if (IDPedido.Errores[0].IDCodigo == 0)
-                            {
-                                _procesando = true;
-                            }
                         }
                         else
                         {
@@ -431,6 +429,7 @@ namespace NorleTro.ViewModels
                         }
                         else
                         {
+                            _procesando = false;
                             var d = new DialogParameters();
 
                             d.Add("Message", IDPedido.Errores[0].Mensaje);
@@ -662,9 +661,9 @@ namespace NorleTro.ViewModels
             {
                 if (App.CurrentIDDireccion == null)
                 {
-                    // This runs as a continuation on a background thread, and the properties are
-                    // set from there. If nothing comes back, ValidacionFlujoCheck is never called:
-                    // the loading popup is hidden and the continue button keeps its current state.
+                    // This runs as a continuation on the UI thread, which sets the properties.
+                    // If nothing comes back, ValidacionFlujoCheck is never called: the loading
+                    // popup is hidden and the continue button keeps its current state.
                     DataAccess.DataAccess.GetAddressUser(App.CurrentUserAccount.AccountId).ContinueWith((result =>
                     {
                         var ListaDirecciones = result.Result;
@@ -704,7 +703,7 @@ namespace NorleTro.ViewModels
                             SinDireccionEnvio = true;
                             App.Instance.HidePopup();
                         }
-                    }));
+                    }), TaskScheduler.FromCurrentSynchronizationContext());
                 }
                 else
                 {
@@ -739,7 +738,7 @@ namespace NorleTro.ViewModels
                 ValidacionFlujoCheck();
             }
         }
-        public void LoadDataContacto ()
+        public async void LoadDataContacto ()
         {
             if (App.CurrentProgram.PermiteActualizarDirecciones)
             {
@@ -756,11 +755,11 @@ namespace NorleTro.ViewModels
                 {
                     try
                     {
-                        DataAccess.DataAccess.GetListarContactoAsync(App.CurrentUserAccount.AccountId).ContinueWith((result =>
+                        await DataAccess.DataAccess.GetListarContactoAsync(App.CurrentUserAccount.AccountId).ContinueWith((result =>
                         {
                             resultContacto = result.Result;
-                            // A null result or null Data throws inside the continuation and is not
-                            // caught by the surrounding try.
+                            // A null result throws inside the continuation, on the UI thread, and
+                            // the awaiting try below catches it.
                             List<Models.EditContacto> lista = result.Result.Data;
                             if (lista != null && lista.Count != 0)
                             {
@@ -784,7 +783,7 @@ namespace NorleTro.ViewModels
                                 App.Instance.HidePopup();
                             }
 
-                        }));
+                        }), TaskScheduler.FromCurrentSynchronizationContext());
                     }
                     catch (Exception e)
                     {
