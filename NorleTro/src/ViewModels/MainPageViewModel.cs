@@ -1072,7 +1072,8 @@ namespace NorleTro.ViewModels
                 parametersError.Add("Message", ex.Message);
                 parametersError.Add("Button", "Aceptar");
                 parametersError.Add("SVGImage", "SVGError.svg");
-                _PopUpService.ShowDialog("PopUp_MensajeGenerico", parametersError);
+                // The parameter, not the field: a throw on the first lines comes before the field is set.
+                PopUpService.ShowDialog("PopUp_MensajeGenerico", parametersError);
 
                 Crashes.TrackError(ex);
             }
