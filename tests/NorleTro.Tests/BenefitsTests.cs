@@ -136,6 +136,10 @@ namespace NorleTro.Tests
             var screen = app.Screen.WaitFor("El GPS no esta disponible, por favor actívelo en la configuración de su celular.");
 
             Assert.DoesNotContain("pin ", screen);
+            // One lookup, so one message.
+            screen = app.Screen.Do("tap Aceptar");
+            Assert.Contains("== MapPageBenefits", screen);
+            Assert.DoesNotContain("El GPS no esta disponible", screen);
         }
 
         [Fact]

@@ -120,8 +120,8 @@ namespace NorleTro.ViewModels
         }
 
         /// <summary>
-        /// Runs the same commerce check as OnNavigatedTo, so one navigation can start the GPS
-        /// lookup from both methods.
+        /// Takes the commerce as OnNavigatedTo does; the GPS lookup starts there alone, once a
+        /// navigation.
         /// </summary>
         public override void OnNavigatingTo(INavigationParameters parameters)
         {
@@ -129,7 +129,6 @@ namespace NorleTro.ViewModels
             if (parameters["SelectedCommerceBenefitsDetail"] != null)
             {
                 BenefitsCommerceSelected = (BenefitsCommerce)parameters["SelectedCommerceBenefitsDetail"];
-                UseGps();
             }
         }
 
