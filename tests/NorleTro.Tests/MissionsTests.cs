@@ -56,6 +56,10 @@ namespace NorleTro.Tests
             screen = app.Screen.Do("tap Todas");
             screen = app.Screen.Do("tap Menos reciente");
             Assert.Equal(new[] { "Mundial Polar", "Embajador Polar", "Exhibición Polar en tu tienda", "Temporada de verano" }, Missions(screen));
+            // A filter keeps the chosen order.
+            screen = app.Screen.Do("tap Activo");
+            Assert.Equal(new[] { "Embajador Polar", "Exhibición Polar en tu tienda" }, Missions(screen));
+            app.Screen.Do("tap Todas");
 
             screen = app.Screen.Do("tap Más reciente");
             Assert.Equal("Temporada de verano", Missions(screen).First());
@@ -231,9 +235,18 @@ namespace NorleTro.Tests
             Assert.Contains("La descripción es obligatoria", screen);
             app.Screen.Do("tap Aceptar");
 
+            // A failed upload shows its error alone, and the form is usable again.
+            var token = Helpers.Settings.jwtToken;
+            Helpers.Settings.jwtToken = "Bearer vencido";
+            app.Screen.Do("type Escribe una descripción Saludo para Polar");
+            Assert.Contains("Unauthorized", app.Screen.Do("tap Aceptar"));
+            screen = app.Screen.Do("tap Aceptar");
+            Assert.Contains("== RecordAudio: Mensaje de voz ==", screen);
+            Assert.DoesNotContain("PopUp_Loading", screen);
+            Helpers.Settings.jwtToken = token;
+
             // Without a position fix the upload goes with 0,0.
             Environment.SetEnvironmentVariable("NORLETRO_POSITION", null);
-            app.Screen.Do("type Escribe una descripción Saludo para Polar");
             app.Screen.Do("tap Aceptar");
             app.Screen.WaitFor("Agregaste un nuevo / recurso a la actividad");
             screen = app.Screen.Do("tap " + CloseSuccess);

@@ -573,6 +573,8 @@ namespace NorleTro.ViewModels
 
                 MissionList = Misiones;
             }
+            // The backup is newest first; the order the indicator shows is applied again.
+            OrdenarMision = VisibleFramerOrderMenosReciente ? 1 : 0;
 
             foreach (MissionsStatus itemMisiones in ConterosActuales)
             {

@@ -488,6 +488,7 @@ namespace NorleTro.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        App.Instance.HidePopup();
                         DialogParameters parametrosMensaje = new DialogParameters();
                         parametrosMensaje.Add("Message", ex.Message);
                         parametrosMensaje.Add("Button", "Aceptar");
