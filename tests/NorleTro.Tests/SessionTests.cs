@@ -270,6 +270,7 @@ namespace NorleTro.Tests
             Assert.Equal("4040404040", (string)marta["NumeroIdentificacion"]);
             Assert.Equal("3005556677", (string)marta["TelefonoMovil"]);
             Assert.Equal("marta@correo.com", Helpers.Settings.UserName);
+            Assert.Equal("Marta1234", Helpers.Settings.Password);
             Assert.Equal((int)marta["IDCuenta"], Helpers.Settings.IdCuenta);
             Assert.True(SignedInOnServer(app));
         }

@@ -1464,7 +1464,7 @@ namespace NorleTro.ViewModels
                                 {
                                     Settings.jwtToken = "Bearer " + loginRes.Token;
                                     var username = result.UserName;
-                                    var password = Password;
+                                    var password = TxtContraseña;
                                     var sessionId = loginRes.SessionId;
                                     var idCuenta = loginRes.Cuentas.FirstOrDefault();
                                     var idRol = loginRes.RolesPermiteAcceso.FirstOrDefault().IdRol;
