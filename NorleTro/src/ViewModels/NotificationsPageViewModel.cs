@@ -56,8 +56,7 @@ namespace NorleTro.ViewModels
         }
 
         /// <summary>
-        /// Opens the detail page and, once that navigation has finished, also starts navigating to
-        /// CommerceBenefitsDetail with the same title parameter, without awaiting it.
+        /// Opens the detail page with the notifications menu title.
         /// </summary>
         public async void SelectedNotificationDetailEvent()
         {
@@ -72,7 +71,6 @@ namespace NorleTro.ViewModels
                                     { "TitleMenu", TitleMenu }
                                 };
                 await _navigationService.NavigateAsync(navegacion, parameters);
-                _navigationService.NavigateAsync("CommerceBenefitsDetail", parameters);
             }
             catch (Exception ex)
             {
