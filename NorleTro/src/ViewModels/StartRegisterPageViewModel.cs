@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using NorleTro.DataAccess;
 using NorleTro.Helpers;
 using NorleTro.Models;
@@ -185,7 +186,7 @@ namespace NorleTro.ViewModels
             try
             {
                 // The form layout (form 8 of the current program) loads asynchronously, and the
-                // continuation may run off the UI thread. Until it finishes, CurrentFormulario is
+                // continuation runs on the UI thread. Until it finishes, CurrentFormulario is
                 // null and every label, placeholder and visibility flag keeps its default (null
                 // text, hidden).
                 DataAccess.DataAccess.GetFormulario(8, App.CurrentProgram.IdPrograma).ContinueWith(t =>
@@ -213,7 +214,7 @@ namespace NorleTro.ViewModels
                     {
                         Paises = p.ListaTabla;
                     }
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
                 // Sign-up fields are editable only when the program is not a closed app. The
                 // closed case is handled separately in NextStep.
                 IsOpenApp = !App.CurrentProgram.AppEsCerrada;
